@@ -1,0 +1,76 @@
+using System;
+
+namespace Solbetec.LDRConfigurator
+{
+    public class IISSiteBinding : IIISSiteBinding
+    {
+        #region IIISSiteBinding
+
+        private string protocol;
+        private string bindingInformation;
+
+        public IISSiteBinding(string protocol, string bindingInformation)
+        {
+            this.protocol = protocol;
+            this.bindingInformation = bindingInformation;
+        }
+
+        public string Protocol
+        {
+            get { return protocol; }
+        }
+
+        public string BindingInformation
+        {
+            get { return bindingInformation; }
+        }
+
+        #endregion
+
+        #region IIISSiteBinding Members
+
+
+        /// <summary>
+        /// Turns a binding of the form "ip:port:host" into a URL. The host part is not used.
+        /// </summary>
+        public string toURL(string serverhost)
+        {
+            string u = protocol;
+            string ip, port;
+            string[] sa = bindingInformation.Split(':');
+            // Three parts give address and port. Two parts are read as port first, with any
+            // address. Anything else is a bare address with no port.
+            if (sa.Length == 3)
+            {
+                ip = sa[0];
+                port = sa[1];
+            }
+            else if (sa.Length == 2)
+            {
+                ip = "*";
+                port = sa[0];
+            }
+            else
+            {
+                ip = sa[0];
+                port = "";
+            }
+            if(u == "http"&&port=="80")
+                port="";
+            if(u == "https"&&port=="443")
+                port="";
+            if(ip=="*")
+                ip = serverhost;
+            return u + "://" + ip + (port.Length > 0 ? ":" + port : "") + "/";
+        }
+
+        /// <summary>
+        /// Case-insensitive prefix test, so both http and https count.
+        /// </summary>
+        public bool isWebBinding()
+        {
+            return protocol.ToLower().StartsWith("http");
+        }
+        #endregion
+    }
+}
