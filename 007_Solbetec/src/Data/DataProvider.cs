@@ -212,11 +212,39 @@ namespace Solbetec.Data
 			return dnRoot;
 		}
 
-		#region notImplemented
+		/// <summary>
+		/// A file is written whole, whatever the node and recursive: the tree dn belongs to goes
+		/// back in the format search reads, the root's values first, then a "[path]" section for
+		/// every node below it, a string[] as repeated lines. Deleted values and nodes are left
+		/// out, and everything written counts as unchanged afterwards.
+		/// </summary>
 		public override void update(DataNode dn, bool recursive) {
-			throw new Exception("The method or operation is not implemented.");
+			while (dn.parent != null) dn = dn.parent;
+			StringBuilder sb = new StringBuilder();
+			writeNode(dn, sb, true);
+			File.WriteAllText(fileName, sb.ToString(), Encoding.ASCII);
+			fileLines = File.ReadAllLines(fileName, Encoding.ASCII);
 		}
-		#endregion
+
+		private void writeNode(DataNode dn, StringBuilder sb, bool isRoot) {
+			if (!isRoot) {
+				string fdn = dn.getFdn();
+				while (fdn.StartsWith(dnSeperator)) fdn = fdn.Substring(dnSeperator.Length);
+				sb.Append('[').Append(fdn).Append(']').AppendLine();
+			}
+			dn.entries.RemoveAll(da => da.state == DataAttribute.State._DELETE);
+			foreach (DataAttribute da in dn.entries) {
+				foreach (object value in (da.value as string[]) ?? new object[] { da.value })
+					sb.Append(da.name).Append('=').Append(value).AppendLine();
+				da.oldValue = da.value;
+				da.state = DataAttribute.State._UNMODIFIED;
+			}
+			dn.deleteChilds.Clear();
+			dn.state = DataNode.State._UNMODIFIED;
+			dn._old_rDN = dn._rDN;
+			foreach (DataNode child in dn.childs.Values)
+				writeNode(child, sb, false);
+		}
 	}
 
 	public class DataProviderRegistry : DataProvider
