@@ -29,7 +29,7 @@ namespace Bootstrapper
             checkBox.Text = name;
             checkBox.Checked = true;
             checkBox.AutoCheck = false;
-            labelVersion.Text = "";
+            labelVersion.Visible = false;
             labelUpdate.Visible = false;
             State = ComponentState.Waiting;
         }
