@@ -11,6 +11,6 @@ internal struct NativeRecordIx
 	[SpecialName]
 	public unsafe static void CopyFrom(NativeRecordIx* self, NativeRecordIx* other)
 	{
-		Module1.hmb(self, other);
+		Module1.IxAssign(self, other);
 	}
 }

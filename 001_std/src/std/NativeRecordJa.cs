@@ -11,6 +11,6 @@ internal struct NativeRecordJa
 	[SpecialName]
 	public unsafe static void CopyFrom(NativeRecordJa* self, NativeRecordJa* other)
 	{
-		Module1.hmg(self, other);
+		Module1.JaAssign(self, other);
 	}
 }

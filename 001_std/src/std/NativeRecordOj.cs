@@ -11,6 +11,6 @@ internal struct NativeRecordOj
 	[SpecialName]
 	public unsafe static void CopyFrom(NativeRecordOj* self, NativeRecordOj* other)
 	{
-		Module1.hnu(self, other);
+		Module1.OjAssign(self, other);
 	}
 }

@@ -11,6 +11,6 @@ internal struct NativeRecordOv
 	[SpecialName]
 	public unsafe static void CopyFrom(NativeRecordOv* self, NativeRecordOv* other)
 	{
-		Module1.hpy(self, other);
+		Module1.OvAssign(self, other);
 	}
 }

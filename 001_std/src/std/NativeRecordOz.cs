@@ -11,6 +11,6 @@ internal struct NativeRecordOz
 	[SpecialName]
 	public unsafe static void CopyFrom(NativeRecordOz* self, NativeRecordOz* other)
 	{
-		Module1.hqe(self, other);
+		Module1.OzAssign(self, other);
 	}
 }

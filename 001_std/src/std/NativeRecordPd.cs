@@ -11,6 +11,6 @@ internal struct NativeRecordPd
 	[SpecialName]
 	public unsafe static void CopyFrom(NativeRecordPd* self, NativeRecordPd* other)
 	{
-		Module1.hqn(self, other);
+		Module1.PdAssign(self, other);
 	}
 }

@@ -11,6 +11,6 @@ internal struct NativeRecordPi
 	[SpecialName]
 	public unsafe static void CopyFrom(NativeRecordPi* self, NativeRecordPi* other)
 	{
-		Module1.hqy(self, other);
+		Module1.PiAssign(self, other);
 	}
 }

@@ -11,6 +11,6 @@ internal struct NativeRecordPm
 	[SpecialName]
 	public unsafe static void CopyFrom(NativeRecordPm* self, NativeRecordPm* other)
 	{
-		Module1.hrs(self, other);
+		Module1.PmAssign(self, other);
 	}
 }

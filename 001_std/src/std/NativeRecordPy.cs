@@ -11,6 +11,6 @@ internal struct NativeRecordPy
 	[SpecialName]
 	public unsafe static void CopyFrom(NativeRecordPy* self, NativeRecordPy* other)
 	{
-		Module1.hms(self, other);
+		Module1.PyAssign(self, other);
 	}
 }
