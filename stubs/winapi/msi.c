@@ -1,7 +1,7 @@
 /* Windows API stand-in: the msi.dll (Windows Installer) functions the setup program calls.
    The database calls hand on to Debian's libmsi and read real .msi files; installing and removing
    a package records its ProductCode and ProductVersion in a state file (setting
-   WINAPI_MSI_STATE, by default ~/.winapi-msi-products, one "code<TAB>version<TAB>package" line
+   WINAPI_MSI_STATE, by default /tmp/winapi-msi-products, one "code<TAB>version<TAB>package" line
    per installed product), which MsiGetProductInfo reads. No files of the package are copied. */
 #include <stdio.h>
 #include <stdlib.h>
@@ -176,7 +176,7 @@ DWORD MsiCloseHandle(MSIHANDLE h)
 static char *state_path(void)
 {
 	const char *setting = getenv("WINAPI_MSI_STATE");
-	return setting ? g_strdup(setting) : g_build_filename(g_get_home_dir(), ".winapi-msi-products", NULL);
+	return g_strdup(setting ? setting : "/tmp/winapi-msi-products");
 }
 
 /* The line of an installed product, or NULL; lines[] is the whole file, to be freed. */
