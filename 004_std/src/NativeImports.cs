@@ -320,11 +320,13 @@ internal partial class Module1
 	internal static CrtImplementationDetails.Progress.State progressStateC;
 	internal static CrtImplementationDetails.Progress.State progressStateD;
 	internal static unsafe void* lockHandle;
-	internal static unsafe delegate*<void>* onExitBegin;
-	internal static unsafe delegate*<void>* onExitEnd;
+	// The exit lists hold delegate*<void> entries; they are typed void* because Mono aborts when it
+	// reflects over a field whose type is a function pointer.
+	internal static unsafe void* onExitBegin;
+	internal static unsafe void* onExitEnd;
 	internal static uint exitListSize;
-	internal static unsafe delegate*<void>* __onexitbegin_app_domain;
-	internal static unsafe delegate*<void>* __onexitend_app_domain;
+	internal static unsafe void* __onexitbegin_app_domain;
+	internal static unsafe void* __onexitend_app_domain;
 	internal static uint __exit_list_size_app_domain;
 	internal static unsafe std._Fac_node* facetListHead;
 	internal static unsafe Dranolin.Win32.CServiceBase* currentService;
