@@ -221,11 +221,11 @@ DWORD MsiGetProductInfoA(const char *product, const char *property, char *buf, D
 	line = find_product(product, &lines);
 	if (!line)
 		r = ERROR_UNKNOWN_PRODUCT;
-	else if (strcmp(property, "VersionString") && strcmp(property, "LocalPackage"))
+	else if (strcmp(property, "VersionString"))
 		r = ERROR_UNKNOWN_PROPERTY;
 	else {
 		fields = g_strsplit(line, "\t", 3);
-		r = copy_string(fields[1] && fields[2] ? fields[strcmp(property, "VersionString") ? 2 : 1] : "", buf, cch);
+		r = copy_string(fields[1] ? fields[1] : "", buf, cch);
 		g_strfreev(fields);
 	}
 	g_strfreev(lines);
