@@ -32,10 +32,15 @@ namespace Solbetec
             ClientSize = new Size(400, 150);
         }
 
+        /// <summary>
+        /// Closes the window; while another window is modal, Mono may keep it open, so the timer
+        /// then tries again at its next tick.
+        /// </summary>
         private void tmrClose_Tick(object sender, EventArgs e)
         {
-            tmrClose.Stop();
             Close();
+            if (IsDisposed || !Visible)
+                tmrClose.Stop();
         }
     }
 }
