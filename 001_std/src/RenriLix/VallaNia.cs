@@ -3,7 +3,7 @@ using Dranolin.IPC;
 
 namespace RenriLix;
 
-public partial class VallaNia : IInterOp
+public partial class VallaNia : IInterOp.IInterOp
 {
 	/// <summary>
 	/// Native pointers are not tracked by the garbage collector, so their lifetime is managed

@@ -1,0 +1,44 @@
+using System;
+using Solbetec;
+
+namespace RenriLix
+{
+    /// <summary>
+    /// The log of the agent and its scripts: one file, written by the Solbetec log classes.
+    /// </summary>
+    public class Log : LogDispatcher
+    {
+        public enum LogLevel
+        {
+            ERROR = 1,
+            WARNING = 3,
+            INFO = 4,
+            DEBUG = 5,
+            VERBOSE = 7
+        }
+
+        public string path;
+
+        public Log(string path)
+        {
+            this.path = path;
+            logs.Add(new LogToFile(path));
+        }
+
+        // These pass relativeStackPosition 1, so the header names their caller, not this class.
+        public void send(string s, params object[] args)
+        {
+            send(Solbetec.Log.LogLevel.DEBUG, 1, string.Format(s, args));
+        }
+
+        public void send(LogLevel logLevel, string s)
+        {
+            send((Solbetec.Log.LogLevel)logLevel, 1, s);
+        }
+
+        public void send(LogLevel logLevel, string s, params object[] args)
+        {
+            send((Solbetec.Log.LogLevel)logLevel, 1, string.Format(s, args));
+        }
+    }
+}
