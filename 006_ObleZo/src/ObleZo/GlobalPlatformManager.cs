@@ -1,3 +1,5 @@
+using GlobalPlatformLib;
+using GlobalPlatformLib.PCSC;
 namespace ObleZo {
 	using System;
 	using System.Collections.Generic;

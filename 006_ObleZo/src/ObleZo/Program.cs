@@ -8,6 +8,8 @@ using System.Runtime.InteropServices;
 using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using GlobalPlatformLib;
+using GlobalPlatformLib.PCSC;
 
 namespace ObleZo
 {

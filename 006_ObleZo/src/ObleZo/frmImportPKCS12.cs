@@ -4,8 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using SCardHelper;
-using MDIWrapper;
+using static GlobalPlatformLib.PCSC.SCardHelper;
+using static GlobalPlatformLib.MDIWrapper;
+using GlobalPlatformLib.PCSC;
 using Solbetec;
 
 
