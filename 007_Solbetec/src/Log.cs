@@ -670,6 +670,9 @@ namespace Solbetec
         public static PlatformInfo GetOperatingSystem()
         {
             OperatingSystem os = Environment.OSVersion;
+            // Under Mono the Windows version is the one the Windows API stand-in reports.
+            if (os.Platform == PlatformID.Unix)
+                os = new OperatingSystem(PlatformID.Win32NT, new Version((int)GetOSVersionInfoEx().dwMajorVersion, (int)GetOSVersionInfoEx().dwMinorVersion));
             switch (os.Platform)
             {
                 case PlatformID.Win32NT:

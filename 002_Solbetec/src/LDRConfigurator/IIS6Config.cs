@@ -59,7 +59,7 @@ namespace Solbetec.LDRConfigurator
             get { throw new Exception("The method or operation is not implemented."); }
         }
 
-        public List<IISSite> IisSites
+        public List<IIISSite> IisSites
         {
             get { throw new Exception("The method or operation is not implemented."); }
         }
