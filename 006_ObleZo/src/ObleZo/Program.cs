@@ -813,7 +813,7 @@ namespace ObleZo
         static bool getKeyFromParam(Dictionary<string, List<string>> parsedArgs, string keyName, ref byte[] key)
         {
             List<string> lstTmp;
-            if (parsedArgs.TryGetValue(keyName.ToLower(), out lstTmp))
+            if (parsedArgs.TryGetValue("-" + keyName.ToLower(), out lstTmp))
             {
                 if (lstTmp.Count > 1)
                 {
@@ -1016,7 +1016,7 @@ namespace ObleZo
             }
             // The trailing values belong to the last option seen. With no options at all, they go
             // under the empty-string key.
-            parsedArgs.Add(tmpKey, tmpList);
+            if (parsedArgs.TryGetValue(tmpKey, out tmpVal)) tmpVal.AddRange(tmpList); else parsedArgs.Add(tmpKey, tmpList);
 
             return parsedArgs;
         }
