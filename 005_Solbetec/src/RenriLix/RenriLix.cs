@@ -146,11 +146,11 @@ namespace RenriLix
         {
             CSharpCodeProvider provider = (CSharpCodeProvider)CodeDomProvider.CreateProvider("CSharp");
             CompilerParameters cp = new CompilerParameters();
-            cp.ReferencedAssemblies.Add("system.dll");
+            cp.ReferencedAssemblies.Add("System.dll");
             cp.ReferencedAssemblies.Add("RenriLixEvent.dll");
             cp.ReferencedAssemblies.Add("Interop.SHDocVw.dll");
             cp.ReferencedAssemblies.Add("Accessibility.dll");
-            string mshtmlPath = Environment.ExpandEnvironmentVariables(@"%ProgramFiles%\Microsoft.NET\Primary Interop Assemblies\Microsoft.mshtml.dll");
+            string mshtmlPath = Environment.ExpandEnvironmentVariables(@"%ProgramFiles%\Microsoft.NET\Primary Interop Assemblies\Microsoft.mshtml.dll").Replace('\\', Path.DirectorySeparatorChar);
             cp.ReferencedAssemblies.Add(mshtmlPath);
             string[] sfiles = Directory.GetFiles(scriptsPath, "*.cs");
 
@@ -167,7 +167,7 @@ namespace RenriLix
                 // Strips the extension, so "C:\s\Foo.cs" gives progName "C:\s\Foo" and asmName
                 // "Foo".
                 string progName = srcfn.Substring(0, srcfn.LastIndexOf("."));
-                string asmName = progName.Substring(progName.LastIndexOf(@"\") + 1);
+                string asmName = progName.Substring(progName.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 log.send(String.Format("Compiling script: '{0}', Assembly: 'RenriLix.{1}'", srcfn, asmName));
 
                 // The class to load is named after the file, so Foo.cs must declare the class
@@ -212,7 +212,7 @@ namespace RenriLix
                     try
                     {
                         string typename = fn.Substring(0, fn.LastIndexOf("."));
-                        typename = typename.Substring(typename.LastIndexOf(@"\") + 1);
+                        typename = typename.Substring(typename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                         // Creates the instance in the current AppDomain, so a loaded script cannot
                         // be unloaded without restarting the process.
                         object o = AppDomain.CurrentDomain.CreateInstanceFromAndUnwrap(fn, "RenriLix." + typename);
@@ -326,7 +326,7 @@ namespace RenriLix
         /// </summary>
         private void trayMenuRestartWithoutLoadingScripts_Click(object sender, System.EventArgs e)
         {
-            string fn = Process.GetCurrentProcess().MainModule.FileName;
+            string fn = Assembly.GetEntryAssembly().Location;
             Process p = new Process();
             p.StartInfo.FileName = fn;
             p.StartInfo.Arguments = "--dontLoadScriptsOnStartup";
@@ -373,7 +373,7 @@ namespace RenriLix
         }
         private void trayMenuRestart_Click(object sender, System.EventArgs e)
         {
-            string fn = Process.GetCurrentProcess().MainModule.FileName;
+            string fn = Assembly.GetEntryAssembly().Location;
             Process p = new Process();
             p.StartInfo.FileName = fn;
             p.StartInfo.WorkingDirectory = this.rootPath;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Solbetec;
 
 namespace RenriLix
@@ -19,10 +20,13 @@ namespace RenriLix
 
         public string path;
 
+        /// <summary>
+        /// The path may be written with backslashes; they become this system's separator.
+        /// </summary>
         public Log(string path)
         {
-            this.path = path;
-            logs.Add(new LogToFile(path));
+            this.path = path.Replace('\\', Path.DirectorySeparatorChar);
+            logs.Add(new LogToFile(this.path));
         }
 
         // These pass relativeStackPosition 1, so the header names their caller, not this class.
