@@ -376,7 +376,9 @@ namespace Solbetec.Data
 			}
 			// Children are replaced on every call, so earlier child nodes and any pending changes
 			// on them are dropped.
-			dnRoot.childs = new Dictionary<string, DataNode>();
+			// Key names are case-insensitive, as in the Windows registry (Mono's keeps them in
+			// lower case).
+			dnRoot.childs = new Dictionary<string, DataNode>(StringComparer.OrdinalIgnoreCase);
 
 			foreach (string keyName in rkNode.GetSubKeyNames())
 			{
