@@ -59,6 +59,7 @@ namespace Solbetec.LDRConfigurator
             this.connectDropDownButton.Text = "Connect";
             this.connectDropDownButton.DropDownItems.AddRange(new ToolStripItem[] { this.localhostToolStripMenuItem, this.connectToolStripMenuItem });
             this.tbConnectHost.Name = "tbConnectHost";
+            this.tbConnectHost.AutoSize = false;
             this.tbConnectHost.Size = new Size(160, 25);
             this.toolStrip1.Items.AddRange(new ToolStripItem[] { this.connectDropDownButton, this.tbConnectHost });
             this.toolStrip1.Name = "toolStrip1";
