@@ -155,6 +155,8 @@ namespace CWGConfigurator.Tests
         {
             if (c is ComboBox)
                 ((ComboBox)c).SelectedIndex = ((ComboBox)c).FindStringExact(text);
+            else if (c is CheckBox)
+                ((CheckBox)c).Checked = bool.Parse(text);
             else
                 c.Text = text;
             CancelEventArgs cancel = new CancelEventArgs();
