@@ -7,6 +7,9 @@ using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
+// The tests share the process's registry and its WINAPI_SERVICES setting: one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LDRConfigurator.Tests
 {
     /// <summary>
