@@ -47,6 +47,8 @@ namespace LDRConfigurator.Tests
                 m.Click("btProxyAdd");
                 m.Click("btProxyDelete");
                 m.Click("btLDAPServerAdd");
+                m.Click("btLDAPServerAdd");
+                m.Click("btLDAPServerDelete");
                 m.Type("tbLDAPServerAdminPassword", "secret");
                 string stored = m.Get<TextBox>("tbLDAPServerAdminPassword").Text;
                 m.Click("tbSchedulerAdd");
