@@ -29,14 +29,18 @@ namespace SHDocVw
         public event DWebBrowserEvents2_DocumentCompleteEventHandler DocumentComplete;
 
         private Form form = new Form();
+        private Label location = new Label();
         private string history;
 
         internal InternetExplorer(int hwnd, string history)
         {
             HWND = hwnd;
             this.history = history;
-            form.Text = "Window " + hwnd + ": about:blank";
+            form.Text = "Window " + hwnd;
             form.Size = new System.Drawing.Size(320, 80);
+            location.Dock = DockStyle.Fill;
+            location.Text = form.Text + ": about:blank";
+            form.Controls.Add(location);
             form.Show();
         }
 
@@ -55,7 +59,7 @@ namespace SHDocVw
                 return;
             }
             LocationURL = url.ToString();
-            form.Text = "Window " + HWND + ": " + LocationURL;
+            location.Text = form.Text + ": " + LocationURL;
             File.AppendAllText(history, HWND + " " + LocationURL + Environment.NewLine);
             if (NavigateComplete2 != null)
                 NavigateComplete2(this, ref url);

@@ -133,5 +133,26 @@ namespace RenriLix.Tests
                 Assert.Equal(new[] { good + " / 1.0.0.0" }, Array.FindAll(agent.Menu(), t => t.Contains(" / ")));
             }
         }
+
+        [Fact]
+        public void WithoutTheServiceTheStartFailsAndIsLogged()
+        {
+            string pipe = VallaNia.pipeName;
+            VallaNia.pipeName = "NoService" + Guid.NewGuid().ToString("N");
+            try
+            {
+                using (Agent agent = new Agent())
+                {
+                    agent.Start();
+                    Assert.Null(agent.Field("windowEventsThread"));
+                    Assert.Matches("TimeoutException(.|\n)*--- RenriLix exiting ---", agent.LogText);
+                    Assert.DoesNotContain("Compile starting", agent.LogText);
+                }
+            }
+            finally
+            {
+                VallaNia.pipeName = pipe;
+            }
+        }
     }
 }
