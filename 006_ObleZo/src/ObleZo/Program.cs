@@ -53,6 +53,8 @@ namespace ObleZo
             {
                 hasConsole = false;
             }
+            // Mono never fills Console.Title: there, a console is a terminal on standard input.
+            if (Type.GetType("Mono.Runtime") != null) hasConsole = !Console.IsInputRedirected;
             bool log = false;
             bool CLI = false;
 
