@@ -103,7 +103,8 @@ namespace RenriLix.Tests
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            Assert.True(WaitFor(() => Field("windowEventsThread") != null || !thread.IsAlive), LogText + failure);
+            Assert.True(WaitFor(() => Field("windowEventsThread") != null || !thread.IsAlive), "no message loop: " + LogText);
+            Assert.True(failure == null, failure + "");
             Thread.Sleep(300);
         }
 
@@ -132,9 +133,12 @@ namespace RenriLix.Tests
             return ((ContextMenuStrip)Field("cms")).Items.Cast<ToolStripItem>().First(i => i.Text == text);
         }
 
+        /// <summary>
+        /// Clicks a menu entry on the agent's own thread, as a click in the tray menu runs.
+        /// </summary>
         public void Click(string text)
         {
-            Item(text).PerformClick();
+            ((ContextMenuStrip)Field("cms")).Invoke(new MethodInvoker(Item(text).PerformClick));
         }
 
         /// <summary>
