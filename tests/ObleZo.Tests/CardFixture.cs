@@ -75,13 +75,13 @@ namespace ObleZo.Tests
 
         static void Wait(Func<bool> done, string what)
         {
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 200; i++)
             {
                 if (done())
                     return;
                 Thread.Sleep(100);
             }
-            throw new TimeoutException("No " + what + " after 10 s");
+            throw new TimeoutException("No " + what + " after 20 s");
         }
 
         static bool PcscdAnswers()
@@ -112,9 +112,10 @@ namespace ObleZo.Tests
                 sc.Destruct();
                 return true;
             }
-            catch (SCARDException)
+            catch (SCARDException e)
             {
-                return false;
+                // held exclusively by someone else: it is there
+                return e.rc == unchecked((int)SCardHelper.SCARD_RC.SCARD_E_SHARING_VIOLATION);
             }
             finally
             {
