@@ -50,15 +50,18 @@ namespace ObleZo.Tests
         }
 
         [Fact]
-        public void LogGoesToTheConsoleAndToEachFileWithTheThreadId()
+        public void LogGoesToTheConsoleAndToEachFileWithTheThreadIdRotatedPast5MB()
         {
             string a = Path.Combine(f.Dir, "a.log"), b = Path.Combine(f.Dir, "b.log");
+            File.WriteAllText(b, new string('x', 5 * 1024 * 1024));
             string console = f.Run("listreaders", "-log", "-", "-log", a, "-log", b);
             Assert.Contains("Console opened...", console);
             Regex line = new Regex(@"<[0-9A-F]+:[0-9A-F]+:Program\.getReaders:\d+> +sch\.MSCardListReaders returned: 2 readers");
             Assert.Matches(line, console);
             Assert.Matches(line, File.ReadAllText(a));
-            Assert.Matches(line, File.ReadAllText(b));
+            // b was past 5 MB: after its first line it went to b01.log, the next lines to a new b.log
+            Assert.Matches(line, File.ReadAllText(Path.Combine(f.Dir, "b01.log")));
+            Assert.Contains("Reader: Virtual PCD 00 00", File.ReadAllText(b));
         }
 
         [Fact]
