@@ -109,13 +109,14 @@ namespace RenriLix.Tests
         }
 
         /// <summary>
-        /// Stops the window events: the log path is relative to the working directory, which the
-        /// next agent changes.
+        /// Stops the window events (the log path is relative to the working directory, which the
+        /// next agent changes) and removes the folders.
         /// </summary>
         public void Dispose()
         {
             if (RenriLix != null && Field("windowEventsThread") != null)
                 ((Thread)Field("windowEventsThread")).Abort();
+            Directory.Delete(Root, true);
         }
 
         public object Field(string name)
