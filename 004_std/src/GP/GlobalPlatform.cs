@@ -287,14 +287,23 @@ namespace GP
             }
             if (le)
                 apdu = concat(apdu, new byte[] {0x00});
+            byte[] r = transmit(apdu);
+            sw = (r[r.Length - 2] << 8) | r[r.Length - 1];
+            return sub(r, 0, r.Length - 2);
+        }
+
+        /// <summary>One APDU through PC/SC; a 61xx answer (T=0) is fetched with GET RESPONSE.</summary>
+        private byte[] transmit(byte[] apdu)
+        {
             SCardHelper.SCARD_IO_REQUEST pci = new SCardHelper.SCARD_IO_REQUEST();
             pci.dwProtocol = protocol;
             pci.cbPciLength = 8;
             byte[] r = new byte[258];
             uint len = (uint)r.Length;
             SCardHelper.Check(SCardHelper.SCardTransmit(hCard, ref pci, apdu, (uint)apdu.Length, IntPtr.Zero, r, ref len), "SCardTransmit");
-            sw = (r[len - 2] << 8) | r[len - 1];
-            return sub(r, 0, (int)len - 2);
+            if (len == 2 && r[0] == 0x61)
+                return transmit(new byte[] {0x00, 0xC0, 0x00, 0x00, r[1]});
+            return sub(r, 0, (int)len);
         }
 
         private static byte[] packageAID(string packageDir)
