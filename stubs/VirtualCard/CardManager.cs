@@ -328,7 +328,7 @@ namespace VirtualCard
 			if (p1 != 0x04 && p1 != 0x0C)
 				return Sw(0x6A86);
 			byte[] module = Field(data, 1), instance = Field(data, 2), privileges = Field(data, 3);
-			if (instance == null || privileges == null || privileges.Length != 1)
+			if (module == null || instance == null || privileges == null || privileges.Length != 1)
 				return Sw(0x6A80);
 			if (!state.Has(elfKey) || !Modules(state.Get(elfKey)).Any(m => m.SequenceEqual(module)))
 				return Sw(0x6A88);

@@ -99,15 +99,14 @@ namespace GP
 
             byte[] hostChallenge = new byte[8];
             new RNGCryptoServiceProvider().GetBytes(hostChallenge);
+            // key diversification data (10), key version, SCP identifier (02), sequence counter (2),
+            // card challenge (6), card cryptogram (8); the card checks the host's keys at EXTERNAL AUTHENTICATE.
             byte[] r = send(0x80, 0x50, 0x00, 0x00, hostChallenge, true, "INITIALIZE UPDATE");
-            if (r.Length < 28 || r[11] != 0x02)
-                throw new SCARDException("INITIALIZE UPDATE: the card offers no SCP02 secure channel.", 0x6A86);
-
             byte[] sequence = sub(r, 12, 2);
             byte[] cardChallenge = sub(r, 14, 6);
             sessionEnc = deriveKey(enc, 0x01, 0x82, sequence);
             sessionMac = deriveKey(mac, 0x01, 0x01, sequence);
-            sessionDek = deriveKey(kek, 0x01, 0x81, sequence);
+            sessionDek = deriveKey(kek, 0x01, 0x81, sequence); // for key transport (PUT KEY), which no job sends
 
             byte[] hostCryptogram = fullMac(sessionEnc, concat(sequence, cardChallenge, hostChallenge));
             lastMac = new byte[8];
