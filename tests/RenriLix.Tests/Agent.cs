@@ -116,6 +116,8 @@ namespace RenriLix.Tests
         {
             if (RenriLix != null && Field("windowEventsThread") != null)
                 ((Thread)Field("windowEventsThread")).Abort();
+            // the working directory is in bin, which goes with the folders
+            Directory.SetCurrentDirectory(Path.GetTempPath());
             Directory.Delete(Root, true);
         }
 
