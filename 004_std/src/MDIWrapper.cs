@@ -78,7 +78,10 @@ namespace GlobalPlatformLib
             apdu[2] = 0x04;
             apdu[4] = (byte)AppletAID.Length;
             Array.Copy(AppletAID, 0, apdu, 5, AppletAID.Length);
-            return SW(card.Transmit(apdu)) == 0x9000;
+            bool selected = SW(card.Transmit(apdu)) == 0x9000;
+            if (selected)
+                card.selectedBy = this;
+            return selected;
         }
 
         /// <summary>The PKI applet answers on this card.</summary>
@@ -103,6 +106,11 @@ namespace GlobalPlatformLib
 
         private byte[] Send(byte cla, byte ins, byte p1, byte p2, byte[] data, int le)
         {
+            // Another application (the card manager: supportsGlobalPlatform, a GlobalPlatform
+            // session) may have been selected since: the applet is selected again, as a card module
+            // does at each call.
+            if (appletInstalled && card.selectedBy != this)
+                SelectApplet();
             MemoryStream ms = new MemoryStream();
             ms.Write(new byte[] { cla, ins, p1, p2 }, 0, 4);
             if (data != null && data.Length > 0)
@@ -525,6 +533,7 @@ namespace GlobalPlatformLib
                 for (int i = 0; i < eventStates.Length; i++)
                     eventStates[i].dwCurrentState = eventStates[i].dwEventState & ~SCardHelper.SCARD_STATE_CHANGED;
             }
+        wait:
             int rc = SCardHelper.SCardGetStatusChangeA(eventContext, SCardHelper.INFINITE, eventStates, (uint)eventStates.Length);
             if (rc == unchecked((int)SCardHelper.SCARD_RC.SCARD_E_CANCELLED))
                 return Terminated();
@@ -543,6 +552,10 @@ namespace GlobalPlatformLib
             }
             if ((eventStates[eventStates.Length - 1].dwEventState & SCardHelper.SCARD_STATE_CHANGED) != 0)
                 eventStates = null;
+            // only a program taking or letting go of a card (in use, exclusive): no card event, the
+            // wait goes on
+            else if (ev == ESCARD.READERS_CHANGED)
+                goto wait;
             return ev;
         }
 

@@ -235,6 +235,8 @@ namespace GlobalPlatformLib.PCSC
             private SCardHelper helper;
             private uint protocol;
             private MDIWrapper _mdiWrapper;
+            // The card module whose applet this handle selected last; any SELECT by name clears it.
+            internal object selectedBy;
 
             internal SCard(SCardHelper helper, Reader reader, IntPtr hCard, uint protocol)
             {
@@ -354,6 +356,8 @@ namespace GlobalPlatformLib.PCSC
             /// response of 61xx is fetched with GET RESPONSE, 6Cxx repeats the command with Le = xx.</summary>
             public byte[] Transmit(byte[] apdu)
             {
+                if (apdu.Length >= 4 && apdu[1] == 0xA4 && apdu[2] == 0x04)
+                    selectedBy = null;
                 SCARD_IO_REQUEST pci = new SCARD_IO_REQUEST();
                 pci.dwProtocol = protocol;
                 pci.cbPciLength = 8;
