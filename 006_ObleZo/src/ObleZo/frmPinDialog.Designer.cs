@@ -79,11 +79,11 @@ namespace ObleZo
             // 
             this.lblMessage.Location = new System.Drawing.Point(12, 92);
             this.lblMessage.Name = "lblMessage";
-            this.lblMessage.Size = new System.Drawing.Size(258, 30);
+            this.lblMessage.Size = new System.Drawing.Size(338, 30);
             // 
             // btOK
             // 
-            this.btOK.Location = new System.Drawing.Point(114, 127);
+            this.btOK.Location = new System.Drawing.Point(194, 127);
             this.btOK.Name = "btOK";
             this.btOK.Size = new System.Drawing.Size(75, 23);
             this.btOK.TabIndex = 3;
@@ -93,7 +93,7 @@ namespace ObleZo
             // btCancel
             // 
             this.btCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.btCancel.Location = new System.Drawing.Point(195, 127);
+            this.btCancel.Location = new System.Drawing.Point(275, 127);
             this.btCancel.Name = "btCancel";
             this.btCancel.Size = new System.Drawing.Size(75, 23);
             this.btCancel.TabIndex = 4;
@@ -103,7 +103,7 @@ namespace ObleZo
             // 
             this.AcceptButton = this.btOK;
             this.CancelButton = this.btCancel;
-            this.ClientSize = new System.Drawing.Size(282, 162);
+            this.ClientSize = new System.Drawing.Size(362, 162);
             this.Controls.Add(this.lblPin);
             this.Controls.Add(this.tbPin);
             this.Controls.Add(this.lblNewPin);
