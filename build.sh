@@ -4,13 +4,15 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# One X server (Xvfb) for the whole run: the windows of the tests open on it.
+[ -n "${DISPLAY:-}" ] || exec xvfb-run -a bash "$0" "$@"
 dotnet build Solbetec.sln -nologo -clp:ErrorsOnly || exit 1
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net481/xunit.console.exe"
 passed=0; failed=0
 for tests in bin/*.Tests.dll; do
 	export MONO_REGISTRY_PATH=$(mktemp -d)
-	out=$(xvfb-run -a mono "$runner" "$tests" -noshadow 2>&1)
+	out=$(mono "$runner" "$tests" -noshadow 2>&1)
 	echo "$out"
 	summary=$(echo "$out" | grep -E "^ +[A-Za-z.]+ +Total: " | tail -1)
 	total=$(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/')

@@ -73,15 +73,21 @@ namespace ObleZo.Tests
             }
         }
 
-        static void Wait(Func<bool> done, string what)
+        static bool Poll(Func<bool> done)
         {
             for (int i = 0; i < 200; i++)
             {
                 if (done())
-                    return;
+                    return true;
                 Thread.Sleep(100);
             }
-            throw new TimeoutException("No " + what + " after 20 s");
+            return false;
+        }
+
+        static void Wait(Func<bool> done, string what)
+        {
+            if (!Poll(done))
+                throw new TimeoutException("No " + what + " after 20 s");
         }
 
         static bool PcscdAnswers()
@@ -129,7 +135,20 @@ namespace ObleZo.Tests
             RemoveCard();
             string state = Path.Combine(Dir, "card.state");
             File.Delete(state);
-            card = Start("mono", "\"" + Path.Combine(Bin, "VirtualCard.exe") + "\" --state \"" + state + "\" " + string.Join(" ", args));
+            string cardArgs = "\"" + Path.Combine(Bin, "VirtualCard.exe") + "\" --state \"" + state + "\" " + string.Join(" ", args);
+            card = Start("mono", cardArgs);
+            // pcscd's vpcd reader at times misses a card that comes back soon after a program held
+            // the last one exclusively: the fixture's own pcscd is then started again.
+            if (pcscd != null && !Poll(CardPresent))
+            {
+                card.Kill();
+                card.WaitForExit();
+                pcscd.Kill();
+                pcscd.WaitForExit();
+                pcscd = Start("pcscd", "--foreground");
+                Wait(PcscdAnswers, "pcscd with the vpcd reader");
+                card = Start("mono", cardArgs);
+            }
             Wait(CardPresent, "virtual card in " + Reader);
         }
 
