@@ -8,7 +8,7 @@ run=${VCARD_RUN:-/tmp/vcard}
 mkdir -p "$run"
 case "$1" in
 start)
-	if [ ! -S /run/pcscd/pcscd.comm ]; then
+	if ! pgrep -x pcscd >/dev/null; then
 		pcscd --foreground >"$run/pcscd.log" 2>&1 &
 		echo $! >"$run/pcscd.pid"
 		sleep 1
