@@ -672,7 +672,10 @@ namespace Solbetec
             OperatingSystem os = Environment.OSVersion;
             // Under Mono the Windows version is the one the Windows API stand-in reports.
             if (os.Platform == PlatformID.Unix)
-                os = new OperatingSystem(PlatformID.Win32NT, new Version((int)GetOSVersionInfoEx().dwMajorVersion, (int)GetOSVersionInfoEx().dwMinorVersion));
+            {
+                OSVERSIONINFOEX reported = GetOSVersionInfoEx();
+                os = new OperatingSystem(PlatformID.Win32NT, new Version((int)reported.dwMajorVersion, (int)reported.dwMinorVersion));
+            }
             switch (os.Platform)
             {
                 case PlatformID.Win32NT:
