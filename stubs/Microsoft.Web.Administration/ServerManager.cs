@@ -51,10 +51,16 @@ namespace Microsoft.Web.Administration
         public Configuration GetWebConfiguration(string siteName, string virtualPath)
         {
             string file = PhysicalPath(siteName, virtualPath) + "\\web.config";
+            // Each site and path inherits on its own way; those of one file share its document.
+            Configuration conf = new Configuration(this, file, siteName, virtualPath);
             foreach (Configuration c in webConfigs)
                 if (c.file == file)
-                    return c;
-            Configuration conf = new Configuration(this, file, siteName, virtualPath);
+                {
+                    if (string.Equals(c.siteName, siteName, StringComparison.OrdinalIgnoreCase) && c.virtualPath == virtualPath)
+                        return c;
+                    conf.doc = c.doc;
+                    conf.created = c.created;
+                }
             webConfigs.Add(conf);
             return conf;
         }
@@ -131,7 +137,7 @@ namespace Microsoft.Web.Administration
         private ServerManager sm;
         internal string file;
         internal XmlDocument doc = new XmlDocument();
-        private string siteName, virtualPath;
+        internal string siteName, virtualPath;
         internal bool dirty;
         internal List<XmlElement> created = new List<XmlElement>();
 

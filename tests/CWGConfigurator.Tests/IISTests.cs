@@ -94,6 +94,21 @@ namespace CWGConfigurator.Tests
             root.Checked = false;
             Assert.Equal(0, Find("//add[@scriptProcessor and @path='*' and @name='Solbetec WebGateway 2012 (/)']").Count);
             Assert.Equal(0, Tree.Nodes["Default Web Site"].ImageIndex);
+
+            // A site whose folder is another site's virtual directory, read first (Shop's root is
+            // Default Web Site's /docs), keeps its own mapping.
+            File.WriteAllText(g.AppHost, File.ReadAllText(g.AppHost).Replace(@"%SystemDrive%\inetpub\shop""", @"%SystemDrive%\docs"""));
+            g.Start();
+            Tree.SelectedNode = Tree.Nodes["Shop"];
+            root = g.Get<CheckBox>("cbIISEnableForRoot");
+            root.Checked = true;
+            Assert.Equal(1, Find("/configuration/location[@path='Shop']//add[@name='Solbetec WebGateway 2012 (/)']").Count);
+            Tree.SelectedNode = Tree.Nodes["Default Web Site"];
+            Tree.SelectedNode = Tree.Nodes["Shop"];
+            Assert.True(root.Checked);
+            Assert.Equal(4, Tree.Nodes["Shop"].ImageIndex);
+            root.Checked = false;
+            Assert.Equal(0, Find("//add[@name='Solbetec WebGateway 2012 (/)']").Count);
         }
 
         [Fact]

@@ -36,20 +36,23 @@ namespace RenriLix.Tests
         {
             using (Agent agent = new Agent())
             {
-                string a = agent.Script("Canceler", "1.0.0.0", LogNavigations +
+                // Canceler first logs each URL as it is (braces included), then as the others.
+                string a = agent.Script("Canceler", "1.0.0.0", "rl.EBeforeNavigate2 += delegate(object s, EBeforeNavigate2EventArgs e) { log.send(\"as is: \" + e.URL); };" + LogNavigations +
                     "rl.EBeforeNavigate2 += delegate(object s, EBeforeNavigate2EventArgs e) { if (e.URL.ToString().Contains(\"blocked\")) e.Cancel = true; };");
                 string b = agent.Script("Rewriter", "1.0.0.0", LogNavigations +
                     "rl.EBeforeNavigate2 += delegate(object s, EBeforeNavigate2EventArgs e) { if (e.URL.ToString().EndsWith(\"/login\")) e.URL = e.URL + \"?mode=\" + rl.getLogonMode(); };" +
-                    "rl.EDocumentComplete += delegate(object s, EDocumentCompleteEventArgs e) { log.send(\"document {0}\", e.URL); };" +
+                    "rl.EDocumentComplete += delegate(object s, EDocumentCompleteEventArgs e) { mshtml.IHTMLDocument2 doc = e.pDisp as mshtml.IHTMLDocument2; log.send(\"document {0}\", e.URL); };" +
                     "rl.EWindow += delegate(object s, EWindowEventArgs e) { log.send(\"window event\"); };" +
                     "rl.windowEventInterval = 100;");
                 agent.Start();
-                agent.Browse("open", "navigate 1 http://intranet/login", "navigate 1 http://ads/blocked");
-                Assert.Equal("1 http://intranet/login?mode=SmartCard\n1 canceled http://ads/blocked\n", agent.History.Replace("\r", ""));
+                agent.Browse("open", "navigate 1 http://intranet/login", "navigate 1 http://ads/blocked/{id}");
+                Assert.Equal("1 http://intranet/login?mode=SmartCard\n1 canceled http://ads/blocked/{id}\n", agent.History.Replace("\r", ""));
                 string log = agent.LogText;
                 Assert.Contains(a + " saw http://intranet/login", log);
                 Assert.Contains(b + " saw http://intranet/login", log);
-                Assert.Contains(b + " saw http://ads/blocked", log);
+                Assert.Contains("as is: http://ads/blocked/{id}", log);
+                Assert.Contains(b + " saw http://ads/blocked/{id}", log);
+                Assert.DoesNotContain("Exception", log);
                 Assert.Contains("document http://intranet/login?mode=SmartCard", log);
                 Assert.DoesNotContain("document http://ads/blocked", log);
                 Assert.Contains("window event", log);

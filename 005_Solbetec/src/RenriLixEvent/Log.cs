@@ -29,10 +29,11 @@ namespace RenriLix
             logs.Add(new LogToFile(this.path));
         }
 
-        // These pass relativeStackPosition 1, so the header names their caller, not this class.
+        // These pass relativeStackPosition 1, so the header names their caller, not this class;
+        // the text is formatted only when arguments are given.
         public void send(string s, params object[] args)
         {
-            send(Solbetec.Log.LogLevel.DEBUG, 1, string.Format(s, args));
+            send(Solbetec.Log.LogLevel.DEBUG, 1, args.Length > 0 ? string.Format(s, args) : s);
         }
 
         public void send(LogLevel logLevel, string s)
@@ -42,7 +43,7 @@ namespace RenriLix
 
         public void send(LogLevel logLevel, string s, params object[] args)
         {
-            send((Solbetec.Log.LogLevel)logLevel, 1, string.Format(s, args));
+            send((Solbetec.Log.LogLevel)logLevel, 1, args.Length > 0 ? string.Format(s, args) : s);
         }
     }
 }
