@@ -88,8 +88,6 @@ namespace ObleZo.Tests
                 System.Threading.Tasks.Task<string> errors = p.StandardError.ReadToEndAsync();
                 string output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
-                // pcscd resets the card for the handles the program left open: let it finish
-                System.Threading.Thread.Sleep(500);
                 return output + errors.Result;
             }
         }

@@ -187,6 +187,7 @@ namespace ObleZo.Tests
         public void TheTreeShowsReaderCardAndContainersAndFollowsTheCard()
         {
             Assert.Equal("Virtual PCD 00 00", Get<TreeView>(main, "tvTree").Nodes[0].Text);
+            Assert.NotNull(Node("Virtual PKI Card"));
             Assert.NotNull(Node("Container"));
             f.RemoveCard();
             Until(() => Node("No Card") != null);

@@ -120,6 +120,8 @@ namespace GlobalPlatformLib.PCSC
         public SCardHelper()
         {
             Check(SCardEstablishContext(SCARD_SCOPE_USER, IntPtr.Zero, IntPtr.Zero, out hContext), "SCardEstablishContext");
+            // The program's end releases the context and its cards before the next program connects.
+            AppDomain.CurrentDomain.ProcessExit += delegate { Destruct(); };
         }
 
         internal static void Check(int rc, string call)
