@@ -52,15 +52,20 @@ namespace Microsoft.Web.Administration
         {
             string file = PhysicalPath(siteName, virtualPath) + "\\web.config";
             // Each site and path inherits on its own way; those of one file share its document.
-            Configuration conf = new Configuration(this, file, siteName, virtualPath);
+            Configuration shared = null;
             foreach (Configuration c in webConfigs)
                 if (c.file == file)
                 {
                     if (string.Equals(c.siteName, siteName, StringComparison.OrdinalIgnoreCase) && c.virtualPath == virtualPath)
                         return c;
-                    conf.doc = c.doc;
-                    conf.created = c.created;
+                    shared = c;
                 }
+            Configuration conf = new Configuration(this, file, siteName, virtualPath);
+            if (shared != null)
+            {
+                conf.doc = shared.doc;
+                conf.created = shared.created;
+            }
             webConfigs.Add(conf);
             return conf;
         }
