@@ -4,8 +4,9 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-# One X server (Xvfb) for the whole run: the windows of the tests open on it.
-[ -n "${DISPLAY:-}" ] || exec xvfb-run -a bash "$0" "$@"
+# One X server (Xvfb) of its own for the whole run, whatever DISPLAY the caller has: the windows
+# of the tests open on it.
+[ -n "${BUILD_XVFB:-}" ] || BUILD_XVFB=1 exec xvfb-run -a bash "$0" "$@"
 dotnet build Solbetec.sln -nologo -clp:ErrorsOnly || exit 1
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net481/xunit.console.exe"
