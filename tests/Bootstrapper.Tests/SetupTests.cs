@@ -188,6 +188,26 @@ namespace Bootstrapper.Tests
             Assert.Equal("Failed", Child(Product(form, "ALP").componentInstall, "labelState").Text);
         }
 
+        [Fact]
+        public void LogFileNamedWithoutFolderRotatesBesideIt()
+        {
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                var log = new Solbetec.LogDispatcher();
+                log.logs.Add(new Solbetec.LogToFile("setup.log", 200, 2));
+                for (int i = 0; i < 8; i++)
+                    log.send(Solbetec.Log.LogLevel.INFO, "line {0}", i);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
+            Assert.True(File.Exists(Path.Combine(dir, "setup01.log")));
+            Assert.True(File.Exists(Path.Combine(dir, "setup02.log")));
+        }
+
         [Theory]
         [InlineData("2.0.0.0", "1.9.9.9", 1)]
         [InlineData("1.2.0.0", "1.3.0.0", -1)]

@@ -138,6 +138,29 @@ namespace RenriLix.Tests
         }
 
         [Fact]
+        public void LogFileNamedWithoutFolderRotatesBesideIt()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                var log = new Solbetec.LogDispatcher();
+                log.logs.Add(new Solbetec.LogToFile("agent.log", 200, 2));
+                for (int i = 0; i < 8; i++)
+                    log.send(Solbetec.Log.LogLevel.INFO, "line {0}", i);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
+            Assert.True(File.Exists(Path.Combine(dir, "agent01.log")));
+            Assert.True(File.Exists(Path.Combine(dir, "agent02.log")));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void WithoutTheServiceTheStartFailsAndIsLogged()
         {
             string pipe = VallaNia.pipeName;

@@ -247,9 +247,9 @@ namespace Solbetec
     /// </summary>
     private static bool IsPrintableCharacter(char candidate)
     {
-      // The range includes 127 (DEL). Bytes above 127 decode to '?' through ASCII and so print as
+      // The range leaves out 127 (DEL). Bytes above 127 decode to '?' through ASCII and so print as
       // '?'.
-      return ((candidate >= 32) && (candidate <= 127));
+      return ((candidate >= 32) && (candidate < 127));
     }
 
     /// <summary>

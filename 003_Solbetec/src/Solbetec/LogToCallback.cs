@@ -50,9 +50,10 @@ namespace Solbetec
 
     public override void __send(LogLevel logLevel, int relativeStackPosition, string s)
     {
-      if (null != m_logCallback)
+      LogCallback logCallback = m_logCallback;
+      if (null != logCallback)
       {
-        m_logCallback(string.Format("{0} {1}",
+        logCallback(string.Format("{0} {1}",
                                   buildLogHeader(relativeStackPosition, logLevel),
                                   s
                          ));

@@ -53,11 +53,11 @@ namespace Solbetec
       /// </summary>
       public string GetRotateFilename(int historyEntry)
       {
-        return string.Format("{0}\\{1}{2:00}{3}",
-                             Path.GetDirectoryName(filename),
-                             Path.GetFileNameWithoutExtension(filename),
-                             historyEntry,
-                             Path.GetExtension(filename));
+        return Path.Combine(Path.GetDirectoryName(filename),
+                            string.Format("{0}{1:00}{2}",
+                                          Path.GetFileNameWithoutExtension(filename),
+                                          historyEntry,
+                                          Path.GetExtension(filename)));
       }
       
       public override void __send(LogLevel logLevel, int relativeStackPosition, string s)
@@ -71,14 +71,13 @@ namespace Solbetec
             lock (lockObject)
             {
               FileStream fs = File.Open(filename, FileMode.Append, FileAccess.Write, FileShare.Read);
-              StreamWriter sw = new StreamWriter(fs);
-
-              sw.WriteLine(string.Format("{0} {1}",
-                                         buildLogHeader(relativeStackPosition, logLevel),
-                                         s
-                           ));
-
-              sw.Close();
+              using (StreamWriter sw = new StreamWriter(fs))
+              {
+                sw.WriteLine(string.Format("{0} {1}",
+                                           buildLogHeader(relativeStackPosition, logLevel),
+                                           s
+                             ));
+              }
               
               // Rotation runs only when both limits are positive, and it is checked after each
               // write, so the file can exceed maxLogFileSize by one line.

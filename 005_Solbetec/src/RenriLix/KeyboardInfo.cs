@@ -37,9 +37,8 @@ namespace RenriLix
 
         private static int Low(int keyState)
         {
-            // The toggled state is counted only when the whole value equals 1, that is, when the
-            // key is up and toggled on.
-            return keyState & 0xFFFF;
+            // The low bit is the toggled state, whether or not the key is down.
+            return keyState & 1;
         }
 
        

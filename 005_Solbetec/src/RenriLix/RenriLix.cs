@@ -317,8 +317,8 @@ namespace RenriLix
                 this.tsmiSeperator1.Visible = false;
                 this.tsmiLoadScriptsOnStartup.Visible = false;
             }
-            Bitmap bmp = new Bitmap(100, 100);
-            cms.DrawToBitmap(bmp, new Rectangle(0, 0, 100, 100));
+            using (Bitmap bmp = new Bitmap(100, 100))
+                cms.DrawToBitmap(bmp, new Rectangle(0, 0, 100, 100));
         }
         /// <summary>
         /// Starts a new instance with scripts disabled, then kills this one; the icon is hidden
@@ -355,7 +355,7 @@ namespace RenriLix
                 }
                 catch (Exception ex)
                 {
-                    log.send("loadScriptAssemblies failed with Exception: " + ex.ToString());
+                    log.send(Log.LogLevel.ERROR, "loadScriptAssemblies failed with Exception: " + ex.ToString());
                     // scriptsLoaded stays false on failure, so the menu item remains and loading
                     // can be tried again.
                     return;

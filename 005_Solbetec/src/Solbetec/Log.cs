@@ -176,7 +176,7 @@ namespace Solbetec
 
         private static bool IsPrintableCharacter(char candidate)
         {
-            return (((candidate >= 32) && (candidate <= 127)));
+            return (((candidate >= 32) && (candidate < 127)));
         }
 
         public static string hexDump(byte[] buf, int len)

@@ -19,7 +19,7 @@ namespace Solbetec
         }
 
         /// <summary>
-        /// Adding and removing are locked on this; the delegate is read in __send without taking
+        /// Adding and removing are locked on this; __send reads the delegate once, without taking
         /// the lock.
         /// </summary>
         public event LogCallback callback
@@ -42,8 +42,9 @@ namespace Solbetec
 
         public override void __send(Log.LogLevel logLevel, int relativeStackPosition, string s)
         {
-            if (callbackList != null)
-                callbackList(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
+            LogCallback callbacks = callbackList;
+            if (callbacks != null)
+                callbacks(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
         }
     }
 }

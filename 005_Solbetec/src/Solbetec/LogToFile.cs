@@ -53,11 +53,11 @@ namespace Solbetec
         { 
             // The index is zero padded to two digits, so "c:\log\app.log" with index 3 gives
             // "c:\log\app03.log".
-            return string.Format( @"{0}\{1}{2:00}{3}",
-                                  Path.GetDirectoryName( filename ),
+            return Path.Combine( Path.GetDirectoryName( filename ),
+                                 string.Format( "{0}{1:00}{2}",
                                   Path.GetFileNameWithoutExtension( filename ),
                                   historyEntry,
-                                  Path.GetExtension( filename ) );
+                                  Path.GetExtension( filename ) ) );
         }
         public override void __send(Log.LogLevel logLevel, int relativeStackPosition, string s)
         {
@@ -69,9 +69,8 @@ namespace Solbetec
                     {
                         // FileShare.Read lets other tools read the log while it is being written.
                         FileStream log = File.Open(filename, FileMode.Append, FileAccess.Write, FileShare.Read);
-                        StreamWriter sw = new StreamWriter(log);
-                        sw.WriteLine("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s);
-                        sw.Close();
+                        using (StreamWriter sw = new StreamWriter(log))
+                            sw.WriteLine("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s);
                         // Rotate // Max file size exceeded
                         if ((this.maxLogFileHistory > 0) && ( this.maxLogFileSize > 0 ) && ((new FileInfo( filename ) ).Length > this.maxLogFileSize ))
                         {
