@@ -303,10 +303,11 @@ internal partial class Module1 {
     internal static unsafe void SmartCardTransmit(ulong hScard, Dranolin.ByteBuffer* response, sbyte* cmdName, Dranolin.ByteBuffer* cmd) {
         // Copies the command into a fresh native block before sending. The length is narrowed to
         // ushort, so a command longer than 65535 bytes would have its length cut short. The block
-        // is never released here.
+        // is released once it was sent.
         byte* command = (byte*)ipz(ger(cmd));
         memcpy((void*)command, (void*)ges(cmd), ger(cmd));
         hbo(hScard, response, cmdName, (ushort)ger(cmd), command);
+        ipp((void*)command);
     }
     internal static void SslInitialize() {
         // hcq runs before the OpenSSL library init and error strings load. SslCleanup reverses

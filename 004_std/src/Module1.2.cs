@@ -245,7 +245,7 @@ internal partial class Module1
     /// <summary>
     /// Writes the printable form of an ASN.1 time into buf. The first byte is set to zero first, so
     /// a failed allocation or print leaves an empty string. buf must take up to 255 bytes from
-    /// BIO_read.
+    /// BIO_read and the terminating zero after them.
     /// </summary>
     internal static unsafe void FormatAsn1Time(asn1_string_st* tm, sbyte* buf)
     {
@@ -255,7 +255,11 @@ internal partial class Module1
         {
             if (ASN1_TIME_print(bio, tm) != 0)
             {
-                BIO_read(bio, buf, 255);
+                int read = BIO_read(bio, buf, 255);
+                if (read > 0)
+                {
+                    buf[read] = 0;
+                }
             }
             BIO_free(bio);
         }
@@ -306,7 +310,11 @@ internal partial class Module1
         {
             if (ASN1_TIME_print(bio, tm) != 0)
             {
-                BIO_read(bio, buf, 255);
+                int read = BIO_read(bio, buf, 255);
+                if (read > 0)
+                {
+                    buf[read] = 0;
+                }
             }
             BIO_free(bio);
         }
