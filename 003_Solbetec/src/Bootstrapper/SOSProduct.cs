@@ -57,8 +57,8 @@ namespace Bootstrapper
         #region Support methods
         /// <summary>
         /// Reads ProductVersion from the Property table of an .msi opened read-only and strips any
-        /// surrounding braces. Any failing MSI call throws, and handles opened before it are not
-        /// closed on that path.
+        /// surrounding braces. Any failing MSI call throws, after closing the handles opened before
+        /// it.
         /// </summary>
         private static string getMSIProductVersion(string msiFile)
         {
@@ -76,12 +76,15 @@ namespace Bootstrapper
             r = Msi.MsiDatabaseOpenView(database, query, out view);
             if (r != Msi.MsiError.SUCCESS)
             {
+                Msi.MsiCloseHandle(database);
                 throw new Exception("MsiDatabaseOpenView failed: " + r.ToString());
             }
 
             r = Msi.MsiViewExecute(view, IntPtr.Zero);
             if (r != Msi.MsiError.SUCCESS)
             {
+                Msi.MsiCloseHandle(view);
+                Msi.MsiCloseHandle(database);
                 throw new Exception("MsiViewExecute failed: " + r.ToString());
             }
 
@@ -91,6 +94,8 @@ namespace Bootstrapper
             r = Msi.MsiViewFetch(view, ref record);
             if (r != Msi.MsiError.SUCCESS)
             {
+                Msi.MsiCloseHandle(view);
+                Msi.MsiCloseHandle(database);
                 throw new Exception("MsiViewFetch failed: " + r.ToString());
             }
 
@@ -101,6 +106,9 @@ namespace Bootstrapper
             r = Msi.MsiRecordGetString(record, 1, productVersion, ref length);
             if (r != Msi.MsiError.SUCCESS)
             {
+                Msi.MsiCloseHandle(record);
+                Msi.MsiCloseHandle(view);
+                Msi.MsiCloseHandle(database);
                 throw new Exception("MsiRecordGetString failed: " + r.ToString());
             }
 
