@@ -108,6 +108,10 @@ namespace CWGConfigurator.Tests
             Assert.True(g.Get<ComboBox>("cobGeneralCompressionLevel").Enabled);
 
             TextBox size = g.Get<TextBox>("tbLogMaxLogfileSize");
+            g.Edit(size, "3000");
+            g.Click("btLogMaxLogfileSizeToMB_Click");
+            Assert.Equal("Number too high.", g.Status);
+            Assert.Equal("3000", size.Text);
             g.Edit(size, "4");
             g.Click("btLogMaxLogfileSizeToKB_Click");
             Assert.Equal("4096", size.Text);

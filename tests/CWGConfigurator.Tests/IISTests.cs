@@ -9,7 +9,8 @@ namespace CWGConfigurator.Tests
     /// <summary>
     /// The IIS 7.5 jobs (the stand-in reports Windows Server 2008 R2) on the test's
     /// applicationHost.config: "Default Web Site" with a plain folder "images" and a plain virtual
-    /// directory, "Shop" (SSL required) with the gateway's directory "gw".
+    /// directory with settings of its own, "Shop" (SSL required) with the gateway's directory "gw"
+    /// and an application "app" with the gateway's directory "gw2".
     /// </summary>
     public class IISTests : IDisposable
     {
@@ -18,12 +19,7 @@ namespace CWGConfigurator.Tests
 
         public IISTests()
         {
-            string xml = Gateway.AppHostXml
-                .Replace(@"physicalPath=""%SystemDrive%\inetpub\wwwroot"" />", @"physicalPath=""%SystemDrive%\inetpub\wwwroot"" />
-          <virtualDirectory path=""/docs"" physicalPath=""%SystemDrive%\docs"" />")
-                .Replace(@"physicalPath=""%SystemDrive%\inetpub\shop"" />", @"physicalPath=""%SystemDrive%\inetpub\shop"" />
-          <virtualDirectory path=""/gw"" physicalPath=""" + g.Install + @"\isapi\bin"" />")
-                .Replace("</configuration>", @"  <location path=""Shop/gw"">
+            string gwLocation = @"  <location path=""Shop/gw"">
     <system.webServer>
       <handlers>
         <clear />
@@ -31,7 +27,22 @@ namespace CWGConfigurator.Tests
       </handlers>
     </system.webServer>
   </location>
-</configuration>");
+";
+            string xml = Gateway.AppHostXml
+                .Replace(@"physicalPath=""%SystemDrive%\inetpub\wwwroot"" />", @"physicalPath=""%SystemDrive%\inetpub\wwwroot"" />
+          <virtualDirectory path=""/docs"" physicalPath=""%SystemDrive%\docs"" />")
+                .Replace(@"physicalPath=""%SystemDrive%\inetpub\shop"" />", @"physicalPath=""%SystemDrive%\inetpub\shop"" />
+          <virtualDirectory path=""/gw"" physicalPath=""" + g.Install + @"\isapi\bin"" />
+        </application>
+        <application path=""/app"">
+          <virtualDirectory path=""/"" physicalPath=""%SystemDrive%\inetpub\shop\app"" />
+          <virtualDirectory path=""/gw2"" physicalPath=""" + g.Install + @"\isapi\bin"" />")
+                .Replace("</configuration>", @"  <location path=""Default Web Site/docs"">
+    <system.webServer>
+      <directoryBrowse enabled=""true"" />
+    </system.webServer>
+  </location>
+" + gwLocation + gwLocation.Replace("Shop/gw", "Shop/app/gw2") + "</configuration>");
             File.WriteAllText(g.AppHost, xml);
         }
 
@@ -58,6 +69,9 @@ namespace CWGConfigurator.Tests
             Tree.SelectedNode = gw;
             Assert.Equal("https://10.1.2.3:8443/gw/DranolinWebGateway.dll", g.Get<LinkLabel>("llIIsWebSyncClientLink").Text);
             Assert.Equal("https://10.1.2.3:8443/gw/DranolinWebGateway.dll?STATUS", g.Get<LinkLabel>("llIIsWebSyncClientLink2").Text);
+            // A directory of an application is listed by its path in the site.
+            Tree.SelectedNode = Tree.Nodes["Shop"].Nodes[1];
+            Assert.Equal("https://10.1.2.3:8443/app/gw2/DranolinWebGateway.dll", g.Get<LinkLabel>("llIIsWebSyncClientLink").Text);
         }
 
         [Fact]
@@ -72,6 +86,11 @@ namespace CWGConfigurator.Tests
             Assert.Equal("true", entry.GetAttribute("allowed"));
             module.Checked = false;
             Assert.Equal("false", ((XmlElement)Find("//isapiCgiRestriction/add").Item(0)).GetAttribute("allowed"));
+            Assert.Equal(1, Find("//isapiCgiRestriction/add").Count);
+
+            // Allowed meanwhile by another program: allowing it here keeps the one entry.
+            File.WriteAllText(g.AppHost, File.ReadAllText(g.AppHost).Replace(@"allowed=""false""", @"allowed=""true"""));
+            module.Checked = true;
             Assert.Equal(1, Find("//isapiCgiRestriction/add").Count);
         }
 
@@ -149,14 +168,14 @@ namespace CWGConfigurator.Tests
             g.Get<CheckBox>("cbIISEnableForRoot").Checked = true;
             g.form.Dispose();
             g.form = null;
-            Assert.Equal(2, Find("//add[@scriptProcessor='" + Dll + "']").Count);
+            Assert.Equal(3, Find("//add[@scriptProcessor='" + Dll + "']").Count);
 
             int forms = Application.OpenForms.Count;
             FormTests.Uninstall();
             Assert.Equal(forms, Application.OpenForms.Count);
-            Assert.Equal(0, Find("//add[@scriptProcessor='" + Dll + "'] | //virtualDirectory[@path='/gw'] | //location[@path='Shop/gw']").Count);
+            Assert.Equal(0, Find("//add[@scriptProcessor='" + Dll + "'] | //virtualDirectory[@path='/gw'] | //location[@path='Shop/gw'] | //location[@path='Shop/app/gw2']").Count);
             Assert.Equal("false", ((XmlElement)Find("//isapiCgiRestriction/add").Item(0)).GetAttribute("allowed"));
-            Assert.Equal(1, Find("//virtualDirectory[@path='/docs']").Count);
+            Assert.Equal(2, Find("//virtualDirectory[@path='/docs'] | //location[@path='Default Web Site/docs']").Count);
         }
     }
 }

@@ -16,6 +16,6 @@ namespace Solbetec.LDRConfigurator
 
         void ReadScriptMaps();
         void RemoveFromParent();
-        void RemoveScriptMap(IIISVirtualDir vdir);
+        void RemoveScriptMap(IIISScriptMap scriptMap);
     }
 }

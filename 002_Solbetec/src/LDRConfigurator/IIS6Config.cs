@@ -30,11 +30,14 @@ namespace Solbetec.LDRConfigurator
             s.Search();
             foreach (DirectoryEntry et in s.foundEntries)
             {
-                System.Windows.Forms.MessageBox.Show("Site(i): " + (string)et.Properties["ServerComment"].Value);
+                if (Program.debugging)
+                    System.Windows.Forms.MessageBox.Show("Site(i): " + (string)et.Properties["ServerComment"].Value);
                 iisSites.Add(new IIS6Site(et, this));
-                System.Windows.Forms.MessageBox.Show("AfterAdd");
+                if (Program.debugging)
+                    System.Windows.Forms.MessageBox.Show("AfterAdd");
             }
-            System.Windows.Forms.MessageBox.Show("After foreach");
+            if (Program.debugging)
+                System.Windows.Forms.MessageBox.Show("After foreach");
             // Closed only after the loop, since the site objects are built from the found entries
             // inside it.
             metabaseRootEntry.Close();

@@ -42,7 +42,8 @@ namespace Solbetec.LDRConfigurator
         {
             this.parent = parent;
             name = (string)webServerEntry.Properties["ServerComment"].Value;
-            System.Windows.Forms.MessageBox.Show("Site: "+name);
+            if (Program.debugging)
+                System.Windows.Forms.MessageBox.Show("Site: "+name);
         }
 
         /// <summary>

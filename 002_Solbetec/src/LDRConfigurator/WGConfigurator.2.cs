@@ -47,7 +47,7 @@ namespace Solbetec.LDRConfigurator
                     foreach (ConfigurationElement VirtualDir in colVirtualDirs)
                     {
                         wl(2, "VirtualDirPath: " + VirtualDir["path"]);
-                        string vdPath = (string)VirtualDir["path"];
+                        string vdPath = "/" + ((string)app["path"] + (string)VirtualDir["path"]).Trim('/');
                         wl(2, "VDPhysicalPath: " + VirtualDir["physicalPath"]);
                         string vdPhysicalPath = (string)VirtualDir["physicalPath"];
 
@@ -61,9 +61,10 @@ namespace Solbetec.LDRConfigurator
                                 siteName + vdPath));
                         }
 
-                        // The site root is never removed, because that would remove the site
-                        // itself. Only the gateway handler entries are stripped from it.
-                        if (vdPath == "/")
+                        // An application's root (the site root for "/") is never removed, because
+                        // that would remove the application or site itself. Only the gateway
+                        // handler entries are stripped from it.
+                        if ((string)VirtualDir["path"] == "/")
                         {
                             // The root is special.
 
@@ -80,7 +81,7 @@ namespace Solbetec.LDRConfigurator
                         {
                             // This virtual directory is not the root of the site/application.
 
-                            if (useAppHost) // Clean the configuration overridden lines from the apphost
+                            if (useAppHost && vdPhysicalPath.ToLower() == wgPhysicalWebgatewayDirectoryPath) // Clean the configuration overridden lines from the apphost
                                 config.RemoveLocationPath(siteName + vdPath);
 
                             // Only virtual directories whose physical path is exactly the
@@ -360,7 +361,7 @@ namespace Solbetec.LDRConfigurator
                     foreach (ConfigurationElement vd in colVirtualDirs)
                     {
                         wl(2, "VirtualDirPath: " + vd["path"]);
-                        string vdPath = (string)vd["path"];
+                        string vdPath = "/" + ((string)app["path"] + (string)vd["path"]).Trim('/');
                         wl(2, "VDPhysicalPath: " + vd["physicalPath"]);
 
                         bool isEnabled = CheckSolbetecExtensionEnabled(sm.GetWebConfiguration(siteName, vdPath));
@@ -618,9 +619,9 @@ namespace Solbetec.LDRConfigurator
 
             foreach (ConfigurationElement restriction in cecRestrictionList)
             {
-                // Only an existing entry that is disallowed is switched on. An entry that is
-                // already allowed falls through and gets a duplicate added below.
-                if ((string)restriction["path"] == wgLocalWebgatewayPath && !(bool)restriction["allowed"])
+                // An existing entry is switched on (an allowed one stays so), so no duplicate is
+                // added below.
+                if ((string)restriction["path"] == wgLocalWebgatewayPath)
                 {
                     restriction["allowed"] = true;
                     sm.CommitChanges();
@@ -800,6 +801,8 @@ namespace Solbetec.LDRConfigurator
                         }
                     }
                 }
+                realiis.Close();
+                def.Close();
             }
 
             root.Close();

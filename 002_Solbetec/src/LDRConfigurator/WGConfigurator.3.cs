@@ -574,13 +574,11 @@ namespace Solbetec.LDRConfigurator
             DirectoryEntry site = new DirectoryEntry(siteName);
             string[] serverBindings = Conversion.ObjectMultiSZToStringArray(site.Properties["ServerBindings"].Value);
             string[] secureBindings = Conversion.ObjectMultiSZToStringArray(site.Properties["SecureBindings"].Value);
-            // site.Children is used after Close. DirectoryEntry reopens the entry when it is
-            // accessed again.
-            site.Close();
 
             DirectoryEntry siteRootEntry = site.Children.Find("ROOT", "");
             int flags = (int)siteRootEntry.Properties["AccessSSLFlags"].Value;
             siteRootEntry.Close();
+            site.Close();
 
             bool useSSL = (flags & (int)SslFlags.Ssl) == (int)SslFlags.Ssl;
 
@@ -785,7 +783,7 @@ namespace Solbetec.LDRConfigurator
 
         private void DeleteVirtualDirectoryIIS6(string siteName, string virtualDir)
         {
-            DirectoryEntry virtualDirEntry = new DirectoryEntry(siteName + "/" + virtualDir);
+            DirectoryEntry virtualDirEntry = new DirectoryEntry(siteName + "/ROOT/" + virtualDir);
             bool deleted = false;
             if (MessageBox.Show("The IIS Virtual Directory entry \"" + virtualDirEntry.Name + "\" will now be deleted from the site \"" + siteName + "\"", "Deleting IIS Virtual Directory", MessageBoxButtons.OKCancel) == DialogResult.OK)
             {
@@ -809,8 +807,9 @@ namespace Solbetec.LDRConfigurator
             // level-1 node before anything is deleted.
             if (tvIISDirectories.SelectedNode.Level == 1 && tbIISWebGatewayVirtualDir.Text == tvIISDirectories.SelectedNode.Text)
             {
-                // The node Text (not its Name) is passed as the site name here.
-                string siteName = tvIISDirectories.SelectedNode.Parent.Text;
+                // The node Name is passed as the site name here: the metabase path on IIS 6, the
+                // site name on IIS 7.5.
+                string siteName = tvIISDirectories.SelectedNode.Parent.Name;
                 string virtualDir = tvIISDirectories.SelectedNode.Text;
 
                 switch (iisVersion)

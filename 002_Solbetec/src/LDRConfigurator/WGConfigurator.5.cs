@@ -463,6 +463,7 @@ namespace Solbetec.LDRConfigurator
         private void updateGeneralBindings()
         {
             // Bindings for Uri Handling
+            this.cobGeneralCompressionLevel.Items.Clear();
             this.cobGeneralCompressionLevel.Items.Add(new CKeyValuePair("1 Fastest / Lowest", 1));
             this.cobGeneralCompressionLevel.Items.Add(new CKeyValuePair("2 Fast++", 2));
             this.cobGeneralCompressionLevel.Items.Add(new CKeyValuePair("3 Fast+", 3));

@@ -614,10 +614,10 @@ namespace Solbetec.LDRConfigurator
             {
                 // Convert.ToInt32 throws on empty, non-numeric or out-of-range text, and the catch
                 // puts the previous text back. For example, 4 becomes 4096.
-                tbLogMaxLogfileSize.Text = (Convert.ToInt32(tbLogMaxLogfileSize.Text) * 1024).ToString();
+                tbLogMaxLogfileSize.Text = (Convert.ToInt32(tbLogMaxLogfileSize.Text) * 1024L).ToString();
                 tbLogMaxLogfileSize.Focus();
-                // A result of "0" is reported as too high, and the previous text is restored.
-                if (tbLogMaxLogfileSize.Text == "0")
+                // A result beyond an int is reported as too high, and the previous text is restored.
+                if (Convert.ToInt64(tbLogMaxLogfileSize.Text) > int.MaxValue)
                 {
                     setStatusError("Number too high.");
                     tbLogMaxLogfileSize.Text = oldMaxLogFileSize;
@@ -635,10 +635,10 @@ namespace Solbetec.LDRConfigurator
             try
             {
                 // For example, 4 becomes 4 * 1024 * 1024 = 4194304.
-                tbLogMaxLogfileSize.Text = (Convert.ToInt32(tbLogMaxLogfileSize.Text) * 1024 * 1024).ToString();
+                tbLogMaxLogfileSize.Text = (Convert.ToInt32(tbLogMaxLogfileSize.Text) * 1024L * 1024).ToString();
                 tbLogMaxLogfileSize.Focus();
-                // A result of "0" is reported as too high, and the previous text is restored.
-                if (tbLogMaxLogfileSize.Text == "0")
+                // A result beyond an int is reported as too high, and the previous text is restored.
+                if (Convert.ToInt64(tbLogMaxLogfileSize.Text) > int.MaxValue)
                 {
                     setStatusError("Number too high.");
                     tbLogMaxLogfileSize.Text = oldMaxLogFileSize;

@@ -344,6 +344,8 @@ namespace Solbetec.ValbeFen
 
             if (cdb != null)
                 cdb.unbind(tbEntryName);
+            if (cdb != null && tbEntryDisplayName != null)
+                cdb.unbind(tbEntryDisplayName);
         }
 
         private void _selectEntry(DataNode dnEntry)
@@ -574,7 +576,7 @@ namespace Solbetec.ValbeFen
         bool toolTipShown = false;
         private void lbEntries_MouseMove(object sender, MouseEventArgs e)
         {
-            if (oldX != e.X && oldY != e.Y)
+            if (oldX != e.X || oldY != e.Y)
             {
                 oldX = e.X;
                 oldY = e.Y;
