@@ -52,9 +52,20 @@ namespace ObleZo.Tests
         [Fact]
         public void LogGoesToTheConsoleAndToEachFileWithTheThreadIdRotatedPast5MB()
         {
-            string a = Path.Combine(f.Dir, "a.log"), b = Path.Combine(f.Dir, "b.log");
+            string a = Path.Combine(f.Dir, "a.log"), b = Path.Combine(f.Dir, "b.log"), c = Path.Combine(f.Dir, "c.log");
             File.WriteAllText(b, new string('x', 5 * 1024 * 1024));
-            string console = f.Run("listreaders", "-log", "-", "-log", a, "-log", b);
+            File.Copy(b, c);
+            // c is named without a folder: the program runs in f.Dir
+            string cwd = Environment.CurrentDirectory, console;
+            Environment.CurrentDirectory = f.Dir;
+            try
+            {
+                console = f.Run("listreaders", "-log", "-", "-log", a, "-log", b, "-log", "c.log");
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
             Assert.Contains("Console opened...", console);
             Regex line = new Regex(@"<[0-9A-F]+:[0-9A-F]+:Program\.getReaders:\d+> +sch\.MSCardListReaders returned: 2 readers");
             Assert.Matches(line, console);
@@ -62,6 +73,7 @@ namespace ObleZo.Tests
             // b was past 5 MB: after its first line it went to b01.log, the next lines to a new b.log
             Assert.Matches(line, File.ReadAllText(Path.Combine(f.Dir, "b01.log")));
             Assert.Contains("Reader: Virtual PCD 00 00", File.ReadAllText(b));
+            Assert.Matches(line, File.ReadAllText(Path.Combine(f.Dir, "c01.log")));
         }
 
         [Fact]

@@ -214,6 +214,17 @@ namespace ObleZo.Tests
         }
 
         [Fact]
+        public void AContainerSelectionChangeWhileTheReaderIsSelectedOnlySaysSo()
+        {
+            Select(Node("Container"));
+            Select(Get<TreeView>(main, "tvTree").Nodes[0]);
+            // the list's ItemSelectionChanged, as for a row that goes with the cleared list
+            MethodInfo changed = typeof(frmDranolinSCardManager).GetMethod("lvContainers_ItemSelectionChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+            Do(() => changed.Invoke(main, new object[] { null, null }), Box("OK"));
+            Assert.Equal(new[] { "Unsupported card." }, said);
+        }
+
+        [Fact]
         public void ThePinDialogSaysTheTriesLeftAndEndsOkOnlyWithTheRightPin()
         {
             Select(Node("Container"));

@@ -392,12 +392,13 @@ namespace ObleZo {
 				return;
 			}
 
+			try {
 			string packagePath = destPath;
-			// Descends into subdirectories until it reaches one with none; at each level the last
-			// non-META-INF entry returned wins. The deepest folder reached is the one expected to
-			// hold the Header.cap, Import.cap and other component files.
+			// Descends into subdirectories until it reaches one with none but META-INF; at each level
+			// the last non-META-INF entry returned wins. The deepest folder reached is the one
+			// expected to hold the Header.cap, Import.cap and other component files.
 			while (true) {
-				string[] dirs = Directory.GetDirectories(packagePath);
+				string[] dirs = Array.FindAll(Directory.GetDirectories(packagePath), d => !d.EndsWith("META-INF"));
 				if (dirs.Length == 0)
 					break;
 				foreach (String dir in dirs)
@@ -431,7 +432,6 @@ namespace ObleZo {
 			fileSize += getFileLen(packagePath + "Export.cap");
 			fileSize += getFileLen(packagePath + "ConstantPool.cap");
 			fileSize += getFileLen(packagePath + "RefLocation.cap");
-			try {
 
 				List<GlobalPlatform.ExecutableLoadFile> files = gp.listExecutableLoadFiles();
 				foreach (GlobalPlatform.ExecutableLoadFile exFile in files) {
@@ -465,8 +465,8 @@ namespace ObleZo {
 		}
 
 		private static bool extract(string sourceFile, string destPath) {
-			ZipFile zip = new ZipFile(sourceFile);
-			zip.ExtractAll(destPath, ExtractExistingFileAction.OverwriteSilently);
+			using (ZipFile zip = new ZipFile(sourceFile))
+				zip.ExtractAll(destPath, ExtractExistingFileAction.OverwriteSilently);
 			return true;
 		}
 
@@ -648,6 +648,7 @@ namespace ObleZo {
 				rk.SetValue("KekKey", regKekKey, Microsoft.Win32.RegistryValueKind.Binary);
 			}
 
+			rk.Close();
 			}
 		}
 

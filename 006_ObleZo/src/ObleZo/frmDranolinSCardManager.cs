@@ -851,9 +851,11 @@ namespace ObleZo
 
             zertifikatAnzeigenToolStripMenuItem.Enabled = containerSelected;
             zertifikatPropagierenToolStripMenuItem.Enabled = containerSelected;
-            // GetSelectedSolbetecCardWithMDI returns null, and shows a message, when the card has
-            // no usable MDI. The next line then throws NullReferenceException.
+            // GetSelectedSolbetecCardWithMDI returns null, and shows a message, when no supported
+            // card is selected or it has no usable MDI. The card's items are then left as they are.
             SCardHelper.SCard card = GetSelectedSolbetecCardWithMDI();
+            if (card == null)
+                return;
             bool mdi = card.mdiWrapper.SolbetecAppletInstalled;
             containerLöschenToolStripMenuItem.Enabled = (containerSelected==false?false:mdi);
             inAusgewähltenContainerToolStripMenuItem.Enabled = (containerSelected == false ? false : mdi);
@@ -904,6 +906,8 @@ namespace ObleZo
             SCardHelper.SCard sc = null;
             MDIWrapper m = null;
             sc = GetSelectedSolbetecCard();
+            if (sc == null)
+                return null;
             try
             {
                 m = sc.mdiWrapper;

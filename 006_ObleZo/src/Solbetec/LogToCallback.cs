@@ -39,9 +39,10 @@ namespace Solbetec
 		{
 			// Nothing is built when no callback is attached. An exception thrown by a callback
 			// reaches the caller, since this sink catches nothing.
-			if(logCallback != null)
+			LogCallback cb = logCallback;
+			if(cb != null)
 			{
-				logCallback(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
+				cb(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
 			}
 		}
 	}

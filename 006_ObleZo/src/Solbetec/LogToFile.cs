@@ -50,7 +50,7 @@ namespace Solbetec
 		/// </summary>
 		public string GetRotateFilename(int historyEntry)
 		{
-			return string.Format("{0}\\{1}{2:00}{3}", Path.GetDirectoryName(filename), Path.GetFileNameWithoutExtension(filename), historyEntry, Path.GetExtension(filename));
+			return Path.Combine(Path.GetDirectoryName(filename), string.Format("{0}{1:00}{2}", Path.GetFileNameWithoutExtension(filename), historyEntry, Path.GetExtension(filename)));
 		}
 		public override void __send(Log.LogLevel logLevel, int relativeStackPosition, string s)
 		{
@@ -64,9 +64,8 @@ namespace Solbetec
 					{
 						// Append new entry
 						FileStream fs = System.IO.File.Open(filename, FileMode.Append, FileAccess.Write, FileShare.Read);
-						StreamWriter sw = new StreamWriter(fs);
-						sw.WriteLine(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
-						sw.Close();
+						using(StreamWriter sw = new StreamWriter(fs))
+							sw.WriteLine(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
 						
 						// should we rotate?
 						if(maxLogFileHistory > 0 && maxLogFileSize > 0)
