@@ -491,10 +491,10 @@ namespace Solbetec
         /// </summary>
         public string GetRotateFilename(int historyEntry)
         {
-            return String.Format("{0}\\{1}{2:00}{3}",
-                                Path.GetDirectoryName(filename),
+            return Path.Combine(Path.GetDirectoryName(filename),
+                                String.Format("{0}{1:00}{2}",
                                 Path.GetFileNameWithoutExtension(filename),
-                                historyEntry, Path.GetExtension(filename));
+                                historyEntry, Path.GetExtension(filename)));
         }
 
         public override void __send(LogLevel logLevel, int relativeStackPosition, string s)
@@ -515,8 +515,14 @@ namespace Solbetec
                         // FileShare.Read lets viewers read during the write.
                         fileStream = File.Open(filename, FileMode.Append, FileAccess.Write, FileShare.Read);
                         streamWriter = new StreamWriter(fileStream);
-                        streamWriter.WriteLine(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
-                        streamWriter.Close();
+                        try
+                        {
+                            streamWriter.WriteLine(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
+                        }
+                        finally
+                        {
+                            streamWriter.Close();
+                        }
                         // file rotating if maxLogFileHistory is set
 
                         if (this.maxLogFileHistory > 0 && maxLogFileSize > 0)

@@ -38,6 +38,9 @@ namespace LDRConfigurator.Tests
             OnUiThread(m =>
             {
                 m.Start();
+                m.Type("tbLogMaxLogfileSize", "2048");
+                m.Click("btLogMaxLogfileSizeToMB");
+                Assert.Equal("2048", m.Get<TextBox>("tbLogMaxLogfileSize").Text);
                 m.Type("tbLogMaxLogfileSize", "3");
                 m.Click("btLogMaxLogfileSizeToMB");
                 Assert.Equal("3145728", m.Get<TextBox>("tbLogMaxLogfileSize").Text);

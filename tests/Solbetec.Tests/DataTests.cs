@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Solbetec.Data;
@@ -32,6 +34,69 @@ namespace Solbetec.Tests
             Assert.Equal("10", back.childs["Cache"].getEntryByName("size").value);
             Assert.Equal(new[] { "a", "b" }, (string[])back.childs["Servers"].childs["One"].getEntryByName("host").value);
             Assert.Equal(DataAttribute.State._UNMODIFIED, root.childs["Log"].getEntryByName("level").state);
+        }
+
+        [Fact]
+        public void TextFileSearchSkipsSectionsOutsideTheBase()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllLines(file, new[] { "[Other]", "x=1", "[Cfg\\A]", "a=1", "[Other\\B]", "y=2", "[Cfg\\C]", "c=3" });
+
+            DataNode root = new DataProviderTextFile(file).search("Cfg", DataProvider.SearchScope.SubTree, null);
+            Assert.Null(root.getEntryByName("x"));
+            Assert.Equal("1", root.childs["A"].getEntryByName("a").value);
+            Assert.Equal("3", root.childs["C"].getEntryByName("c").value);
+            Assert.Equal(2, root.childs.Count);
+        }
+
+        [Fact]
+        public void RenameToATakenNameChangesNothingAndNamesFollowTheProvidersOrder()
+        {
+            var parent = new DataNode("base", "parent");
+            new DataNode(parent, "a");
+            var b = new DataNode(parent, "b");
+            Assert.Throws<ArgumentException>(() => b.rename("a"));
+            Assert.Same(b, parent.childs["b"]);
+            Assert.Equal("b", b.getRdn());
+            Assert.Equal(DataNode.State._UNMODIFIED, b.state);
+
+            DataNode people = new DataNode("ou=people,dc=example", new HighPartRightProvider());
+            DataNode ann = new DataNode(people, "cn=ann");
+            Assert.Equal("ou=people,dc=example", people.getFdn());
+            Assert.Equal("cn=ann,ou=people,dc=example", ann.getFdn());
+            Assert.Equal("cn=ann,ou=people,dc=example", ann.getOldFdn());
+        }
+
+        private class HighPartRightProvider : DataProvider
+        {
+            public HighPartRightProvider() { dnSeperator = ","; }
+            public override DataNode search(string searchBase, SearchScope searchScope, DataNode dnRoot) { return null; }
+            public override void update(DataNode dn, bool recursive) { }
+        }
+
+        [Fact]
+        public void DefaultsAssignedTwiceKeepOneEntryUnderTheTemplatesSpelling()
+        {
+            var profile = new DataNode("base", "profile");
+            profile.addEntry(new DataAttribute(profile, "loglevel", 4, DataAttribute.State._UNMODIFIED));
+            var template = new DataNode("base", "template");
+            template.addEntry(new DataAttribute(template, "logLevel", 3, DataAttribute.State._NEW));
+
+            CDataHelpers.ConfigAssignDefaultValues(profile, template);
+            CDataHelpers.ConfigAssignDefaultValues(profile, template);
+            DataAttribute level = Assert.Single(profile.entries, da => da.name == "logLevel");
+            Assert.Equal(4, level.value);
+        }
+
+        [Fact]
+        public void RegistrySearchOfACurrentUserPathReadsThatKey()
+        {
+            string path = @"Software\SolbetecTest\" + Guid.NewGuid().ToString("N");
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(path))
+                key.SetValue("host", "proxy.local");
+
+            DataNode root = new DataProviderRegistry().search(@"HKCU\" + path, DataProvider.SearchScope.SubTree, null);
+            Assert.Equal("proxy.local", root.getEntryByName("host").value);
         }
 
         [Fact]
@@ -88,6 +153,86 @@ namespace Solbetec.Tests
             cdb.updateDataFromControl(tb);
             Assert.Equal(32, da.value);
             Assert.Equal(DataAttribute.State._MODIFIED, da.state);
+        }
+
+        [Fact]
+        public void EscapedTextShowsAnEscapedBackslashBeforeNAsBackslashAndN()
+        {
+            var dn = new DataNode(new DataProviderRegistry().getURL(), "node");
+            var da = new DataAttribute(dn, "path", @"C:\\new\tone", DataAttribute.State._UNMODIFIED);
+            dn.addEntry(da);
+            var tb = new TextBox();
+            new CDataBinding().bind(tb, da, false, true);
+            Assert.Equal("C:\\new\tone", tb.Text);
+        }
+
+        [Fact]
+        public void ComboWithoutSelectionGridOfChildRowsAndReboundRichTextBindAsMeant()
+        {
+            var dn = new DataNode(new DataProviderRegistry().getURL(), "node");
+            var level = new DataAttribute(dn, "level", 9, DataAttribute.State._UNMODIFIED);
+            var text = new DataAttribute(dn, "text", @"{\rtf1 one}", DataAttribute.State._UNMODIFIED);
+            dn.addEntry(level);
+            dn.addEntry(text);
+            var combo = new ComboBox();
+            var grid = new DataGridView();
+            var rtb = new RichTextBox();
+            var form = new Form();
+            form.Controls.AddRange(new Control[] { combo, grid, rtb });
+            var cdb = new CDataBinding();
+            int changes = 0;
+            cdb.ControlDataChangedEvent += bo => changes++;
+
+            // 9 matches no item, so nothing is selected: the value falls back to 0.
+            combo.Items.Add(new CKeyValuePair("Info", 4));
+            cdb.bind(combo, level);
+            cdb.updateDataFromControl(combo);
+            Assert.Equal(0, level.value);
+
+            Assert.Throws<InvalidEnumArgumentException>(() => cdb.bind(grid, dn, BindingType.bindingType_dn_DnChildsToDGVrows));
+            Assert.False(cdb.isBound(grid));
+
+            cdb.bind(rtb, text);
+            cdb.bind(rtb, text);
+            changes = 0;
+            rtb.Text = "two";
+            Assert.Equal(1, changes);
+            cdb.unbind(rtb);
+            rtb.Text = "three";
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
+        public void FocusGoesBackToTheControlWhoseValidationCancelSkippedOnlyOnce()
+        {
+            var dn = new DataNode(new DataProviderRegistry().getURL(), "node");
+            var da = new DataAttribute(dn, "port", 389, DataAttribute.State._UNMODIFIED);
+            dn.addEntry(da);
+            var port = new TextBox();
+            var other = new TextBox();
+            var cancel = new Button();
+            var form = new Form();
+            form.Controls.AddRange(new Control[] { port, other, cancel });
+            var cdb = new CDataBinding();
+            cdb.bind(port, da);
+            cdb.registerDialog(form, cancel);
+            form.Show();
+            port.Focus();
+
+            Raise(cancel, "OnMouseEnter");
+            other.Focus();
+            Raise(cancel, "OnMouseLeave");
+            Assert.True(port.Focused);
+            other.Focus();
+            Raise(cancel, "OnMouseEnter");
+            Raise(cancel, "OnMouseLeave");
+            Assert.True(other.Focused);
+            form.Dispose();
+        }
+
+        private static void Raise(Control c, string method)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
         }
     }
 }

@@ -35,6 +35,8 @@ namespace Solbetec.Tests
             string tid = Regex.Match(first, "<[0-9A-F]+:([0-9A-F]+):").Groups[1].Value;
             Assert.True(Directory.Exists("/proc/self/task/" + Convert.ToInt32(tid, 16)), first);
             Assert.Contains("line 9", File.ReadAllText(Path.Combine(dir, "app.log")));
+            // A bare file name rotates beside itself, not at the root.
+            Assert.Equal("app01.log", new LogToFile("app.log", 300, 2).GetRotateFilename(1));
         }
 
         [Fact]

@@ -160,7 +160,7 @@ namespace Solbetec.Data
 
 						foreach (string childName in boundDataNode.parent.childs.Keys)
 						{
-							if (childName.ToLower() == lowerInput)
+							if (childName.ToLower() == lowerInput && childName != boundDataNode.getRdn())
 							{
 								isOk = false;
 								errorText = "Another entry with the value \"" + boundControl.Text + "\" already exists.";

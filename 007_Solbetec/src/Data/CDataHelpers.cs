@@ -365,18 +365,18 @@ namespace Solbetec.Data
                     if (da.name == daDefault.name)
                     {
                         entryAlreadyExists = true;
+                        entryIsCaseInsensitivelySame = true;
                         daErrorneouslyWithDifferentCases = da;
                         break;
                     }
                     else
                     {
                         // check if there is an Entry which differs only in its case from the daDefault.name
-                        if (da.name.ToLower().Equals(daDefault.name.ToLower()))
+                        if (daErrorneouslyWithDifferentCases == null && da.name.ToLower().Equals(daDefault.name.ToLower()))
                         {
                             entryAlreadyExists = true;
                             entryIsCaseInsensitivelySame = false;
                             daErrorneouslyWithDifferentCases = da;
-                            break;
                         }
                     }
                 }

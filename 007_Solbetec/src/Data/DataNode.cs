@@ -334,16 +334,17 @@ namespace Solbetec.Data
         }
 
         /// <summary>
-        /// Built recursively from the root, for example "base" + sep + "a" + sep + "b". The root
-        /// uses its own _baseDN, and every node needs dp set.
+        /// Built recursively from the root, for example "base" + sep + "a" + sep + "b", or
+        /// "b" + sep + "a" + sep + "base" when the provider's high part is right. The root uses its
+        /// own _baseDN, and every node needs dp set.
         /// </summary>
         public String getFdn()
         {
             if (parent != null)
             {
-                return parent.getFdn() + dp.dnSeperator + _rDN;
+                return dp.dnHighPartRight ? _rDN + dp.dnSeperator + parent.getFdn() : parent.getFdn() + dp.dnSeperator + _rDN;
             }
-            return this._baseDN + dp.dnSeperator + _rDN;
+            return dp.dnHighPartRight ? _rDN + dp.dnSeperator + this._baseDN : this._baseDN + dp.dnSeperator + _rDN;
         }
 
         public void move(DataNode newParent)
@@ -363,6 +364,13 @@ namespace Solbetec.Data
                 return;
             }
 
+            // A sibling already using the new name refuses the rename before anything changes.
+            DataNode sibling;
+            if (parent != null && parent.childs.TryGetValue(newRDN, out sibling) && sibling != this)
+            {
+                throw new ArgumentException("Another child is already named \"" + newRDN + "\".");
+            }
+
             // else do it
             String old_rdn = _rDN;
             _rDN = newRDN;
@@ -377,8 +385,7 @@ namespace Solbetec.Data
                 this._old_rDN = _rDN;
             }
             
-            // Re-keys the node in the parent's map. Add throws if a sibling already has the new
-            // name.
+            // Re-keys the node in the parent's map.
             if (parent != null)
             {
                 parent.childs.Remove(old_rdn);
@@ -447,9 +454,9 @@ namespace Solbetec.Data
         {
             if (parent != null)
             {
-                return parent.getOldFdn() + dp.dnSeperator + _old_rDN;
+                return dp.dnHighPartRight ? _old_rDN + dp.dnSeperator + parent.getOldFdn() : parent.getOldFdn() + dp.dnSeperator + _old_rDN;
             }
-            return this._old_baseDN + dp.dnSeperator + _old_rDN;
+            return dp.dnHighPartRight ? _old_rDN + dp.dnSeperator + this._old_baseDN : this._old_baseDN + dp.dnSeperator + _old_rDN;
         }
 
         public String getRdn()

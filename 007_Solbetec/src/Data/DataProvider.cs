@@ -65,6 +65,7 @@ namespace Solbetec.Data
 		{
 			// A fresh search restarts at the first line. Recursive calls pass their node and
 			// continue from the current line.
+			bool freshSearch = dnRoot == null;
 			if (dnRoot == null) {
 				dnRoot = new DataNode(searchBase, this);
 				linePointer = 0;
@@ -143,6 +144,13 @@ namespace Solbetec.Data
 								dnChild = new DataNode(dnParent, newChildFDNs[i]);
 							}
 						}
+					}
+					else if (freshSearch)
+					{
+						// a section outside the search base: its lines go into a node of its own,
+						// which is dropped, and the search goes on with the next section.
+						search(null, searchScope, new DataNode(curLineBuilder.ToString(), this));
+						continue;
 					}
 					else
 					{
@@ -298,15 +306,14 @@ namespace Solbetec.Data
 		}
 
 		/// <summary>
-		/// Values are written without an explicit kind, so SetValue chooses it from each object's
-		/// .NET type.
+		/// Values are copied unexpanded, with their kind.
 		/// </summary>
 		private void recurseCopyKeys(RegistryKey rkSource, RegistryKey rkDestination)
 		{
 			// VALUES
 			foreach (string valueName in rkSource.GetValueNames())
 			{
-				rkDestination.SetValue(valueName, rkSource.GetValue(valueName));
+				rkDestination.SetValue(valueName, rkSource.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames), rkSource.GetValueKind(valueName));
 			}
 
 			// KEY
@@ -323,8 +330,8 @@ namespace Solbetec.Data
 			string realSearchbase = "";
 
 			// Names start with a four-letter hive tag and a separator: "HKLM\Software\X" gives
-			// LocalMachine and "Software\X". Any other prefix uses CurrentUser with an empty
-			// relative path.
+			// LocalMachine and "Software\X", "HKCU\Software\X" CurrentUser and "Software\X". Any
+			// other prefix uses CurrentUser with an empty relative path.
 			if (searchBase.StartsWith("HKLM"))
 			{
 				hive = RegistryHive.LocalMachine;
@@ -334,6 +341,10 @@ namespace Solbetec.Data
 			{
 				hive = RegistryHive.ClassesRoot;
 				realSearchbase = searchBase.Substring("HKCR".Length + 1);
+			}
+			else if (searchBase.StartsWith("HKCU"))
+			{
+				realSearchbase = searchBase.Substring("HKCU".Length + 1);
 			}
 
 			// Host "." uses the local static hive keys. Any other host opens that machine's hive
@@ -380,7 +391,7 @@ namespace Solbetec.Data
 			// lower case).
 			dnRoot.childs = new Dictionary<string, DataNode>(StringComparer.OrdinalIgnoreCase);
 
-			foreach (string keyName in rkNode.GetSubKeyNames())
+			foreach (string keyName in searchScope == SearchScope.Base ? new string[0] : rkNode.GetSubKeyNames())
 			{
 				// A subkey that fails to open or read is skipped without error.
 				try
@@ -395,10 +406,11 @@ namespace Solbetec.Data
 						DataAttribute dataAttribute = new DataAttribute(dataNode, valueName, value, DataAttribute.State._UNMODIFIED);
 						dataNode.entries.Add(dataAttribute);
 					}
+					subKey.Close();
 
 					// TwoLevel searches each child with OneLevel, which loads grandchildren but
-					// goes no deeper. SubTree recurses fully. Base and OneLevel stop at direct
-					// children.
+					// goes no deeper. SubTree recurses fully. OneLevel stops at direct children,
+					// and Base reads none.
 					if (searchScope == SearchScope.TwoLevel)
 					{
 						DataProvider.SearchScope newScope = DataProvider.SearchScope.OneLevel;
@@ -411,6 +423,7 @@ namespace Solbetec.Data
 				}
 				catch { }
 			}
+			rkNode.Close();
 
 
 			return dnRoot;

@@ -293,8 +293,8 @@ namespace Solbetec.Data {
             }
 
             public void bind( DataGridView bindControl, DataNode bindDataNode, BindingType bindingType ) {
-                // Only the grid binding types can be used here. Any other type is rejected before
-                // the control is touched.
+                // Only the binding of the node's entries to rows can be used here. Any other type
+                // is rejected before the control is touched.
                 if ( !bindsToDGV( bindingType ) ) {
                     throw new InvalidEnumArgumentException( "Binding Type \"" + bindingType.ToString() + "\" not supported for DataGridView Controls." );
                 }
@@ -331,6 +331,8 @@ namespace Solbetec.Data {
                         if ( t == typeof( TextBox ) ) {
                             ( (TextBox) bindObject ).TextChanged -= new EventHandler( CDataBinding_ControlValueChanged );
                             ( (TextBox) bindObject ).DoubleClick -= new EventHandler( CDataBinding_DoubleClick );
+                        } else if ( t == typeof( RichTextBox ) ) {
+                            ( (RichTextBox) bindObject ).TextChanged -= new EventHandler( CDataBinding_ControlValueChanged );
                         } else if ( t == typeof( CheckBox ) ) {
                             ( (CheckBox) bindObject ).CheckedChanged -= new EventHandler( CDataBinding_ControlValueChanged );
                         } else if ( t == typeof( RadioButton ) ) {
@@ -340,6 +342,8 @@ namespace Solbetec.Data {
                             ( (ComboBox) bindObject ).SelectedIndexChanged -= new EventHandler( CDataBinding_ControlValueChanged );
                         } else if ( t == typeof( DataGridView ) ) {
                             ( (DataGridView) bindObject ).CurrentCellDirtyStateChanged -= new EventHandler( CDataBinding_ControlValueChanged );
+                        } else if ( t == typeof( EditableListBox ) ) {
+                            ( (EditableListBox) bindObject ).TextChanged -= new EventHandler( CDataBinding_ControlValueChanged );
                         }
 
                         // The displayed value is cleared, so an unbound control never shows stale
@@ -394,7 +398,7 @@ namespace Solbetec.Data {
             }
 
             private bool bindsToDGV( BindingType bindingType ) {
-                return bindingType == BindingType.bindingType_dn_DnChildsToDGVrows || bindingType == BindingType.bindingType_dn_NameValuesToDGVrow || bindingType == BindingType.bindingType_da_MultiSZNameValuesToDGV;
+                return bindingType == BindingType.bindingType_dn_NameValuesToDGVrow;
             }
         #endregion
 
@@ -437,10 +441,11 @@ namespace Solbetec.Data {
                 if ( cancelableForms.TryGetValue( f, out s ) ) {
                     s.mouseOverCancel = false;
                     // The mouse left Cancel without clicking it, so focus returns to the control
-                    // whose validation was skipped. That control then gets validated normally
-                    // later.
+                    // whose validation was skipped, once. That control then gets validated
+                    // normally later.
                     if ( s.lastValidationCanceledControl != null ) {
                         s.lastValidationCanceledControl.Focus();
+                        s.lastValidationCanceledControl = null;
                     }
                 }
             }
@@ -450,6 +455,7 @@ namespace Solbetec.Data {
                 if ( cancelableForms.TryGetValue( form, out s ) ) {
                     if ( s.lastValidationCanceledControl != null ) {
                         s.lastValidationCanceledControl.Focus();
+                        s.lastValidationCanceledControl = null;
                     }
                 }
             }
@@ -485,6 +491,7 @@ namespace Solbetec.Data {
                         s.handlingEscape = false;
                         if ( s.lastValidationCanceledControl != null ) {
                             s.lastValidationCanceledControl.Focus();
+                            s.lastValidationCanceledControl = null;
                         }
                     }
                     else if ( keyData == Keys.Tab ) {
@@ -761,9 +768,9 @@ namespace Solbetec.Data {
             }
 
             private string Unescape( string text ) {
-                // The escaped backslash is replaced first. As a result, "\\n" in stored text
-                // becomes a real backslash followed by n, not a newline.
-                return text.Replace( "\\\\", "\\" ).Replace( "\\n", "\n" ).Replace( "\\r", "\r" ).Replace( "\\t", "\t" );
+                // One pass from left to right, so "\\n" in stored text becomes a real backslash
+                // followed by n, not a newline.
+                return System.Text.RegularExpressions.Regex.Replace( text, @"\\[\\nrt]", m => m.Value == "\\n" ? "\n" : m.Value == "\\r" ? "\r" : m.Value == "\\t" ? "\t" : "\\" );
             }
 
             private string Escape( string text ) {
@@ -968,9 +975,9 @@ namespace Solbetec.Data {
 
                             ComboBox combo = (ComboBox) b.boundControl;
                             CKeyValuePair kv = null;
-                            // SelectedItem is null when nothing is selected. Calling GetType on it
-                            // would then throw before the manual-text fallback can run.
-                            if ( combo.SelectedItem.GetType() == typeof( CKeyValuePair ) ) {
+                            // SelectedItem is null when nothing is selected; the manual-text
+                            // fallback below then applies.
+                            if ( combo.SelectedItem != null && combo.SelectedItem.GetType() == typeof( CKeyValuePair ) ) {
                                 kv = (CKeyValuePair) combo.SelectedItem;
                             }
                             if ( da.value.GetType() == typeof( int ) ) {

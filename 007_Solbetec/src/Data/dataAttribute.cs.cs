@@ -275,8 +275,8 @@ namespace Solbetec.Data
 
         public override string ToString()
         {
-            // Throws if value or oldValue is null.
-            return this.name + "=" + value.ToString() + " old:" + this.oldValue.ToString();
+            // A null value or oldValue shows as empty text.
+            return this.name + "=" + value + " old:" + this.oldValue;
         }
     }
 }

@@ -616,14 +616,14 @@ namespace Solbetec.LDRConfigurator
 
         /// <summary>
         /// Multiplies the value by 1024, so "5" becomes "5120". Text that Convert.ToInt32 rejects,
-        /// or a result of "0", restores the previous text.
+        /// a result beyond Int32, or a result of "0", restores the previous text.
         /// </summary>
         private void btLogMaxLogfileSizeToKB_Click(object sender, System.EventArgs e)
         {
             string temp = tbLogMaxLogfileSize.Text;
             try
             {
-                tbLogMaxLogfileSize.Text = (Convert.ToInt32(tbLogMaxLogfileSize.Text) * 1024).ToString();
+                tbLogMaxLogfileSize.Text = checked(Convert.ToInt32(tbLogMaxLogfileSize.Text) * 1024).ToString();
                 tbLogMaxLogfileSize.Focus(); //change, trigger events
                 if (tbLogMaxLogfileSize.Text == "0")
                 {
@@ -640,7 +640,7 @@ namespace Solbetec.LDRConfigurator
 
         /// <summary>
         /// Multiplies the value by 1024 twice, so "2" becomes "2097152". Text that Convert.ToInt32
-        /// rejects, or a result of "0", restores the previous text.
+        /// rejects, a result beyond Int32, or a result of "0", restores the previous text.
         /// </summary>
         private void btLogMaxLogfileSizeToMB_Click(object sender, System.EventArgs e)
         {
@@ -648,7 +648,7 @@ namespace Solbetec.LDRConfigurator
 
             try
             {
-                tbLogMaxLogfileSize.Text = (Convert.ToInt32(tbLogMaxLogfileSize.Text) * 1024 * 1024).ToString(); //change, trigger events
+                tbLogMaxLogfileSize.Text = checked(Convert.ToInt32(tbLogMaxLogfileSize.Text) * 1024 * 1024).ToString(); //change, trigger events
                 tbLogMaxLogfileSize.Focus();
 
                 if (tbLogMaxLogfileSize.Text == "0")
