@@ -5,8 +5,9 @@ set -uo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 # One X server (Xvfb) of its own for the whole run, whatever DISPLAY the caller has: the windows
-# of the tests open on it.
-[ -n "${BUILD_XVFB:-}" ] || BUILD_XVFB=1 exec xvfb-run -a bash "$0" "$@"
+# of the tests open on it. -noreset: a test process connects, disconnects and connects again at
+# once; a server that resets when its last client leaves can refuse that second connection.
+[ -n "${BUILD_XVFB:-}" ] || BUILD_XVFB=1 exec xvfb-run -a -s "-screen 0 1280x1024x24 -noreset" bash "$0" "$@"
 dotnet build Solbetec.sln -nologo -clp:ErrorsOnly || exit 1
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net481/xunit.console.exe"
