@@ -1,4 +1,4 @@
-// Stand-in: replaces the single sign-on service that VallaNia (001) asks over its IPC pipe.
+// Stand-in: replaces the single sign-on service that VallaNia (IInterOp.dll) asks over its IPC pipe.
 // It answers every session with the logon mode of its own setting, SSO_LOGON_MODE (Password,
 // SmartCard or Unknown; by default Password), on the pipe SSO_SERVICE_PIPE (by default
 // "SOS2012SSO"). A request is one line, "LOGONMODE <session id>"; the answer is one line.
