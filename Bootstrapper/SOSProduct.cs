@@ -330,7 +330,7 @@ namespace Bootstrapper
                 {
                     // The switch maps the raw values: 1 is workstation, 2 is domain controller, 3
                     // is server. Any other value yields None.
-                    int productType = (int)osVersionInfo.wProductType;
+                    int productType = osVersionInfo.wProductType;
                     
                     //determine the product type
                     switch (productType)
