@@ -134,7 +134,7 @@ namespace Solbetec
 
             // The default mask evaluates to 191 because ^ binds tighter than |, so PID and TID are
             // both set.
-            bool b = false;
+            bool addAngleBrackets = false;
             if ((((((logDetails & (uint)LogDetails.PID) > 0u)
                 || ((logDetails & (uint)LogDetails.TID) > 0u)
                 || ((logDetails & (uint)LogDetails.CLASS) > 0u)
@@ -142,10 +142,10 @@ namespace Solbetec
                 || ((logDetails & (uint)LogDetails.LOGLEVEL) > 0u))
                 || ((logDetails & (uint)LogDetails.LOGLEVEL_INT) > 0u))))
             {
-                b = true;
+                addAngleBrackets = true;
             }
 
-            if (b) sb.Append("<");
+            if (addAngleBrackets) sb.Append("<");
             // PID and TID print as hex with at least four digits, e.g. PID 1234 gives 04D2; TID is
             // the native thread id, not the managed one.
             if ((logDetails & (uint)LogDetails.PID) > 0u) sb.AppendFormat("{0:X4}", System.Diagnostics.Process.GetCurrentProcess().Id);
@@ -156,7 +156,7 @@ namespace Solbetec
             // Several LogLevel names share a value, so which alias ToString returns is not fixed.
             if ((logDetails & (uint)LogDetails.LOGLEVEL) > 0u) sb.Append(":" + logLevel.ToString());
             if ((logDetails & (uint)LogDetails.LOGLEVEL_INT) > 0u) sb.Append(":" + ((Int32)logLevel).ToString());
-            if (b) sb.Append(">");
+            if (addAngleBrackets) sb.Append(">");
 
             // E.g. 73 plus relativeIndent 4 pads to 77 characters; longer headers are kept whole,
             // never cut.
@@ -179,7 +179,7 @@ namespace Solbetec
         {
             // Printable means a code from 32 to 127 inclusive; everything else is shown as '.'.
             if (candidate < ' ') return false;
-            if (candidate > ((Char)127)) return false;
+            if (candidate > 127) return false;
             return true;
         }
         public static string hexDump(byte [] buf, int len)
@@ -341,37 +341,37 @@ namespace Solbetec
     {
         public delegate void LogCallback(string logLine);
 
-        private LogCallback r;
+        private LogCallback logCallback;
 
         public event LogCallback callback
         {
             add
             {
-                // Lock-free subscribe: the combine is retried until no other thread replaced r
-                // between the read and the exchange.
-                LogCallback mr = this.r;
-                LogCallback b;
+                // Lock-free subscribe: the combine is retried until no other thread replaced
+                // logCallback between the read and the exchange.
+                LogCallback oldHandler = this.logCallback;
+                LogCallback assumedOldHandler;
                 do
                 {
-                    b = mr;
-                    LogCallback n = (LogCallback)System.Delegate.Combine(b, value);
-                    mr = System.Threading.Interlocked.CompareExchange(ref this.r, n, b);
+                    assumedOldHandler = oldHandler;
+                    LogCallback newHandler = (LogCallback)System.Delegate.Combine(assumedOldHandler, value);
+                    oldHandler = System.Threading.Interlocked.CompareExchange(ref this.logCallback, newHandler, assumedOldHandler);
                 }
-                while ((object)mr != b);
+                while ((object)oldHandler != assumedOldHandler);
             }
             remove
             {
                 // Same retry scheme for unsubscribe; removing a delegate that is not subscribed
-                // leaves r unchanged.
-                LogCallback mr = this.r;
-                LogCallback b;
+                // leaves logCallback unchanged.
+                LogCallback oldHandler = this.logCallback;
+                LogCallback assumedOldHandler;
                 do
                 {
-                    b = mr;
-                    LogCallback n = (LogCallback)System.Delegate.Remove(b, value);
-                    mr = System.Threading.Interlocked.CompareExchange(ref this.r, n, b);
+                    assumedOldHandler = oldHandler;
+                    LogCallback newHandler = (LogCallback)System.Delegate.Remove(assumedOldHandler, value);
+                    oldHandler = System.Threading.Interlocked.CompareExchange(ref this.logCallback, newHandler, assumedOldHandler);
                 }
-                while ((object)mr != b);
+                while ((object)oldHandler != assumedOldHandler);
             }
         }
 
@@ -383,10 +383,10 @@ namespace Solbetec
         {
             // Copied to a local so a concurrent unsubscribe cannot null it between the check and
             // the call. Callback exceptions are not caught here.
-            LogCallback l = r;
-            if(l != null)
+            LogCallback callbacks = logCallback;
+            if(callbacks != null)
             {
-                l(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
+                callbacks(String.Format("{0} {1}", buildLogHeader(relativeStackPosition, logLevel), s));
             }
         }
     }

@@ -60,22 +60,22 @@ namespace Solbetec
 			if( internalMethodsToSkip < 0 )
 			{
 				StackFrame[] stackFrames = st.GetFrames();
-				int stackFramesLength = stackFrames.Length;
-				while( --stackFramesLength >= 0 )
+				int startStackPosition = stackFrames.Length;
+				while( --startStackPosition >= 0 )
 				{
-					MethodBase mb = stackFrames[stackFramesLength].GetMethod();
+					MethodBase mb = stackFrames[startStackPosition].GetMethod();
 					if( mb.ReflectedType.FullName == "Solbetec.LogDispatcher" )
 					{
-						stackFramesLength++;
+						startStackPosition++;
 						break;
 					}
 				}
 				// With no LogDispatcher frame the loop ends at -1, and the offset falls back to 1.
-				if( stackFramesLength <= 0 )
+				if( startStackPosition <= 0 )
 				{
-					stackFramesLength = 1;
+					startStackPosition = 1;
 				}
-				internalMethodsToSkip = stackFramesLength;
+				internalMethodsToSkip = startStackPosition;
 			}
 			// relativeStackPosition walks further out from that caller, so 1 names the caller's
 			// caller.
@@ -102,7 +102,7 @@ namespace Solbetec
 			}
 			
 			// Brackets appear only when a bracketed field is on, so no empty "<>" is written.
-			bool needProcessStrBrackets = false;
+			bool addAngleBrackets = false;
 			if((logDetails &
 					((uint)LogDetails.PID |
 					 (uint)LogDetails.TID |
@@ -111,9 +111,9 @@ namespace Solbetec
 					 (uint)LogDetails.LOGLEVEL |
 					 (uint)LogDetails.LOGLEVEL_INT)) > 0)
 			{
-				needProcessStrBrackets = true;
+				addAngleBrackets = true;
 			}
-			if(needProcessStrBrackets)
+			if(addAngleBrackets)
 			{
 				sb.Append("<");
 			}
@@ -144,7 +144,7 @@ namespace Solbetec
 			{
 				sb.Append(":" + ((uint)logLevel).ToString());
 			}
-			if(needProcessStrBrackets)
+			if(addAngleBrackets)
 			{
 				sb.Append(">");
 			}
@@ -185,8 +185,8 @@ namespace Solbetec
 			for(int i = offset; i < offset + len; i++)
 				result.Append(String.Format("{0:X2} ", buf[i]));
 			result.Append("|");
-			String tmp = System.Text.Encoding.ASCII.GetString(buf, offset, len);
-			foreach(char c in tmp)
+			String text = System.Text.Encoding.ASCII.GetString(buf, offset, len);
+			foreach(char c in text)
 				if(IsPrintableCharacter(c))
 					result.Append(c);
 				else
@@ -235,15 +235,15 @@ namespace Solbetec
 		}
 		private void _send(Log.LogLevel logLevel, int relativeStackPosition, string s)
 		{
-			foreach(Log l in logs)
-				if(l.logLevel >= logLevel)
-					l.__send(logLevel, relativeStackPosition, s);
+			foreach(Log log in logs)
+				if(log.logLevel >= logLevel)
+					log.__send(logLevel, relativeStackPosition, s);
 		}
 
 		public bool wouldSend(Log.LogLevel logLevel)
 		{
-			foreach(Log l in logs)
-				if(l.logLevel >= logLevel)
+			foreach(Log log in logs)
+				if(log.logLevel >= logLevel)
 					return true;
 			return false;
 		}

@@ -80,20 +80,20 @@ namespace Solbetec
 								// its target exists.
 								for(int i = maxLogFileHistory; i > 0; i--)
 								{
-									target = GetRotateFilename(i);
+									origin = GetRotateFilename(i);
 									try
 									{
 										if(i == maxLogFileHistory)
 										{
-											if(System.IO.File.Exists(target))
-												System.IO.File.Delete(target);
+											if(System.IO.File.Exists(origin))
+												System.IO.File.Delete(origin);
 
 										}
 										else
 										{
-											origin = GetRotateFilename(i + 1);
-											if(!System.IO.File.Exists(origin) && System.IO.File.Exists(target))
-												System.IO.File.Move(target, origin);
+											target = GetRotateFilename(i + 1);
+											if(!System.IO.File.Exists(target) && System.IO.File.Exists(origin))
+												System.IO.File.Move(origin, target);
 										}
 									}
 									catch{}
@@ -102,9 +102,9 @@ namespace Solbetec
 								{
 									// The live file moves only into a free slot 1. Otherwise it
 									// keeps growing, and rotation is retried on the next write.
-									origin = GetRotateFilename(1);
-									if(!System.IO.File.Exists(origin))
-										System.IO.File.Move(filename, origin);
+									target = GetRotateFilename(1);
+									if(!System.IO.File.Exists(target))
+										System.IO.File.Move(filename, target);
 								}
 								catch{}
 							}

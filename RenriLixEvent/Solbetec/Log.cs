@@ -52,7 +52,7 @@ namespace Solbetec
         /// Minimum header width in characters; relativeIndent is added to it, so the message text
         /// lines up in columns.
         /// </summary>
-        private int defaultPadLen = 36 + 37;
+        private int defaultPadLen = 73;
 
         public int relativeIndent = 0;
 
@@ -123,23 +123,23 @@ namespace Solbetec
             // Create date and time stamp
             if (((logDetails & (uint)LogDetails.DATE) > 0) || ((logDetails & (uint)LogDetails.TIME) > 0))
             {
-                DateTime st2;
+                DateTime dateTime;
                 if (useHRDateTime)
-                    st2 = HighResClock.Now;
+                    dateTime = HighResClock.Now;
                 else
-                    st2 = DateTime.Now;
+                    dateTime = DateTime.Now;
 
                 if ((logDetails & (uint)LogDetails.DATE) > 0)
-                    logheader.AppendFormat("{0:#0000}.{1:#00}.{2:#00} ", st2.Year, st2.Month, st2.Day);
+                    logheader.AppendFormat("{0:#0000}.{1:#00}.{2:#00} ", dateTime.Year, dateTime.Month, dateTime.Day);
                 if ((logDetails & (uint)LogDetails.TIME) > 0)
-                    logheader.AppendFormat("{0:#00}:{1:#00}:{2:#00}.{3:#000} ", st2.Hour, st2.Minute, st2.Second, st2.Millisecond);
+                    logheader.AppendFormat("{0:#00}:{1:#00}:{2:#00}.{3:#000} ", dateTime.Hour, dateTime.Minute, dateTime.Second, dateTime.Millisecond);
             }
             // Create process-, thread id and Class:Method info
-            bool isSquareBracketNeeded = false;
+            bool addAngleBrackets = false;
             if (((logDetails & (uint)LogDetails.PID) > 0) || ((logDetails & (uint)LogDetails.TID) > 0) || ((logDetails & (uint)LogDetails.CLASS) > 0) || ((logDetails & (uint)LogDetails.METHOD) > 0)
                 || ((logDetails & (uint)LogDetails.LOGLEVEL) > 0) || ((logDetails & (uint)LogDetails.LOGLEVEL_INT) > 0))
-                isSquareBracketNeeded = true;
-            if (isSquareBracketNeeded)
+                addAngleBrackets = true;
+            if (addAngleBrackets)
                 logheader.Append("<");
 
             if ((logDetails & (uint)LogDetails.PID) > 0)
@@ -160,7 +160,7 @@ namespace Solbetec
             if ((logDetails & (uint)LogDetails.LOGLEVEL_INT) > 0)
                 logheader.Append(":" + ((uint)logLevel).ToString());
             
-            if (isSquareBracketNeeded)
+            if (addAngleBrackets)
                 logheader.Append(">");
             // padd it accordingly
             int padLen = this.defaultPadLen + this.relativeIndent;
@@ -190,32 +190,30 @@ namespace Solbetec
         /// </summary>
         public static string hexDump(byte[] buf, int offset, int len)
         {
-            StringBuilder logheader = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
-            for (int a = offset; a < (offset + len); a++)
+            for (int i = offset; i < (offset + len); i++)
             {
-                logheader.Append(string.Format("{0:X2} ", buf[a]));
+                sb.Append(string.Format("{0:X2} ", buf[i]));
             }
-            logheader.Append("|");
+            sb.Append("|");
 
             string s = Encoding.ASCII.GetString(buf, offset, len);
-            char c;
-            foreach (char cc in s)
+            foreach (char c in s)
             {
-                c = cc;
                 if (Log.IsPrintableCharacter(c))
                 {
-                    logheader.Append(c);
+                    sb.Append(c);
                 }
                 else
                 {
-                    logheader.Append('.');
+                    sb.Append('.');
                 }
             }
 
-            logheader.Append("|");
+            sb.Append("|");
 
-            return logheader.ToString().TrimEnd(' ');
+            return sb.ToString().TrimEnd(' ');
         }
 
 

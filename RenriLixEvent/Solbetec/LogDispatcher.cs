@@ -54,11 +54,11 @@ namespace Solbetec
         /// </summary>
         private void _send(Log.LogLevel logLevel, int relativeStackPosition, string s)
         {
-            foreach (Log l in logs)
+            foreach (Log log in logs)
             {
-                if ((uint)l.logLevel >= (uint)logLevel)
+                if ((uint)log.logLevel >= (uint)logLevel)
                 {
-                    l.__send(logLevel, relativeStackPosition, s);
+                    log.__send(logLevel, relativeStackPosition, s);
                 }
             }
         }
@@ -68,9 +68,9 @@ namespace Solbetec
         /// </summary>
         public bool wouldSend(Log.LogLevel logLevel)
         {
-            foreach (Log l in logs)
+            foreach (Log log in logs)
             {
-                if ((uint)l.logLevel >= (uint)logLevel)
+                if ((uint)log.logLevel >= (uint)logLevel)
                 {
                     return true;
                 }
