@@ -122,7 +122,7 @@ internal partial class Module1 {
     internal static unsafe void GetAttribute(Dranolin.Data.DynamicDataObject* self, Dranolin.cwstring* attributeName, uint* target, uint defaultValue) {
         gtz(self, attributeName, target, defaultValue, (byte)1);
     }
-    internal static unsafe void GetAttribute(Dranolin.Data.DynamicDataObject* self, Dranolin.cwstring* attributeName, std.NativeRecord48* target, std.NativeRecord48* defaultValue, sbyte* stringSeperator) {
+    internal static unsafe void GetAttribute(Dranolin.Data.DynamicDataObject* self, Dranolin.cwstring* attributeName, std.CwStringList* target, std.CwStringList* defaultValue, sbyte* stringSeperator) {
         gtz(self, attributeName, target, defaultValue, (byte)1, stringSeperator);
     }
     internal static unsafe void* DynamicDataAttributeDeletingDestructor(Dranolin.Data.DynamicDataAttribute* self, uint flags) {
@@ -596,10 +596,10 @@ internal partial class Module1 {
         bool result = gok(_Left, _Right);
         return result;
     }
-    internal static unsafe std.NativeRecordIx* IxInit(std.NativeRecordIx* self) {
+    internal static unsafe std.ThreadPtrAllocator* ThreadPtrAllocatorInit(std.ThreadPtrAllocator* self) {
         return self;
     }
-    internal static unsafe std.NativeRecordIx* IxAssign(std.NativeRecordIx* self, std.NativeRecordIx* other) {
+    internal static unsafe std.ThreadPtrAllocator* ThreadPtrAllocatorAssign(std.ThreadPtrAllocator* self, std.ThreadPtrAllocator* other) {
         return self;
     }
     internal static unsafe std.NativeRecordJa* JaInit(std.NativeRecordJa* self) {
@@ -639,10 +639,10 @@ internal partial class Module1 {
         bool result = *_Left < *_Right;
         return result;
     }
-    internal static unsafe std.NativeRecordPy* PyInit(std.NativeRecordPy* self) {
+    internal static unsafe std.UIntAllocator* UIntAllocatorInit(std.UIntAllocator* self) {
         return self;
     }
-    internal static unsafe std.NativeRecordPy* PyAssign(std.NativeRecordPy* self, std.NativeRecordPy* other) {
+    internal static unsafe std.UIntAllocator* UIntAllocatorAssign(std.UIntAllocator* self, std.UIntAllocator* other) {
         return self;
     }
     internal static unsafe uint* QeNodeKey(std.qe._Node* _Pnode) {
@@ -711,7 +711,7 @@ internal partial class Module1 {
     internal static unsafe void IhDestroy(std.ih* self, std.gs._Node* _Ptr) {
         DestroySgNode(_Ptr);
     }
-    internal static unsafe std.NativeRecordGi* GiInit(std.NativeRecordGi* self) {
+    internal static unsafe std.DataObjectPtrAllocator* DataObjectPtrAllocatorInit(std.DataObjectPtrAllocator* self) {
         return self;
     }
     internal static unsafe std.fn* FnConstruct(std.fn* self, Dranolin.Data.DynamicDataObject** _Ptr, std._Container_base_aux* _Pvector) {
@@ -784,31 +784,31 @@ internal partial class Module1 {
         std.DmContainer.const_iterator* result = self;
         return result;
     }
-    internal static unsafe std.NativeRecordOv* OvInit(std.NativeRecordOv* self) {
+    internal static unsafe std.SchedulerEntryAllocator* SchedulerEntryAllocatorInit(std.SchedulerEntryAllocator* self) {
         return self;
     }
-    internal static unsafe std.NativeRecordOv* OvAssign(std.NativeRecordOv* self, std.NativeRecordOv* other) {
+    internal static unsafe std.SchedulerEntryAllocator* SchedulerEntryAllocatorAssign(std.SchedulerEntryAllocator* self, std.SchedulerEntryAllocator* other) {
         return self;
     }
-    internal static unsafe void OvDeallocate(std.NativeRecordOv* self, Dranolin.Time.SchedulerEntry* _Ptr, ulong count) {
+    internal static unsafe void SchedulerEntryAllocatorDeallocate(std.SchedulerEntryAllocator* self, Dranolin.Time.SchedulerEntry* _Ptr, ulong count) {
         delete((void*)_Ptr);
     }
-    internal static unsafe std.NativeRecordOz* OzInit(std.NativeRecordOz* self) {
+    internal static unsafe std.SyncClientResponseDomainAllocator* SyncClientResponseDomainAllocatorInit(std.SyncClientResponseDomainAllocator* self) {
         return self;
     }
-    internal static unsafe std.NativeRecordOz* OzAssign(std.NativeRecordOz* self, std.NativeRecordOz* other) {
+    internal static unsafe std.SyncClientResponseDomainAllocator* SyncClientResponseDomainAllocatorAssign(std.SyncClientResponseDomainAllocator* self, std.SyncClientResponseDomainAllocator* other) {
         return self;
     }
-    internal static unsafe std.NativeRecordPd* PdInit(std.NativeRecordPd* self) {
+    internal static unsafe std.IpcRpcPtrAllocator* IpcRpcPtrAllocatorInit(std.IpcRpcPtrAllocator* self) {
         return self;
     }
-    internal static unsafe std.NativeRecordPd* PdAssign(std.NativeRecordPd* self, std.NativeRecordPd* other) {
+    internal static unsafe std.IpcRpcPtrAllocator* IpcRpcPtrAllocatorAssign(std.IpcRpcPtrAllocator* self, std.IpcRpcPtrAllocator* other) {
         return self;
     }
-    internal static unsafe std.NativeRecordPi* PiInit(std.NativeRecordPi* self) {
+    internal static unsafe std.ErAllocator* ErAllocatorInit(std.ErAllocator* self) {
         return self;
     }
-    internal static unsafe std.NativeRecordPi* PiAssign(std.NativeRecordPi* self, std.NativeRecordPi* other) {
+    internal static unsafe std.ErAllocator* ErAllocatorAssign(std.ErAllocator* self, std.ErAllocator* other) {
         return self;
     }
     internal static unsafe std.oa* OaConstruct(std.oa* self, Dranolin.Time.SchedulerEntry* _Ptr, std._Container_base_aux* _Pvector) {
@@ -848,10 +848,10 @@ internal partial class Module1 {
         std.en.iterator* result = self;
         return result;
     }
-    internal static unsafe std.NativeRecordPm* PmInit(std.NativeRecordPm* self) {
+    internal static unsafe std.LogMessageAllocator* LogMessageAllocatorInit(std.LogMessageAllocator* self) {
         return self;
     }
-    internal static unsafe std.NativeRecordPm* PmAssign(std.NativeRecordPm* self, std.NativeRecordPm* other) {
+    internal static unsafe std.LogMessageAllocator* LogMessageAllocatorAssign(std.LogMessageAllocator* self, std.LogMessageAllocator* other) {
         return self;
     }
     internal static unsafe std.od* OdConstruct(std.od* self, Dranolin.Log.LogMessage* _Ptr, std._Container_base_aux* _Pvector) {

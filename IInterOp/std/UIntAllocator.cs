@@ -6,11 +6,11 @@ namespace std;
 [DebugInfoInPDB]
 [NativeCppClass]
 [MiscellaneousBits(64)]
-internal struct NativeRecordPy
+internal struct UIntAllocator
 {
 	[SpecialName]
-	public unsafe static void CopyFrom(NativeRecordPy* self, NativeRecordPy* other)
+	public unsafe static void CopyFrom(UIntAllocator* self, UIntAllocator* other)
 	{
-		Module1.PyAssign(self, other);
+		Module1.UIntAllocatorAssign(self, other);
 	}
 }

@@ -94,7 +94,7 @@ internal partial class Module1
 	/// Empty on purpose: uint elements need no per-element teardown, so destroying a range of them
 	/// does nothing.
 	/// </summary>
-	internal unsafe static void DestroyUintRange(uint* _First, uint* _Last, std.NativeRecordPy* _Al, std._Scalar_ptr_iterator_tag tag)
+	internal unsafe static void DestroyUintRange(uint* _First, uint* _Last, std.UIntAllocator* _Al, std._Scalar_ptr_iterator_tag tag)
 	{
 	}
 
@@ -119,12 +119,12 @@ internal partial class Module1
 	/// <summary>
 	/// The allocator argument is never used; destruction depends only on the element pointer.
 	/// </summary>
-	internal unsafe static void DestroySchedulerEntry(std.NativeRecordOv* allocator, Dranolin.Time.SchedulerEntry* _Ptr)
+	internal unsafe static void DestroySchedulerEntry(std.SchedulerEntryAllocator* allocator, Dranolin.Time.SchedulerEntry* _Ptr)
 	{
 		DestroySchedulerEntryElement(_Ptr);
 	}
 
-	internal unsafe static void DestroySyncClientResponse(std.NativeRecordOz* allocator, Dranolin.Prod.SOG.SyncClientResponseDomain* _Ptr)
+	internal unsafe static void DestroySyncClientResponse(std.SyncClientResponseDomainAllocator* allocator, Dranolin.Prod.SOG.SyncClientResponseDomain* _Ptr)
 	{
 		DestroySyncClientResponseElement(_Ptr);
 	}
@@ -132,12 +132,12 @@ internal partial class Module1
 	/// <summary>
 	/// Builds a copy of _Val in the storage at _Ptr; the allocator is never consulted.
 	/// </summary>
-	internal unsafe static void ConstructErValue(std.NativeRecordPi* allocator, std.er* _Ptr, std.er* _Val)
+	internal unsafe static void ConstructErValue(std.ErAllocator* allocator, std.er* _Ptr, std.er* _Val)
 	{
 		inc(_Ptr, _Val);
 	}
 
-	internal unsafe static void DestroyErValue(std.NativeRecordPi* allocator, std.er* _Ptr)
+	internal unsafe static void DestroyErValue(std.ErAllocator* allocator, std.er* _Ptr)
 	{
 		DestroyErElement(_Ptr);
 	}
@@ -153,32 +153,32 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ConstructLogMessageValue(std.NativeRecordPm* allocator, Dranolin.Log.LogMessage* _Ptr, Dranolin.Log.LogMessage* _Val)
+	internal unsafe static void ConstructLogMessageValue(std.LogMessageAllocator* allocator, Dranolin.Log.LogMessage* _Ptr, Dranolin.Log.LogMessage* _Val)
 	{
 		ine(_Ptr, _Val);
 	}
 
-	internal unsafe static void DestroyLogMessageValue(std.NativeRecordPm* allocator, Dranolin.Log.LogMessage* _Ptr)
+	internal unsafe static void DestroyLogMessageValue(std.LogMessageAllocator* allocator, Dranolin.Log.LogMessage* _Ptr)
 	{
 		DestroyLogMessageElement(_Ptr);
 	}
 
-	internal unsafe static void ConstructDynTokenValue(std.NativeRecordPq* allocator, Dranolin.DynToken.DynToken* _Ptr, Dranolin.DynToken.DynToken* _Val)
+	internal unsafe static void ConstructDynTokenValue(std.DynTokenAllocator* allocator, Dranolin.DynToken.DynToken* _Ptr, Dranolin.DynToken.DynToken* _Val)
 	{
 		ing(_Ptr, _Val);
 	}
 
-	internal unsafe static void DestroyDynTokenValue(std.NativeRecordPq* allocator, Dranolin.DynToken.DynToken* _Ptr)
+	internal unsafe static void DestroyDynTokenValue(std.DynTokenAllocator* allocator, Dranolin.DynToken.DynToken* _Ptr)
 	{
 		DestroyDynTokenElement(_Ptr);
 	}
 
-	internal unsafe static void ConstructByteBufferValue(std.NativeRecordPu* allocator, Dranolin.ByteBuffer* _Ptr, Dranolin.ByteBuffer* _Val)
+	internal unsafe static void ConstructByteBufferValue(std.ByteBufferAllocator* allocator, Dranolin.ByteBuffer* _Ptr, Dranolin.ByteBuffer* _Val)
 	{
 		ini(_Ptr, _Val);
 	}
 
-	internal unsafe static void DestroyByteBufferValue(std.NativeRecordPu* allocator, Dranolin.ByteBuffer* _Ptr)
+	internal unsafe static void DestroyByteBufferValue(std.ByteBufferAllocator* allocator, Dranolin.ByteBuffer* _Ptr)
 	{
 		DestroyByteBufferElement(_Ptr);
 	}
@@ -285,20 +285,20 @@ internal partial class Module1
 	/// Both tag parameters only pick the overload; the copy itself takes the range [_First, _Last),
 	/// the destination and the allocator.
 	/// </summary>
-	internal unsafe static Dranolin.Threading.Thread** CopyThreadRange(Dranolin.Threading.Thread** _First, Dranolin.Threading.Thread** _Last, Dranolin.Threading.Thread** _Dest, std.NativeRecordIx* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
+	internal unsafe static Dranolin.Threading.Thread** CopyThreadRange(Dranolin.Threading.Thread** _First, Dranolin.Threading.Thread** _Last, Dranolin.Threading.Thread** _Dest, std.ThreadPtrAllocator* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
 	{
 		// The result is what the helper returns, presumably one past the last element written.
 		Dranolin.Threading.Thread** result = ioh(_First, _Last, _Dest, _Al);
 		return result;
 	}
 
-	internal unsafe static Dranolin.Data.DynamicDataObject** CopyDataObjectRange(Dranolin.Data.DynamicDataObject** _First, Dranolin.Data.DynamicDataObject** _Last, Dranolin.Data.DynamicDataObject** _Dest, std.NativeRecordGi* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
+	internal unsafe static Dranolin.Data.DynamicDataObject** CopyDataObjectRange(Dranolin.Data.DynamicDataObject** _First, Dranolin.Data.DynamicDataObject** _Last, Dranolin.Data.DynamicDataObject** _Dest, std.DataObjectPtrAllocator* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
 	{
 		Dranolin.Data.DynamicDataObject** result = iig(_First, _Last, _Dest, _Al);
 		return result;
 	}
 
-	internal unsafe static Dranolin.IPC.IpcRpc** CopyIpcRpcRange(Dranolin.IPC.IpcRpc** _First, Dranolin.IPC.IpcRpc** _Last, Dranolin.IPC.IpcRpc** _Dest, std.NativeRecordPd* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
+	internal unsafe static Dranolin.IPC.IpcRpc** CopyIpcRpcRange(Dranolin.IPC.IpcRpc** _First, Dranolin.IPC.IpcRpc** _Last, Dranolin.IPC.IpcRpc** _Dest, std.IpcRpcPtrAllocator* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
 	{
 		Dranolin.IPC.IpcRpc** result = ioi(_First, _Last, _Dest, _Al);
 		return result;
@@ -310,7 +310,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static std.er* CopyErRange(std.er* _First, std.er* _Last, std.er* _Dest, std.NativeRecordPi* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
+	internal unsafe static std.er* CopyErRange(std.er* _First, std.er* _Last, std.er* _Dest, std.ErAllocator* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
 	{
 		std.er* result = ioj(_First, _Last, _Dest, _Al);
 		return result;
@@ -322,19 +322,19 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static Dranolin.Log.LogMessage* CopyLogMessageRange(Dranolin.Log.LogMessage* _First, Dranolin.Log.LogMessage* _Last, Dranolin.Log.LogMessage* _Dest, std.NativeRecordPm* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
+	internal unsafe static Dranolin.Log.LogMessage* CopyLogMessageRange(Dranolin.Log.LogMessage* _First, Dranolin.Log.LogMessage* _Last, Dranolin.Log.LogMessage* _Dest, std.LogMessageAllocator* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
 	{
 		Dranolin.Log.LogMessage* result = iol(_First, _Last, _Dest, _Al);
 		return result;
 	}
 
-	internal unsafe static Dranolin.DynToken.DynToken* CopyDynTokenRange(Dranolin.DynToken.DynToken* _First, Dranolin.DynToken.DynToken* _Last, Dranolin.DynToken.DynToken* _Dest, std.NativeRecordPq* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
+	internal unsafe static Dranolin.DynToken.DynToken* CopyDynTokenRange(Dranolin.DynToken.DynToken* _First, Dranolin.DynToken.DynToken* _Last, Dranolin.DynToken.DynToken* _Dest, std.DynTokenAllocator* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
 	{
 		Dranolin.DynToken.DynToken* result = iis(_First, _Last, _Dest, _Al);
 		return result;
 	}
 
-	internal unsafe static Dranolin.ByteBuffer* CopyByteBufferRange(Dranolin.ByteBuffer* _First, Dranolin.ByteBuffer* _Last, Dranolin.ByteBuffer* _Dest, std.NativeRecordPu* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
+	internal unsafe static Dranolin.ByteBuffer* CopyByteBufferRange(Dranolin.ByteBuffer* _First, Dranolin.ByteBuffer* _Last, Dranolin.ByteBuffer* _Dest, std.ByteBufferAllocator* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
 	{
 		Dranolin.ByteBuffer* result = ioo(_First, _Last, _Dest, _Al);
 		return result;
@@ -346,7 +346,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static uint* CopyUintRange(uint* _First, uint* _Last, uint* _Dest, std.NativeRecordPy* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
+	internal unsafe static uint* CopyUintRange(uint* _First, uint* _Last, uint* _Dest, std.UIntAllocator* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
 	{
 		uint* result = ioq(_First, _Last, _Dest, _Al);
 		return result;
@@ -465,7 +465,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ConstructSchedulerEntryValue(std.NativeRecordOv* allocator, Dranolin.Time.SchedulerEntry* _Ptr, Dranolin.Time.SchedulerEntry* _Val)
+	internal unsafe static void ConstructSchedulerEntryValue(std.SchedulerEntryAllocator* allocator, Dranolin.Time.SchedulerEntry* _Ptr, Dranolin.Time.SchedulerEntry* _Val)
 	{
 		ior(_Ptr, _Val);
 	}

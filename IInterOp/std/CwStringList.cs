@@ -8,7 +8,7 @@ namespace std;
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
 [StructLayout(LayoutKind.Sequential, Size = 48)]
-internal struct NativeRecord48
+internal struct CwStringList
 {
 	/// <summary>
 	/// Only this field is declared; the layout size of 48 reserves the rest for native code.
@@ -16,13 +16,13 @@ internal struct NativeRecord48
 	private long _Cnt;
 
 	[SpecialName]
-	public unsafe static void CopyFrom(NativeRecord48* self, NativeRecord48* other)
+	public unsafe static void CopyFrom(CwStringList* self, CwStringList* other)
 	{
 		Module1.ggs(self, other);
 	}
 
 	[SpecialName]
-	public unsafe static void Release(NativeRecord48* self)
+	public unsafe static void Release(CwStringList* self)
 	{
 		Module1.ggt(self);
 	}

@@ -6,10 +6,10 @@ namespace std;
 [MiscellaneousBits(64)]
 [NativeCppClass]
 [DebugInfoInPDB]
-internal struct NativeRecordGi
+internal struct DataObjectPtrAllocator
 {
 	[SpecialName]
-	public unsafe static void CopyFrom(NativeRecordGi* self, NativeRecordGi* other)
+	public unsafe static void CopyFrom(DataObjectPtrAllocator* self, DataObjectPtrAllocator* other)
 	{
 		Module1.gie(self, other);
 	}

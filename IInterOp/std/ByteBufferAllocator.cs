@@ -6,10 +6,10 @@ namespace std;
 [NativeCppClass]
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
-internal struct NativeRecordPu
+internal struct ByteBufferAllocator
 {
 	[SpecialName]
-	public unsafe static void CopyFrom(NativeRecordPu* self, NativeRecordPu* other)
+	public unsafe static void CopyFrom(ByteBufferAllocator* self, ByteBufferAllocator* other)
 	{
 		Module1.ByteListAssign(self, other);
 	}

@@ -6,11 +6,11 @@ namespace std;
 [DebugInfoInPDB]
 [MiscellaneousBits(64)]
 [NativeCppClass]
-internal struct NativeRecordPd
+internal struct ErAllocator
 {
 	[SpecialName]
-	public unsafe static void CopyFrom(NativeRecordPd* self, NativeRecordPd* other)
+	public unsafe static void CopyFrom(ErAllocator* self, ErAllocator* other)
 	{
-		Module1.PdAssign(self, other);
+		Module1.ErAllocatorAssign(self, other);
 	}
 }

@@ -6,10 +6,10 @@ namespace std;
 [MiscellaneousBits(64)]
 [NativeCppClass]
 [DebugInfoInPDB]
-internal struct NativeRecordPq
+internal struct DynTokenAllocator
 {
 	[SpecialName]
-	public unsafe static void CopyFrom(NativeRecordPq* self, NativeRecordPq* other)
+	public unsafe static void CopyFrom(DynTokenAllocator* self, DynTokenAllocator* other)
 	{
 		Module1.PriorityQueueAssign(self, other);
 	}
