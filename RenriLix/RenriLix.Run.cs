@@ -42,7 +42,7 @@ namespace RenriLix
         /// </summary>
         private void shws_WindowRegistered(int lCookie)
         {
-            m.WaitOne();
+            ieWindowsMutex.WaitOne();
             try
             {
                 foreach (InternetExplorer ie in shws)
@@ -58,12 +58,12 @@ namespace RenriLix
             }
             finally
             {
-                m.ReleaseMutex();
+                ieWindowsMutex.ReleaseMutex();
             }
         }
         private void shws_WindowRevoked(int lCookie)
         {
-            m.WaitOne();
+            ieWindowsMutex.WaitOne();
             try
             {
                 Hashtable open = new Hashtable();
@@ -80,7 +80,7 @@ namespace RenriLix
             }
             finally
             {
-                m.ReleaseMutex();
+                ieWindowsMutex.ReleaseMutex();
             }
         }
     }

@@ -26,7 +26,7 @@ namespace RenriLix
         private NotifyIcon notifyIcon;
         ContextMenuStrip cms = new ContextMenuStrip();
         private ToolStripMenuItem tsmiDisable;
-        private ToolStripMenuItem tsmiLoadScriptsOnStartup;
+        private ToolStripMenuItem tsmiRestartWithoutScripts;
         private ToolStripMenuItem tsmiLoadScripts;
         private ToolStripSeparator tsmiSeperator1;
         Thread windowEventsThread;
@@ -41,7 +41,7 @@ namespace RenriLix
         private Hashtable ssoScripts = new Hashtable();
         private Hashtable ieWindows = new Hashtable();
         private ShellWindowsClass shws = new ShellWindowsClass();
-        Mutex m = new System.Threading.Mutex();
+        Mutex ieWindowsMutex = new System.Threading.Mutex();
         Log log;
         IInterOp.LogonMode logonMode;
         public override LogonMode getLogonMode()
@@ -196,8 +196,8 @@ namespace RenriLix
         }
         private void loadScriptAssemblies()
         {
-            string[] fl = Directory.GetFiles(scriptsPath, "*.dll");
-            if (fl.Length == 0)
+            string[] dllFiles = Directory.GetFiles(scriptsPath, "*.dll");
+            if (dllFiles.Length == 0)
             {
                 log.send(Log.LogLevel.ERROR, "No script assemblies found!");
                 return;
@@ -205,7 +205,7 @@ namespace RenriLix
             log.send("Loading scripts");
             int assemblyLoadSuccess = 0;
             int assemblyLoadErrors = 0;
-            foreach (string fn in fl)
+            foreach (string fn in dllFiles)
             {
                 if (fn.EndsWith(".dll", StringComparison.CurrentCultureIgnoreCase))
                 {
@@ -215,8 +215,7 @@ namespace RenriLix
                         typename = typename.Substring(typename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                         // Creates the instance in the current AppDomain, so a loaded script cannot
                         // be unloaded without restarting the process.
-                        object o = AppDomain.CurrentDomain.CreateInstanceFromAndUnwrap(fn, "RenriLix." + typename);
-                        SSOScript script = (SSOScript)o;
+                        SSOScript script = (SSOScript)AppDomain.CurrentDomain.CreateInstanceFromAndUnwrap(fn, "RenriLix." + typename);
                         script.typeName = typename;
                         FileVersionInfo fvi = FileVersionInfo.GetVersionInfo(fn);
                         script.fileVersion = fvi.FileVersion;
@@ -263,12 +262,12 @@ namespace RenriLix
             cms.Items.Add(tsmiLoadScripts);
             if (scriptsLoaded)
                 tsmiLoadScripts.Visible = false;
-            tsmiLoadScriptsOnStartup = new ToolStripMenuItem();
-            tsmiLoadScriptsOnStartup.Text = "Restart without loading scripts";
-            tsmiLoadScriptsOnStartup.Click += new EventHandler(trayMenuRestartWithoutLoadingScripts_Click);
+            tsmiRestartWithoutScripts = new ToolStripMenuItem();
+            tsmiRestartWithoutScripts.Text = "Restart without loading scripts";
+            tsmiRestartWithoutScripts.Click += new EventHandler(trayMenuRestartWithoutLoadingScripts_Click);
             // Hidden by default; notifyIcon_Click shows this item only while Shift is held down.
-            tsmiLoadScriptsOnStartup.Visible = false;
-            cms.Items.Add(tsmiLoadScriptsOnStartup);
+            tsmiRestartWithoutScripts.Visible = false;
+            cms.Items.Add(tsmiRestartWithoutScripts);
             cms.Items.Add("-");
             tsmiDisable = new ToolStripMenuItem();
             tsmiDisable.Checked = ssoDisabled;
@@ -310,12 +309,12 @@ namespace RenriLix
             if (KeyboardInfo.GetKeyState(Keys.ShiftKey).IsPressed)
             {
                 this.tsmiSeperator1.Visible = true;
-                this.tsmiLoadScriptsOnStartup.Visible = true;
+                this.tsmiRestartWithoutScripts.Visible = true;
             }
             else
             {
                 this.tsmiSeperator1.Visible = false;
-                this.tsmiLoadScriptsOnStartup.Visible = false;
+                this.tsmiRestartWithoutScripts.Visible = false;
             }
             using (Bitmap bmp = new Bitmap(100, 100))
                 cms.DrawToBitmap(bmp, new Rectangle(0, 0, 100, 100));
@@ -493,7 +492,7 @@ namespace RenriLix
                 try
                 {
                     // start
-                    RenriLix o = new RenriLix(args);
+                    new RenriLix(args);
                 }
                 catch (Exception ex)
                 {
