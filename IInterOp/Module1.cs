@@ -422,11 +422,11 @@ internal partial class Module1 {
         std.mk.iterator* result = iterator;
         return result;
     }
-    internal static unsafe Dranolin.Data.DynamicDataObject** FnDereference(std.fn* self) {
-        Dranolin.Data.DynamicDataObject** result = hol((std.em*)self);
+    internal static unsafe Dranolin.Data.DynamicDataObject** DataObjectPtrIteratorDereference(std.DataObjectPtrIterator* self) {
+        Dranolin.Data.DynamicDataObject** result = hol((std.DataObjectPtrConstIterator*)self);
         return result;
     }
-    internal static unsafe bool EmNotEqual(std.em* self, std.em* _Right) {
+    internal static unsafe bool DataObjectPtrConstIteratorNotEqual(std.DataObjectPtrConstIterator* self, std.DataObjectPtrConstIterator* _Right) {
         bool result = !hom(self, _Right);
         return result;
     }
@@ -442,19 +442,19 @@ internal partial class Module1 {
         std.fq* result = DmIteratorDereference(self);
         return result;
     }
-    internal static unsafe Dranolin.Time.SchedulerEntry* OaArrow(std.oa* self) {
-        Dranolin.Time.SchedulerEntry* result = OaDereference(self);
+    internal static unsafe Dranolin.Time.SchedulerEntry* SchedulerEntryIteratorArrow(std.SchedulerEntryIterator* self) {
+        Dranolin.Time.SchedulerEntry* result = SchedulerEntryIteratorDereference(self);
         return result;
     }
-    internal static unsafe bool NlNotEqual(std.nl* self, std.nl* _Right) {
+    internal static unsafe bool SchedulerEntryConstIteratorNotEqual(std.SchedulerEntryConstIterator* self, std.SchedulerEntryConstIterator* _Right) {
         bool result = !hrb(self, _Right);
         return result;
     }
-    internal static unsafe Dranolin.Log.Log** HrDereference(std.hr* self) {
-        Dranolin.Log.Log** result = hrd((std.ei*)self);
+    internal static unsafe Dranolin.Log.Log** LogPtrIteratorDereference(std.LogPtrIterator* self) {
+        Dranolin.Log.Log** result = hrd((std.LogPtrConstIterator*)self);
         return result;
     }
-    internal static unsafe bool EiNotEqual(std.ei* self, std.ei* _Right) {
+    internal static unsafe bool LogPtrConstIteratorNotEqual(std.LogPtrConstIterator* self, std.LogPtrConstIterator* _Right) {
         bool result = !hre(self, _Right);
         return result;
     }
@@ -462,11 +462,11 @@ internal partial class Module1 {
         std.ny* result = EnIteratorDereference(self);
         return result;
     }
-    internal static unsafe Dranolin.Log.LogMessage* OdDereference(std.od* self) {
-        Dranolin.Log.LogMessage* result = hrv((std.nh*)self);
+    internal static unsafe Dranolin.Log.LogMessage* LogMessageIteratorDereference(std.LogMessageIterator* self) {
+        Dranolin.Log.LogMessage* result = hrv((std.LogMessageConstIterator*)self);
         return result;
     }
-    internal static unsafe bool NhNotEqual(std.nh* self, std.nh* _Right) {
+    internal static unsafe bool LogMessageConstIteratorNotEqual(std.LogMessageConstIterator* self, std.LogMessageConstIterator* _Right) {
         bool result = !hrw(self, _Right);
         return result;
     }
@@ -714,13 +714,13 @@ internal partial class Module1 {
     internal static unsafe std.DataObjectPtrAllocator* DataObjectPtrAllocatorInit(std.DataObjectPtrAllocator* self) {
         return self;
     }
-    internal static unsafe std.fn* FnConstruct(std.fn* self, Dranolin.Data.DynamicDataObject** _Ptr, std._Container_base_aux* _Pvector) {
-        gix((std.em*)self, _Ptr, _Pvector);
+    internal static unsafe std.DataObjectPtrIterator* DataObjectPtrIteratorConstruct(std.DataObjectPtrIterator* self, Dranolin.Data.DynamicDataObject** _Ptr, std._Container_base_aux* _Pvector) {
+        gix((std.DataObjectPtrConstIterator*)self, _Ptr, _Pvector);
         return self;
     }
-    internal static unsafe std.fn* FnIncrement(std.fn* self) {
-        hvq((std.em*)self);
-        std.fn* result = self;
+    internal static unsafe std.DataObjectPtrIterator* DataObjectPtrIteratorIncrement(std.DataObjectPtrIterator* self) {
+        hvq((std.DataObjectPtrConstIterator*)self);
+        std.DataObjectPtrIterator* result = self;
         return result;
     }
     internal static unsafe std.ej.el* ElConstruct(std.ej.el* self, std.gs._Node* _Pnode, std.ej* _Plist) {
@@ -811,26 +811,26 @@ internal partial class Module1 {
     internal static unsafe std.ErAllocator* ErAllocatorAssign(std.ErAllocator* self, std.ErAllocator* other) {
         return self;
     }
-    internal static unsafe std.oa* OaConstruct(std.oa* self, Dranolin.Time.SchedulerEntry* _Ptr, std._Container_base_aux* _Pvector) {
-        hxh((std.nl*)self, _Ptr, _Pvector);
+    internal static unsafe std.SchedulerEntryIterator* SchedulerEntryIteratorConstruct(std.SchedulerEntryIterator* self, Dranolin.Time.SchedulerEntry* _Ptr, std._Container_base_aux* _Pvector) {
+        hxh((std.SchedulerEntryConstIterator*)self, _Ptr, _Pvector);
         return self;
     }
-    internal static unsafe Dranolin.Time.SchedulerEntry* OaDereference(std.oa* self) {
-        Dranolin.Time.SchedulerEntry* result = hxi((std.nl*)self);
+    internal static unsafe Dranolin.Time.SchedulerEntry* SchedulerEntryIteratorDereference(std.SchedulerEntryIterator* self) {
+        Dranolin.Time.SchedulerEntry* result = hxi((std.SchedulerEntryConstIterator*)self);
         return result;
     }
-    internal static unsafe std.oa* OaIncrement(std.oa* self) {
-        hxj((std.nl*)self);
-        std.oa* result = self;
+    internal static unsafe std.SchedulerEntryIterator* SchedulerEntryIteratorIncrement(std.SchedulerEntryIterator* self) {
+        hxj((std.SchedulerEntryConstIterator*)self);
+        std.SchedulerEntryIterator* result = self;
         return result;
     }
-    internal static unsafe std.hr* HrConstruct(std.hr* self, Dranolin.Log.Log** _Ptr, std._Container_base_aux* _Pvector) {
-        hxk((std.ei*)self, _Ptr, _Pvector);
+    internal static unsafe std.LogPtrIterator* LogPtrIteratorConstruct(std.LogPtrIterator* self, Dranolin.Log.Log** _Ptr, std._Container_base_aux* _Pvector) {
+        hxk((std.LogPtrConstIterator*)self, _Ptr, _Pvector);
         return self;
     }
-    internal static unsafe std.hr* HrIncrement(std.hr* self) {
-        hxl((std.ei*)self);
-        std.hr* result = self;
+    internal static unsafe std.LogPtrIterator* LogPtrIteratorIncrement(std.LogPtrIterator* self) {
+        hxl((std.LogPtrConstIterator*)self);
+        std.LogPtrIterator* result = self;
         return result;
     }
     internal static unsafe std.en.iterator* EnIteratorConstruct(std.en.iterator* self, std.gr._Node* _Pnode, std.en* _Plist) {
@@ -854,13 +854,13 @@ internal partial class Module1 {
     internal static unsafe std.LogMessageAllocator* LogMessageAllocatorAssign(std.LogMessageAllocator* self, std.LogMessageAllocator* other) {
         return self;
     }
-    internal static unsafe std.od* OdConstruct(std.od* self, Dranolin.Log.LogMessage* _Ptr, std._Container_base_aux* _Pvector) {
-        hya((std.nh*)self, _Ptr, _Pvector);
+    internal static unsafe std.LogMessageIterator* LogMessageIteratorConstruct(std.LogMessageIterator* self, Dranolin.Log.LogMessage* _Ptr, std._Container_base_aux* _Pvector) {
+        hya((std.LogMessageConstIterator*)self, _Ptr, _Pvector);
         return self;
     }
-    internal static unsafe std.od* OdIncrement(std.od* self) {
-        hyb((std.nh*)self);
-        std.od* result = self;
+    internal static unsafe std.LogMessageIterator* LogMessageIteratorIncrement(std.LogMessageIterator* self) {
+        hyb((std.LogMessageConstIterator*)self);
+        std.LogMessageIterator* result = self;
         return result;
     }
     internal static unsafe std.mk.iterator* MkIteratorConstruct(std.mk.iterator* self, std.qe._Node* _Pnode, std.mk* _Plist) {

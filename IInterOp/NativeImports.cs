@@ -187,7 +187,7 @@ namespace std
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct VectorBase { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct ei { }
+	internal struct LogPtrConstIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct ej
 	{
@@ -197,7 +197,7 @@ namespace std
 		internal struct el { }
 	}
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct em { }
+	internal struct DataObjectPtrConstIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct en
 	{
@@ -213,7 +213,7 @@ namespace std
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct er { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct fn { }
+	internal struct DataObjectPtrIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct fp { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
@@ -235,7 +235,7 @@ namespace std
 		internal struct _Node { }
 	}
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct hr { }
+	internal struct LogPtrIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct ht { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
@@ -261,11 +261,11 @@ namespace std
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct ng { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct nh { }
+	internal struct LogMessageConstIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct nk { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct nl { }
+	internal struct SchedulerEntryConstIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct np { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
@@ -275,9 +275,9 @@ namespace std
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct ny { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct oa { }
+	internal struct SchedulerEntryIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct od { }
+	internal struct LogMessageIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct oh { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
@@ -400,7 +400,7 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gie(std.DataObjectPtrAllocator* param1, std.DataObjectPtrAllocator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gir(std.NativeRecordGy* param1, std.NativeRecordGy* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gis(std.NativeRecordHi* param1, std.NativeRecordHi* param2);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gix(std.em* param1, Dranolin.Data.DynamicDataObject** param2, std._Container_base_aux* param3);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gix(std.DataObjectPtrConstIterator* param1, Dranolin.Data.DynamicDataObject** param2, std._Container_base_aux* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gls(std.er* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void glv(Dranolin.Threading.Thread* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gma(Dranolin.Log.LogMessage* param1);
@@ -448,8 +448,8 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.qe._Node** hnj(std.mk* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hnt(std.qj* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hod(std.ht* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Data.DynamicDataObject** hol(std.em* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hom(std.em* param1, std.em* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Data.DynamicDataObject** hol(std.DataObjectPtrConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hom(std.DataObjectPtrConstIterator* param1, std.DataObjectPtrConstIterator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Data.DynamicDataAttribute** hoo(std.ej.ek* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hop(std.ej.ek* param1, std.ej.ek* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe sbyte* hor(std.hv._Node* param1);
@@ -459,12 +459,12 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hqd(std.qn* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hqm(std.qo* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hqx(std.qq* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hrb(std.nl* param1, std.nl* param2);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.Log** hrd(std.ei* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hre(std.ei* param1, std.ei* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hrb(std.SchedulerEntryConstIterator* param1, std.SchedulerEntryConstIterator* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.Log** hrd(std.LogPtrConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hre(std.LogPtrConstIterator* param1, std.LogPtrConstIterator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hrr(std.qr* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.LogMessage* hrv(std.nh* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hrw(std.nh* param1, std.nh* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.LogMessage* hrv(std.LogMessageConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hrw(std.LogMessageConstIterator* param1, std.LogMessageConstIterator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hsb(std.mk.const_iterator* param1, std.mk.const_iterator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hsn(std.qs* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hsq(std.VectorBase* param1);
@@ -485,7 +485,7 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.gr._Node** hus(std.en* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.nt* hva(std.qe._Node* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.qe._Node* hvc(std.mk* param1, uint* param2);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hvq(std.em* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hvq(std.DataObjectPtrConstIterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hvs(std.ej.ek* param1, std.gs._Node* param2, std.ej* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hvt(std.ej.ek* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.fq* hvv(std.hv._Node* param1);
@@ -493,15 +493,15 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hwe(std.DmContainer.const_iterator* param1, std.hv._Node* param2, std.DmContainer* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.fq* hwf(std.DmContainer.const_iterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hwh(std.DmContainer.const_iterator* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxh(std.nl* param1, Dranolin.Time.SchedulerEntry* param2, std._Container_base_aux* param3);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Time.SchedulerEntry* hxi(std.nl* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxj(std.nl* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxk(std.ei* param1, Dranolin.Log.Log** param2, std._Container_base_aux* param3);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxl(std.ei* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxh(std.SchedulerEntryConstIterator* param1, Dranolin.Time.SchedulerEntry* param2, std._Container_base_aux* param3);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Time.SchedulerEntry* hxi(std.SchedulerEntryConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxj(std.SchedulerEntryConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxk(std.LogPtrConstIterator* param1, Dranolin.Log.Log** param2, std._Container_base_aux* param3);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxl(std.LogPtrConstIterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxm(std.en.const_iterator* param1, std.gr._Node* param2, std.en* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.ny* hxn(std.en.const_iterator* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hya(std.nh* param1, Dranolin.Log.LogMessage* param2, std._Container_base_aux* param3);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hyb(std.nh* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hya(std.LogMessageConstIterator* param1, Dranolin.Log.LogMessage* param2, std._Container_base_aux* param3);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hyb(std.LogMessageConstIterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hyd(std.mk.const_iterator* param1, std.qe._Node* param2, std.mk* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.nt* hye(std.mk.const_iterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Data.DynamicDataObject** iig(Dranolin.Data.DynamicDataObject** param1, Dranolin.Data.DynamicDataObject** param2, Dranolin.Data.DynamicDataObject** param3, std.DataObjectPtrAllocator* param4);
