@@ -1,5 +1,3 @@
-using RenriLix;
-
 internal partial class Module1
 {
 	/// <summary>
