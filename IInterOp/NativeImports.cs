@@ -187,7 +187,7 @@ namespace std
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct VectorBase { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct ei { }
+	internal struct LogPtrConstIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct ej
 	{
@@ -197,7 +197,7 @@ namespace std
 		internal struct el { }
 	}
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct em { }
+	internal struct DataObjectPtrConstIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct en
 	{
@@ -213,7 +213,7 @@ namespace std
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct er { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct fn { }
+	internal struct DataObjectPtrIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct fp { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
@@ -235,7 +235,7 @@ namespace std
 		internal struct _Node { }
 	}
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct hr { }
+	internal struct LogPtrIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct ht { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
@@ -261,11 +261,11 @@ namespace std
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct ng { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct nh { }
+	internal struct LogMessageConstIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct nk { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct nl { }
+	internal struct SchedulerEntryConstIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct np { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
@@ -275,9 +275,9 @@ namespace std
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct ny { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct oa { }
+	internal struct SchedulerEntryIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
-	internal struct od { }
+	internal struct LogMessageIterator { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
 	internal struct oh { }
 	[NativeCppClass, DebugInfoInPDB, MiscellaneousBits(64)]
@@ -385,22 +385,22 @@ internal partial class Module1
 	[DllImport("ssleay32.dll", CallingConvention = CallingConvention.Cdecl)] internal static extern int SSL_library_init();
 	[DllImport("ssleay32.dll", CallingConvention = CallingConvention.Cdecl)] internal static extern void SSL_load_error_strings();
 
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ByteListAssign(std.NativeRecordPu* param1, std.NativeRecordPu* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ByteListAssign(std.ByteBufferAllocator* param1, std.ByteBufferAllocator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void DestroyHvNode(std.hv._Node* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void DestroyQeNode(std.qe._Node* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void DestroySgNode(std.gs._Node* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gdm(std.NativeRecordBc* param1, std.NativeRecordBc* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe uint ger(Dranolin.ByteBuffer* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe byte* ges(Dranolin.ByteBuffer* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ggs(std.NativeRecord48* param1, std.NativeRecord48* param2);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ggt(std.NativeRecord48* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ggs(std.CwStringList* param1, std.CwStringList* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ggt(std.CwStringList* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ghp(std.NativeRecordFs* param1, std.NativeRecordFs* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ghu(std.NativeRecordFy* param1, std.NativeRecordFy* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ghv(std.NativeRecordGc* param1, std.NativeRecordGc* param2);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gie(std.NativeRecordGi* param1, std.NativeRecordGi* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gie(std.DataObjectPtrAllocator* param1, std.DataObjectPtrAllocator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gir(std.NativeRecordGy* param1, std.NativeRecordGy* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gis(std.NativeRecordHi* param1, std.NativeRecordHi* param2);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gix(std.em* param1, Dranolin.Data.DynamicDataObject** param2, std._Container_base_aux* param3);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gix(std.DataObjectPtrConstIterator* param1, Dranolin.Data.DynamicDataObject** param2, std._Container_base_aux* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gls(std.er* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void glv(Dranolin.Threading.Thread* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gma(Dranolin.Log.LogMessage* param1);
@@ -416,7 +416,7 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gtz(Dranolin.Data.DynamicDataObject* param1, Dranolin.cwstring* param2, Dranolin.cwstring* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gtz(Dranolin.Data.DynamicDataObject* param1, Dranolin.cwstring* param2, Dranolin.cwstring* param3, Dranolin.cwstring* param4, byte param5);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gtz(Dranolin.Data.DynamicDataObject* param1, Dranolin.cwstring* param2, uint* param3, uint param4, byte param5);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gtz(Dranolin.Data.DynamicDataObject* param1, Dranolin.cwstring* param2, std.NativeRecord48* param3, std.NativeRecord48* param4, byte param5, sbyte* param6);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gtz(Dranolin.Data.DynamicDataObject* param1, Dranolin.cwstring* param2, std.CwStringList* param3, std.CwStringList* param4, byte param5, sbyte* param6);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gun(Dranolin.Data.DynamicDataAttribute* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void guo(Dranolin.Data.DynamicDataObject* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void gvc(Dranolin.Win32.CServiceController* param1, Dranolin.Win32.CServiceBase* param2, Dranolin.Log.LogDispatcher* param3);
@@ -448,8 +448,8 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.qe._Node** hnj(std.mk* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hnt(std.qj* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hod(std.ht* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Data.DynamicDataObject** hol(std.em* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hom(std.em* param1, std.em* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Data.DynamicDataObject** hol(std.DataObjectPtrConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hom(std.DataObjectPtrConstIterator* param1, std.DataObjectPtrConstIterator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Data.DynamicDataAttribute** hoo(std.ej.ek* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hop(std.ej.ek* param1, std.ej.ek* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe sbyte* hor(std.hv._Node* param1);
@@ -459,12 +459,12 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hqd(std.qn* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hqm(std.qo* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hqx(std.qq* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hrb(std.nl* param1, std.nl* param2);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.Log** hrd(std.ei* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hre(std.ei* param1, std.ei* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hrb(std.SchedulerEntryConstIterator* param1, std.SchedulerEntryConstIterator* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.Log** hrd(std.LogPtrConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hre(std.LogPtrConstIterator* param1, std.LogPtrConstIterator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hrr(std.qr* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.LogMessage* hrv(std.nh* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hrw(std.nh* param1, std.nh* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.LogMessage* hrv(std.LogMessageConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hrw(std.LogMessageConstIterator* param1, std.LogMessageConstIterator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern unsafe bool hsb(std.mk.const_iterator* param1, std.mk.const_iterator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hsn(std.qs* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hsq(std.VectorBase* param1);
@@ -485,7 +485,7 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.gr._Node** hus(std.en* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.nt* hva(std.qe._Node* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.qe._Node* hvc(std.mk* param1, uint* param2);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hvq(std.em* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hvq(std.DataObjectPtrConstIterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hvs(std.ej.ek* param1, std.gs._Node* param2, std.ej* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hvt(std.ej.ek* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.fq* hvv(std.hv._Node* param1);
@@ -493,30 +493,30 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hwe(std.DmContainer.const_iterator* param1, std.hv._Node* param2, std.DmContainer* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.fq* hwf(std.DmContainer.const_iterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hwh(std.DmContainer.const_iterator* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxh(std.nl* param1, Dranolin.Time.SchedulerEntry* param2, std._Container_base_aux* param3);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Time.SchedulerEntry* hxi(std.nl* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxj(std.nl* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxk(std.ei* param1, Dranolin.Log.Log** param2, std._Container_base_aux* param3);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxl(std.ei* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxh(std.SchedulerEntryConstIterator* param1, Dranolin.Time.SchedulerEntry* param2, std._Container_base_aux* param3);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Time.SchedulerEntry* hxi(std.SchedulerEntryConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxj(std.SchedulerEntryConstIterator* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxk(std.LogPtrConstIterator* param1, Dranolin.Log.Log** param2, std._Container_base_aux* param3);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxl(std.LogPtrConstIterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hxm(std.en.const_iterator* param1, std.gr._Node* param2, std.en* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.ny* hxn(std.en.const_iterator* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hya(std.nh* param1, Dranolin.Log.LogMessage* param2, std._Container_base_aux* param3);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hyb(std.nh* param1);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hya(std.LogMessageConstIterator* param1, Dranolin.Log.LogMessage* param2, std._Container_base_aux* param3);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hyb(std.LogMessageConstIterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void hyd(std.mk.const_iterator* param1, std.qe._Node* param2, std.mk* param3);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.nt* hye(std.mk.const_iterator* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Data.DynamicDataObject** iig(Dranolin.Data.DynamicDataObject** param1, Dranolin.Data.DynamicDataObject** param2, Dranolin.Data.DynamicDataObject** param3, std.NativeRecordGi* param4);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.DynToken.DynToken* iis(Dranolin.DynToken.DynToken* param1, Dranolin.DynToken.DynToken* param2, Dranolin.DynToken.DynToken* param3, std.NativeRecordPq* param4);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Data.DynamicDataObject** iig(Dranolin.Data.DynamicDataObject** param1, Dranolin.Data.DynamicDataObject** param2, Dranolin.Data.DynamicDataObject** param3, std.DataObjectPtrAllocator* param4);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.DynToken.DynToken* iis(Dranolin.DynToken.DynToken* param1, Dranolin.DynToken.DynToken* param2, Dranolin.DynToken.DynToken* param3, std.DynTokenAllocator* param4);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void inc(std.er* param1, std.er* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ine(Dranolin.Log.LogMessage* param1, Dranolin.Log.LogMessage* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ing(Dranolin.DynToken.DynToken* param1, Dranolin.DynToken.DynToken* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ini(Dranolin.ByteBuffer* param1, Dranolin.ByteBuffer* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void inr(Dranolin.Time.SchedulerEntry* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Threading.Thread** ioh(Dranolin.Threading.Thread** param1, Dranolin.Threading.Thread** param2, Dranolin.Threading.Thread** param3, std.NativeRecordIx* param4);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.IPC.IpcRpc** ioi(Dranolin.IPC.IpcRpc** param1, Dranolin.IPC.IpcRpc** param2, Dranolin.IPC.IpcRpc** param3, std.NativeRecordPd* param4);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.er* ioj(std.er* param1, std.er* param2, std.er* param3, std.NativeRecordPi* param4);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.LogMessage* iol(Dranolin.Log.LogMessage* param1, Dranolin.Log.LogMessage* param2, Dranolin.Log.LogMessage* param3, std.NativeRecordPm* param4);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.ByteBuffer* ioo(Dranolin.ByteBuffer* param1, Dranolin.ByteBuffer* param2, Dranolin.ByteBuffer* param3, std.NativeRecordPu* param4);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe uint* ioq(uint* param1, uint* param2, uint* param3, std.NativeRecordPy* param4);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Threading.Thread** ioh(Dranolin.Threading.Thread** param1, Dranolin.Threading.Thread** param2, Dranolin.Threading.Thread** param3, std.ThreadPtrAllocator* param4);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.IPC.IpcRpc** ioi(Dranolin.IPC.IpcRpc** param1, Dranolin.IPC.IpcRpc** param2, Dranolin.IPC.IpcRpc** param3, std.IpcRpcPtrAllocator* param4);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe std.er* ioj(std.er* param1, std.er* param2, std.er* param3, std.ErAllocator* param4);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.Log.LogMessage* iol(Dranolin.Log.LogMessage* param1, Dranolin.Log.LogMessage* param2, Dranolin.Log.LogMessage* param3, std.LogMessageAllocator* param4);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.ByteBuffer* ioo(Dranolin.ByteBuffer* param1, Dranolin.ByteBuffer* param2, Dranolin.ByteBuffer* param3, std.ByteBufferAllocator* param4);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe uint* ioq(uint* param1, uint* param2, uint* param3, std.UIntAllocator* param4);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void ior(Dranolin.Time.SchedulerEntry* param1, Dranolin.Time.SchedulerEntry* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.DynToken.DynToken* iov(std.VectorBase* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.ByteBuffer* iow(std.BufferListBase* param1);
@@ -529,6 +529,6 @@ internal partial class Module1
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void NormalizeConstIterator(std.mk.const_iterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void NormalizeEnConstIterator(std.en.const_iterator* param1);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void NormalizeEnIterator(std.en.const_iterator* param1);
-	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void PriorityQueueAssign(std.NativeRecordPq* param1, std.NativeRecordPq* param2);
+	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe void PriorityQueueAssign(std.DynTokenAllocator* param1, std.DynTokenAllocator* param2);
 	[DllImport(NativeLibrary, CallingConvention = CallingConvention.Cdecl)] internal static extern unsafe Dranolin.cwstring* ToCwString(std.fq* param1);
 }
