@@ -303,7 +303,7 @@ namespace Solbetec.LDRConfigurator
     using System.DirectoryServices;
 
     /// <summary>
-    /// WGConfigurator.4.cs names the metabase library as a class (MetaBase.IISDirectory with only
+    /// WGConfigurator.Init.cs names the metabase library as a class (MetaBase.IISDirectory with only
     /// the Solbetec.Configurator.IIS6 namespace imported), the other slices as the namespace
     /// Solbetec.Configurator.IIS6.MetaBase. This class joins both: it holds the two types under
     /// the class name and the creation of virtual directories.
