@@ -13,7 +13,7 @@ namespace Solbetec.LDRConfigurator
 {
     public partial class WGConfigurator : Solbetec.ValbeFen.ConnectableForm
     {
-        /* old / unused functions, mostly IIS7 related uninstall that is version 7.0-specific */
+        /* uninstall functions for IIS 7.5 and IIS 6, called by IISUninstall */
 
         #region old_uninstall_fns
         private void IIS75Uninstall()
@@ -122,44 +122,44 @@ namespace Solbetec.LDRConfigurator
 
 
             DirectoryEntry root = IISGetMetabaseRootEntry();
-            Solbetec.Configurator.IIS6.MetaBase.Searcher s;
-            s = new Solbetec.Configurator.IIS6.MetaBase.Searcher(root, "KeyType",
+            Solbetec.Configurator.IIS6.MetaBase.Searcher searcher;
+            searcher = new Solbetec.Configurator.IIS6.MetaBase.Searcher(root, "KeyType",
                 "IIsWebServer", Solbetec.Configurator.IIS6.MetaBase.Searcher.SearchDepth.One);
-            s.Search();
+            searcher.Search();
             string webgatewayLocalFullpath = IISGetLocalWebgatewayExtensionPath();
             string webgatewayDirectoryFullpath = Path.GetDirectoryName(webgatewayLocalFullpath);
 
-            foreach (DirectoryEntry def in s.foundEntries)
+            foreach (DirectoryEntry webServer in searcher.foundEntries)
             {
-                string serverName = (string)def.Properties["ServerComment"].Value;
+                string serverName = (string)webServer.Properties["ServerComment"].Value;
 
-                DirectoryEntry realiis = def.Children.Find("ROOT", "");
+                DirectoryEntry siteRoot = webServer.Children.Find("ROOT", "");
 
-                Solbetec.Configurator.IIS6.MetaBase.IISDirectory iisdir = new Solbetec.Configurator.IIS6.MetaBase.IISDirectory(realiis);
+                Solbetec.Configurator.IIS6.MetaBase.IISDirectory iisdir = new Solbetec.Configurator.IIS6.MetaBase.IISDirectory(siteRoot);
 
-                Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries sme = new Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries(realiis);
+                Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries sme = new Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries(siteRoot);
                 for (int j = 0; j < sme.Count; j++)
                 {
                     Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntry e = sme[j];
                     // Script processors may be stored with surrounding quotes. After trimming
                     // them, a value that still holds a quote has arguments or odd quoting, so it
                     // is left alone and never treated as the gateway.
-                    string sm = e.ScriptProcessor.Trim(new char[] { '"' });
-                    if (!sm.Contains("\""))
+                    string scriptProcessor = e.ScriptProcessor.Trim(new char[] { '"' });
+                    if (!scriptProcessor.Contains("\""))
                     {
                         try
                         {
                             // Normalise the path so relative or dotted forms compare equal to the
                             // gateway path. If the value cannot be resolved, the catch keeps the
                             // trimmed text and it is compared as it stands.
-                            sm = Path.GetFullPath(sm);
+                            scriptProcessor = Path.GetFullPath(scriptProcessor);
                         }
                         catch
                         {
                         }
                         // The comparison ignores case, because Windows file paths are
                         // case-insensitive.
-                        if (String.Compare(sm, webgatewayLocalFullpath, true) == 0)
+                        if (String.Compare(scriptProcessor, webgatewayLocalFullpath, true) == 0)
                         {
                             sme.RemoveEntry(sme[j]);
                             // Step back one index after removing an entry, so the entry that moved
@@ -173,18 +173,18 @@ namespace Solbetec.LDRConfigurator
                 sme.directoryEntry.CommitChanges();
 
 
-                realiis.Close();
+                siteRoot.Close();
 
                 // iterate over the sites
                 List<string> virtualDirectoriesToDrop = new List<string>();
-                foreach (Solbetec.Configurator.IIS6.MetaBase.IISDirectory x in iisdir)
+                foreach (Solbetec.Configurator.IIS6.MetaBase.IISDirectory child in iisdir)
                 {
                     // remove the DRANOLIN webgateway mapped virtual directories
 
-                    if (x.keyType != Solbetec.Configurator.IIS6.MetaBase.KeyTypeEnum.IIsWebVirtualDir)
+                    if (child.keyType != Solbetec.Configurator.IIS6.MetaBase.KeyTypeEnum.IIsWebVirtualDir)
                         continue;
 
-                    string vdpath = (string)x.directoryEntry.Properties["Path"].Value;
+                    string vdpath = (string)child.directoryEntry.Properties["Path"].Value;
                     // Path.GetFullPath throws if the Path property is null or malformed, and
                     // nothing here catches it.
                     string vdfullpath = Path.GetFullPath(vdpath);
@@ -192,16 +192,16 @@ namespace Solbetec.LDRConfigurator
                     {
                         // Only the metabase path is collected here. Deleting entries while iisdir
                         // is still being walked would change the tree during the enumeration.
-                        virtualDirectoriesToDrop.Add(x.directoryEntry.Path);
+                        virtualDirectoriesToDrop.Add(child.directoryEntry.Path);
                     }
                 }
                 foreach (string vdName in virtualDirectoriesToDrop)
                 {
-                    DirectoryEntry x = new DirectoryEntry(vdName);
+                    DirectoryEntry vdEntry = new DirectoryEntry(vdName);
                     // DeleteTree removes the virtual directory together with every child key under
                     // it.
-                    x.DeleteTree();
-                    x.Close();
+                    vdEntry.DeleteTree();
+                    vdEntry.Close();
                 }
             }
 
@@ -303,7 +303,7 @@ namespace Solbetec.LDRConfigurator
             IISLoadingConfiguration = false;
         }
 
-        private static void wl(int i, string l)
+        private static void wl(int level, string line)
         {
         }
 
@@ -346,7 +346,7 @@ namespace Solbetec.LDRConfigurator
                 wl(0, "Site: " + site["name"]);
                 string siteName = (string)site["name"];
                 ConfigurationElement siteBindings = site.GetChildElement("bindings");
-                TreeNode siteNode = tvIISDirectories.Nodes.Add(siteName, siteName, 0, 0);
+                TreeNode siteNode = tvIISDirectories.Nodes.Add(siteName, siteName, (int)IISNodeType.type_iis_Site, (int)IISNodeType.type_iis_Site);
                 bool rootModuleEnabled = false;
 
                 ConfigurationElementCollection colApps = site.GetCollection();
@@ -379,7 +379,7 @@ namespace Solbetec.LDRConfigurator
                             {
                                 // Both branches give the same image index, so the root state does
                                 // not affect the child icon.
-                                int imageIndex = (rootModuleEnabled) ? 3 : 3;
+                                int imageIndex = (rootModuleEnabled) ? (int)IISNodeType.type_iis_Activated : (int)IISNodeType.type_iis_Activated;
                                 // Substring(1) drops the leading "/" so the node shows the bare
                                 // name. It assumes vdPath is never empty, which holds here because
                                 // the root "/" takes the other branch.
@@ -397,11 +397,11 @@ namespace Solbetec.LDRConfigurator
                 // if root module was enabled and (consequently) all child nodes enabled, tell it to the root module node
                 if (rootModuleEnabled) {
                     if (cbIISEnableModule.Checked) {
-                        siteNode.ImageIndex = 3;
-                        siteNode.SelectedImageIndex = 3;
+                        siteNode.ImageIndex = (int)IISNodeType.type_iis_Activated;
+                        siteNode.SelectedImageIndex = (int)IISNodeType.type_iis_Activated;
                     } else {
-                        siteNode.ImageIndex = 4;
-                        siteNode.SelectedImageIndex = 4;
+                        siteNode.ImageIndex = (int)IISNodeType.type_iis_WGActivated_Extension_Disabled;
+                        siteNode.SelectedImageIndex = (int)IISNodeType.type_iis_WGActivated_Extension_Disabled;
                     }
                 }
             }
@@ -438,18 +438,18 @@ namespace Solbetec.LDRConfigurator
 
                 foreach (ConfigurationElement handler in cecModules)
                 {
-                    string hPath = (string)handler["scriptProcessor"];
+                    string hScriptProcessor = (string)handler["scriptProcessor"];
                     // This is an ordinary string comparison, so it is case-sensitive and has no
                     // path normalisation, unlike the IIS 6 checks.
-                    if (hPath == webgatewayPath)
+                    if (hScriptProcessor == webgatewayPath)
                     {
                         // we found the module at the verb "*" and path "*"
                         string hVerb = (string)handler["verb"];
-                        string hScriptProcessorCandidate = (string)handler["path"];
+                        string hPath = (string)handler["path"];
 
                         // Only a handler bound to path "*" and verb "*" counts. A gateway handler
                         // limited to particular verbs or paths is not reported as enabled.
-                        if (hScriptProcessorCandidate == "*" && hVerb == "*")
+                        if (hPath == "*" && hVerb == "*")
                             return true;
                     }
                 }
@@ -477,11 +477,11 @@ namespace Solbetec.LDRConfigurator
 
             foreach (ConfigurationElement handler in cecModules)
             {
-                string hPath = (string)handler["scriptProcessor"];
+                string hScriptProcessor = (string)handler["scriptProcessor"];
                 // Every handler pointing at the gateway DLL is removed, whatever its verb or path.
                 // The method always returns false, and nothing is committed here; the caller must
                 // commit.
-                if (hPath == IISGetLocalWebgatewayExtensionPath())
+                if (hScriptProcessor == IISGetLocalWebgatewayExtensionPath())
                     toRemove.Add(handler);
             }
 
@@ -556,14 +556,14 @@ namespace Solbetec.LDRConfigurator
             
             if (Program.debugging)
             {
-                foreach (ConfigurationElement esp in cecModules)
+                foreach (ConfigurationElement handler in cecModules)
                 {
-                    wl(1, "name: " + esp["name"]);
-                    wl(2, "verb: " + esp["verb"]);
-                    wl(2, "path: " + esp["path"]);
-                    wl(2, "modules: " + esp["modules"]);
-                    wl(2, "scriptProcessor: " + esp["scriptProcessor"]);
-                    wl(2, "resourceType: " + esp["resourceType"]);
+                    wl(1, "name: " + handler["name"]);
+                    wl(2, "verb: " + handler["verb"]);
+                    wl(2, "path: " + handler["path"]);
+                    wl(2, "modules: " + handler["modules"]);
+                    wl(2, "scriptProcessor: " + handler["scriptProcessor"]);
+                    wl(2, "resourceType: " + handler["resourceType"]);
                 }
             }
         }
@@ -695,40 +695,40 @@ namespace Solbetec.LDRConfigurator
             panelIIS.Hide();
 
             DirectoryEntry root = IISGetMetabaseRootEntry();
-            Solbetec.Configurator.IIS6.MetaBase.Searcher s;
-            s = new Solbetec.Configurator.IIS6.MetaBase.Searcher(root, "KeyType",
+            Solbetec.Configurator.IIS6.MetaBase.Searcher searcher;
+            searcher = new Solbetec.Configurator.IIS6.MetaBase.Searcher(root, "KeyType",
                 "IIsWebServer", Solbetec.Configurator.IIS6.MetaBase.Searcher.SearchDepth.One);
-            s.Search();
+            searcher.Search();
             string webgatewayLocalFullpath = IISGetLocalWebgatewayExtensionPath();
             string webgatewayDirectoryFullpath = Path.GetDirectoryName(webgatewayLocalFullpath);
 
 
-            foreach (DirectoryEntry def in s.foundEntries)
+            foreach (DirectoryEntry webServer in searcher.foundEntries)
             {
-                string serverName = (string)def.Properties["ServerComment"].Value;
+                string serverName = (string)webServer.Properties["ServerComment"].Value;
                 bool rootModuleEnabled = false;
 
-                DirectoryEntry realiis = def.Children.Find("ROOT", "");
+                DirectoryEntry siteRoot = webServer.Children.Find("ROOT", "");
 
-                Solbetec.Configurator.IIS6.MetaBase.IISDirectory iisdir = new Solbetec.Configurator.IIS6.MetaBase.IISDirectory(realiis);
+                Solbetec.Configurator.IIS6.MetaBase.IISDirectory iisdir = new Solbetec.Configurator.IIS6.MetaBase.IISDirectory(siteRoot);
 
-                Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries sme = new Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries(realiis);
+                Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries sme = new Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries(siteRoot);
                 for (int j = 0; j < sme.Count; j++)
                 {
                     Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntry e = sme[j];
-                    string sm = e.ScriptProcessor.Trim(new char[] { '"' });
-                    if (!sm.Contains("\"") )
+                    string scriptProcessor = e.ScriptProcessor.Trim(new char[] { '"' });
+                    if (!scriptProcessor.Contains("\"") )
                     {
                         try
                         {
-                            sm = Path.GetFullPath(sm);
+                            scriptProcessor = Path.GetFullPath(scriptProcessor);
                         }
                         catch
                         {
                         }
                         // The site root counts as gateway-enabled when any of its script maps
                         // resolves to the gateway DLL.
-                        if (String.Compare(sm, webgatewayLocalFullpath, true) == 0)
+                        if (String.Compare(scriptProcessor, webgatewayLocalFullpath, true) == 0)
                         {
                             rootModuleEnabled = true;
                         }
@@ -745,44 +745,44 @@ namespace Solbetec.LDRConfigurator
                  //The secure world
                     if (cbIISEnableModule.Checked)
                     {
-                        tvNode = tvIISDirectories.Nodes.Add(def.Path, serverName, 3, 3);
+                        tvNode = tvIISDirectories.Nodes.Add(webServer.Path, serverName, (int)IISNodeType.type_iis_Activated, (int)IISNodeType.type_iis_Activated);
                     }
                     else
                     {
-                        tvNode = tvIISDirectories.Nodes.Add(def.Path, serverName, 4, 4);
+                        tvNode = tvIISDirectories.Nodes.Add(webServer.Path, serverName, (int)IISNodeType.type_iis_WGActivated_Extension_Disabled, (int)IISNodeType.type_iis_WGActivated_Extension_Disabled);
                     }
                 }
                 else
                 {//The dangerous world.
-                    tvNode = tvIISDirectories.Nodes.Add(def.Path, serverName, 0, 0);
+                    tvNode = tvIISDirectories.Nodes.Add(webServer.Path, serverName, (int)IISNodeType.type_iis_Site, (int)IISNodeType.type_iis_Site);
 
                 }
 
-                foreach (Solbetec.Configurator.IIS6.MetaBase.IISDirectory x in iisdir)
+                foreach (Solbetec.Configurator.IIS6.MetaBase.IISDirectory child in iisdir)
                 {
-                    if (x.keyType != Solbetec.Configurator.IIS6.MetaBase.KeyTypeEnum.IIsWebVirtualDir)
+                    if (child.keyType != Solbetec.Configurator.IIS6.MetaBase.KeyTypeEnum.IIsWebVirtualDir)
                         continue;
 
-                    string vdpath = (string)x.directoryEntry.Properties["Path"].Value;
+                    string vdpath = (string)child.directoryEntry.Properties["Path"].Value;
                     string vdfullpath = Path.GetFullPath(vdpath);
 
                     bool isDirectoryMappedByThisUser = false;
 
-                    Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries smex = new Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries(x.directoryEntry);
+                    Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries smex = new Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntries(child.directoryEntry);
                     for (int j = 0; j < smex.Count; j++)
                     {
                         Solbetec.Configurator.IIS6.MetaBase.ScriptMapsEntry e = smex[j];
-                        string sm = e.ScriptProcessor.Trim(new char[] { '"' });
-                        if (!sm.Contains("\""))
+                        string scriptProcessor = e.ScriptProcessor.Trim(new char[] { '"' });
+                        if (!scriptProcessor.Contains("\""))
                         {
                             try
                             {
-                                sm = Path.GetFullPath(sm);
+                                scriptProcessor = Path.GetFullPath(scriptProcessor);
                             }
                             catch
                             {
                             }
-                            if (String.Compare(sm, webgatewayLocalFullpath, true) == 0)
+                            if (String.Compare(scriptProcessor, webgatewayLocalFullpath, true) == 0)
                             {
                                 isDirectoryMappedByThisUser = true;
                             }
@@ -796,13 +796,13 @@ namespace Solbetec.LDRConfigurator
                         // physically at the gateway's own directory.
                         if (String.Compare(vdfullpath, webgatewayDirectoryFullpath, true) == 0)
                         {
-                            int imageIndex = (rootModuleEnabled) ? 3 : 3;
-                            tvNode.Nodes.Add(x.directoryEntry.Path, x.directoryEntry.Name, imageIndex, imageIndex);
+                            int imageIndex = (rootModuleEnabled) ? (int)IISNodeType.type_iis_Activated : (int)IISNodeType.type_iis_Activated;
+                            tvNode.Nodes.Add(child.directoryEntry.Path, child.directoryEntry.Name, imageIndex, imageIndex);
                         }
                     }
                 }
-                realiis.Close();
-                def.Close();
+                siteRoot.Close();
+                webServer.Close();
             }
 
             root.Close();
@@ -811,17 +811,17 @@ namespace Solbetec.LDRConfigurator
         private void IIS6RemoveExtension()
         {
             DirectoryEntry root = IISGetMetabaseRootEntry();
-            Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries res;
-            res = new Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries(root);
+            Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries restrictions;
+            restrictions = new Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries(root);
 
             Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntry entry = IISGetSolbetecWebGateway2012RestrictionListAllowedEntry();
             List<Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntry> toDrop = new List<Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntry>();
 
-            for (int i = 0; i < res.Count; i++)
+            for (int i = 0; i < restrictions.Count; i++)
             {
-                if (res[i].ExtensionPathEquals(entry))
+                if (restrictions[i].ExtensionPathEquals(entry))
                 {
-                    toDrop.Add(res[i]);
+                    toDrop.Add(restrictions[i]);
                 }
             }
 
@@ -829,7 +829,7 @@ namespace Solbetec.LDRConfigurator
             {
                 // Matches are gathered first and removed afterwards, because removing entries
                 // inside the indexed loop would shift the later indices.
-                res.RemoveEntry(e);
+                restrictions.RemoveEntry(e);
             }
 
 
@@ -845,21 +845,21 @@ namespace Solbetec.LDRConfigurator
         private void IIS6AllowExtension()
         {
             DirectoryEntry root = IISGetMetabaseRootEntry();
-            Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries res;
-            res = new Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries(root);
+            Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries restrictions;
+            restrictions = new Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries(root);
 
             Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntry entry = IISGetSolbetecWebGateway2012RestrictionListAllowedEntry();
             bool found = false;
-            for (int i = 0; i < res.Count; i++)
+            for (int i = 0; i < restrictions.Count; i++)
             {
-                if (res[i].ExtensionPathEquals(entry))
+                if (restrictions[i].ExtensionPathEquals(entry))
                 {
                     found = true;
-                    Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntry e = res[i];
+                    Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntry e = restrictions[i];
                     e.AllowDenyFlag = true;
                     // The entry is written back by index after the change. This implies the
                     // indexer reads a copy, so changing e alone would not be stored.
-                    res[i] = e;
+                    restrictions[i] = e;
                 }
             }
 
@@ -868,7 +868,7 @@ namespace Solbetec.LDRConfigurator
             {
                 // A new allowed entry is added only when no entry with the same extension path
                 // exists, so repeated calls do not add duplicates.
-                res.AddEntry(IISGetSolbetecWebGateway2012RestrictionListAllowedEntry());
+                restrictions.AddEntry(IISGetSolbetecWebGateway2012RestrictionListAllowedEntry());
             }
 
             root.Close();
@@ -877,18 +877,18 @@ namespace Solbetec.LDRConfigurator
         private void IIS6DisallowExtension()
         {
             DirectoryEntry root = IISGetMetabaseRootEntry();
-            Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries res;
-            res = new Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries(root);
+            Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries restrictions;
+            restrictions = new Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntries(root);
 
             Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntry entry = IISGetSolbetecWebGateway2012RestrictionListAllowedEntry();
 
-            for (int i = 0; i < res.Count; i++)
+            for (int i = 0; i < restrictions.Count; i++)
             {
-                if (res[i].ExtensionPathEquals(entry))
+                if (restrictions[i].ExtensionPathEquals(entry))
                 {
-                    Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntry e = res[i];
+                    Solbetec.Configurator.IIS6.MetaBase.RestrictionListEntry e = restrictions[i];
                     e.AllowDenyFlag = false;
-                    res[i] = e;
+                    restrictions[i] = e;
                 }
             }
 
