@@ -17,20 +17,20 @@ namespace Solbetec.LDRConfigurator
 
         private bool IIS6GetIsExtensionAllowed()
         {
-            DirectoryEntry prop = IISGetMetabaseRootEntry();
+            DirectoryEntry root = IISGetMetabaseRootEntry();
 
-            RestrictionListEntries restrictions = new RestrictionListEntries(prop);
+            RestrictionListEntries restrictions = new RestrictionListEntries(root);
 
             RestrictionListEntry e = IISGetSolbetecWebGateway2012RestrictionListAllowedEntry();
 
             bool found_entry = false;
-            bool res = false;
+            bool allowed = false;
             for (int i = 0; i < restrictions.Count; i++)
             {
                 if (restrictions[i].ExtensionPathEquals(e))
                 {
                     found_entry = true;
-                    res = restrictions[i].AllowDenyFlag;
+                    allowed = restrictions[i].AllowDenyFlag;
                     if (restrictions[i].Description != e.Description)
                     {
                         RestrictionListEntry re = restrictions[i];
@@ -40,10 +40,10 @@ namespace Solbetec.LDRConfigurator
                 }
             }
 
-            prop.Close();
+            root.Close();
 
             if (found_entry)
-                return res;
+                return allowed;
             return false;
         }
 
@@ -429,7 +429,7 @@ namespace Solbetec.LDRConfigurator
 
             // For IIS6 the node Name holds the metabase path of the site. The script map is set on
             // its ROOT virtual directory.
-            DirectoryEntry prop = new DirectoryEntry(tvIISDirectories.SelectedNode.Name + "/ROOT");
+            DirectoryEntry siteRoot = new DirectoryEntry(tvIISDirectories.SelectedNode.Name + "/ROOT");
             if (cbIISEnableForRoot.Checked)
             {
                 // Site-Node
@@ -447,9 +447,9 @@ namespace Solbetec.LDRConfigurator
                     node.SelectedImageIndex = node.ImageIndex;
                 }
 
-                ScriptMapsEntries entries = new ScriptMapsEntries(prop);
+                ScriptMapsEntries entries = new ScriptMapsEntries(siteRoot);
                 entries.AddEntry(IISGetSolbetecWebGateway2012ScriptMapsEntry());
-                prop.Close();
+                siteRoot.Close();
             }
             else
             {
@@ -466,9 +466,9 @@ namespace Solbetec.LDRConfigurator
                     node.SelectedImageIndex = node.ImageIndex;
                 }
 
-                ScriptMapsEntries entries = new ScriptMapsEntries(prop);
+                ScriptMapsEntries entries = new ScriptMapsEntries(siteRoot);
                 entries.RemoveEntry(IISGetSolbetecWebGateway2012ScriptMapsEntry());
-                prop.Close();
+                siteRoot.Close();
             }
 
             tbIISWebGatewayVirtualDir.Enabled = tvIISDirectories.SelectedNode.Level == 0;
@@ -539,27 +539,27 @@ namespace Solbetec.LDRConfigurator
             {
                 ownIP = host;
             }
-            List<IISSiteBinding> res = new List<IISSiteBinding>();
+            List<IISSiteBinding> protocolBindings = new List<IISSiteBinding>();
             foreach (IISSiteBinding b in bindings)
             {
                 if (useSSL)
                 {
                     if (b.Protocol == "https")
                     {
-                        res.Add(b);
+                        protocolBindings.Add(b);
                     }
                 }
                 else
                 {
                     if (b.Protocol == "http")
                     {
-                        res.Add(b);
+                        protocolBindings.Add(b);
                     }
                 }
             }
-            if (res.Count > 0)
+            if (protocolBindings.Count > 0)
             {
-                bindings = res;
+                bindings = protocolBindings;
             }
 
             // This throws when the site has no web binding at all. The caller catches the
@@ -879,11 +879,11 @@ namespace Solbetec.LDRConfigurator
                         {
                             // add all directories from the physical path of the root virtual dir
 
-                            string rootPhysEpanded = (string)virtDir["physicalPath"];
+                            string rootPhysicalPath = (string)virtDir["physicalPath"];
                             // The physical path can hold environment variables and refer to the
                             // target machine. It is expanded, and then mapped so it can be read
                             // from this machine.
-                            string rootPhysExpandedRemote = transformToRemote(Environment.ExpandEnvironmentVariables(rootPhysEpanded));
+                            string rootPhysExpandedRemote = transformToRemote(Environment.ExpandEnvironmentVariables(rootPhysicalPath));
                             DirectoryInfo rootInfo = new DirectoryInfo(rootPhysExpandedRemote);
                             foreach (DirectoryInfo subInfo in rootInfo.GetDirectories())
                             {
