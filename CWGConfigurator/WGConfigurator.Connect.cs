@@ -476,7 +476,7 @@ namespace Solbetec.LDRConfigurator
 
             this.cdb.bind(this.cobGeneralCompressionLevel,              this.dnWebGateway.getEntryByName("CompressionLevel" ));
             // The trailing argument is the bit in the registry value that the check box reflects.
-            // Here it is 1; 465 uses 0x00004000 of logMask.
+            // Here it is 1; updateLogBindings uses 0x00004000 of logMask.
             this.cdb.bind(this.cbGeneralEnableCompression,              this.dnWebGateway.getEntryByName("EnableCompression")       ,1 );
             // The change handler runs only on edits, so the initial enabled state is set here.
             this.cobGeneralCompressionLevel.Enabled = this.cbGeneralEnableCompression.Checked;
@@ -519,7 +519,7 @@ namespace Solbetec.LDRConfigurator
             cdb.bind(cbLogProcessInformation, dnWebGateway.getEntryByName("logProcessInformation"), 1);
             cdb.bind(tbLogProcessInformationIntervall, dnWebGateway.getEntryByName("logProcessInformationInterval"));
             cdb.bind(this.cbLogUrgencyConfigDump, dnWebGateway.childs["Log"].getEntryByName("logMask"), 0x00004000);
-            // As at 427, the initial enabled states are set after binding.
+            // As in updateGeneralBindings, the initial enabled states are set after binding.
             this.gbLogDetailFlags.Enabled = (this.cbLogLevel.SelectedItem == ckvpLogLevelDebug);
             this.tbLogProcessInformationIntervall.Enabled = this.cbLogProcessInformation.Checked;
 
@@ -703,14 +703,14 @@ namespace Solbetec.LDRConfigurator
                 btStopService.Enabled = false;
                 return;
             }
-            ServiceControllerStatus ss = Services.getServiceStatus(this.host, this.ServiceName);
-            lbServiceStatus.Text = ss.ToString().ToUpper();
-            ServiceStartMode ssm = Services.getServiceStartMode(this.host, this.ServiceName);
-            cbServiceStartMode.SelectedItem = ssm;
+            ServiceControllerStatus status = Services.getServiceStatus(this.host, this.ServiceName);
+            lbServiceStatus.Text = status.ToString().ToUpper();
+            ServiceStartMode startMode = Services.getServiceStartMode(this.host, this.ServiceName);
+            cbServiceStartMode.SelectedItem = startMode;
             // Start needs a stopped service that is not disabled, and Stop needs a running one. In
             // pending states both buttons are disabled.
-            btStartService.Enabled = ((ss == ServiceControllerStatus.Stopped) && ssm != ServiceStartMode.Disabled);
-            btStopService.Enabled = (ss == ServiceControllerStatus.Running);
+            btStartService.Enabled = ((status == ServiceControllerStatus.Stopped) && startMode != ServiceStartMode.Disabled);
+            btStopService.Enabled = (status == ServiceControllerStatus.Running);
         }
 
         private void lbProxies_SelectedIndexChanged(object sender, EventArgs e)
@@ -819,7 +819,7 @@ namespace Solbetec.LDRConfigurator
                 this.cdb.bind(this.tbSiteHost, this.dnSites.childs[selected].getEntryByName("host"));
                 this.cdb.bind(this.tbSiteUrl, this.dnSites.childs[selected].getEntryByName("url"));
                 this.cdb.bind(this.tbSiteModuleAlias, this.dnSites.childs[selected].getEntryByName("moduleAlias"));
-                // The module items are added before the module name is bound, as at 412.
+                // The module items are added before the module name is bound, as in updateGeneralBindings.
                 cobSiteModuleName.Items.Add(new CKeyValuePair("Sync Client", "SyncClient"));
                 cobSiteModuleName.Items.Add(new CKeyValuePair("CookieSession", "CookieSession"));
                 cobSiteModuleName.Items.Add(new CKeyValuePair("HTTPAuth", "HTTPAuth"));
