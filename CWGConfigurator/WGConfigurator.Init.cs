@@ -466,9 +466,9 @@ namespace Solbetec.LDRConfigurator
         /// </summary>
         private void ShowSplashScreen()
         {
-            SplashScreenForm spsc = new SplashScreenForm();
-            spsc.Show(this as IWin32Window);
-            spsc.tmrClose.Start();
+            SplashScreenForm splash = new SplashScreenForm();
+            splash.Show(this);
+            splash.tmrClose.Start();
         }
 
         private void saveRemoteHost()
@@ -590,21 +590,21 @@ namespace Solbetec.LDRConfigurator
         {
             // Get the bytes of the string
             byte[] bytesToBeEncrypted = Encoding.ASCII.GetBytes(plaintext);
-            byte[] pwdbytes = new byte[32];
-            bytesToBeEncrypted.CopyTo(pwdbytes, 0);
+            byte[] paddedPlaintext = new byte[32];
+            bytesToBeEncrypted.CopyTo(paddedPlaintext, 0);
             byte[] passwordBytes = Encoding.ASCII.GetBytes(password);
-            byte[] pwbytes = new byte[32];
-            passwordBytes.CopyTo(pwbytes, 0);
+            byte[] keyBytes = new byte[32];
+            passwordBytes.CopyTo(keyBytes, 0);
 
             Rijndael AES = Rijndael.Create();
             AES.Mode = CipherMode.CBC;
 
-            AES.Key = pwbytes;
+            AES.Key = keyBytes;
             AES.IV = SALT;
             AES.BlockSize = 128;
             MemoryStream ms = new MemoryStream();
             CryptoStream cs = new CryptoStream(ms, AES.CreateEncryptor(), CryptoStreamMode.Write);
-            cs.Write(pwdbytes, 0, pwdbytes.Length);
+            cs.Write(paddedPlaintext, 0, paddedPlaintext.Length);
             cs.Close();
 
             return Convert.ToBase64String(ms.ToArray());

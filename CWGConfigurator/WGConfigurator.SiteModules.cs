@@ -246,16 +246,16 @@ namespace Solbetec.LDRConfigurator
 
             // This is true when cbSiteDisabled is unchecked; the groups below are enabled only
             // then.
-            bool bDisabled = cbSiteDisabled.Checked == false;
+            bool siteEnabled = cbSiteDisabled.Checked == false;
             // Module Enabled
-            gbSiteGeneralParams.Enabled = bDisabled;
-            gbSiteAuthDranolinLoginPage.Enabled = bDisabled;
-            gbSiteAuthProxies.Enabled = bDisabled;
-            gbSiteLoginDetect.Enabled = bDisabled;
-            gbSiteLogin.Enabled = bDisabled;
-            gbSiteLogoutDetect.Enabled = bDisabled;
-            gbSiteLogout.Enabled = bDisabled;
-            gbForwarding.Enabled = bDisabled;
+            gbSiteGeneralParams.Enabled = siteEnabled;
+            gbSiteAuthDranolinLoginPage.Enabled = siteEnabled;
+            gbSiteAuthProxies.Enabled = siteEnabled;
+            gbSiteLoginDetect.Enabled = siteEnabled;
+            gbSiteLogin.Enabled = siteEnabled;
+            gbSiteLogoutDetect.Enabled = siteEnabled;
+            gbSiteLogout.Enabled = siteEnabled;
+            gbForwarding.Enabled = siteEnabled;
             // Login DataDetect Text Fields
             tbSiteLoginDetectTextURL.Enabled = cobSiteLoginDetectTextURLEnabled.SelectedIndex > 0;
             tbSiteLoginDetectTextHeader.Enabled = cobSiteLoginDetectTextHeaderEnabled.SelectedIndex > 0;
@@ -499,11 +499,11 @@ namespace Solbetec.LDRConfigurator
             DataNode dnNewLoginVariable = ConfigGetDefaultVariable();
             dnNewLoginVariable.state = DataNode.State._NEW;
             dnNewLoginVariable.setParent(dnSelectedSiteVariables);
-            string newSite = dnNewLoginVariable.getRdn();
+            string newLoginVariable = dnNewLoginVariable.getRdn();
             updateLoginVariablesListView();
-            if (lbLoginVariables.Items.Contains(newSite))
+            if (lbLoginVariables.Items.Contains(newLoginVariable))
             {
-                lbLoginVariables.SelectedItem = newSite;
+                lbLoginVariables.SelectedItem = newLoginVariable;
                 ConfiguratorSetConfigChanged();
             }
         }
@@ -553,13 +553,13 @@ namespace Solbetec.LDRConfigurator
                 tbSiteProxies.Text = tbSiteProxies.Text + "," + (string)lbSiteProxies.Items[lbSiteProxies.SelectedIndex];
             string[] proxies = tbSiteProxies.Text.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
             List<string> userProxies = new List<string>();
-            string c;
+            string proxyName;
             foreach(string p in proxies)
             {
-                c = p.Trim();
-                if (lbSiteProxies.Items.Contains(c))
-                    if (!userProxies.Contains(c))
-                        userProxies.Add(c);
+                proxyName = p.Trim();
+                if (lbSiteProxies.Items.Contains(proxyName))
+                    if (!userProxies.Contains(proxyName))
+                        userProxies.Add(proxyName);
             }
             tbSiteProxies.Text = string.Join(",", userProxies.ToArray());
             // Moving focus into the text box and back out raises its focus-leave events after the
@@ -579,14 +579,14 @@ namespace Solbetec.LDRConfigurator
                 selectedItem = (string)lbSiteProxies.Items[lbSiteProxies.SelectedIndex];
             string[] proxies = tbSiteProxies.Text.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
             List<string> userProxies = new List<string>();
-            string c;
+            string proxyName;
             foreach (string p in proxies)
             {
-                c = p.Trim();
-                if (lbSiteProxies.Items.Contains(c))
-                    if (!userProxies.Contains(c))
-                        if (c != selectedItem)
-                            userProxies.Add(c);
+                proxyName = p.Trim();
+                if (lbSiteProxies.Items.Contains(proxyName))
+                    if (!userProxies.Contains(proxyName))
+                        if (proxyName != selectedItem)
+                            userProxies.Add(proxyName);
             }
             tbSiteProxies.Text = string.Join(",", userProxies.ToArray());
             tbSiteProxies.Focus();
