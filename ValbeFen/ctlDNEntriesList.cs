@@ -11,7 +11,7 @@ namespace Solbetec.ValbeFen
 {
     public partial class ctlDNEntriesList : UserControl
     {
-        private ConnectableForm mc;
+        private ConnectableForm owner;
         private CDataBinding cdb;
         private DataNode dn;
         private DataNode dnDefaultEntry;
@@ -88,9 +88,9 @@ namespace Solbetec.ValbeFen
         /// The handlers are attached only when a different binding object is passed, so binding
         /// again with the same one does not run each handler twice.
         /// </summary>
-        public void bind( ConnectableForm mc, CDataBinding cdb, DataNode dn, DataNode dnDefaultEntry, bool allowDeleteLast)
+        public void bind( ConnectableForm owner, CDataBinding cdb, DataNode dn, DataNode dnDefaultEntry, bool allowDeleteLast)
         {
-            this.mc = mc;
+            this.owner = owner;
             if (this.cdb != cdb)
             {
                 this.cdb = cdb;
@@ -118,9 +118,9 @@ namespace Solbetec.ValbeFen
                 foreach (string key in dn.childs.Keys)
                     keys.Add(key);
                 keys.Sort();
-                for (int mm = 0; mm < keys.Count; mm++)
+                for (int i = 0; i < keys.Count; i++)
                 {
-                    DataNode child = this.dn.childs[keys[mm]];
+                    DataNode child = this.dn.childs[keys[i]];
                     if (child.state == DataNode.State._DELETE || child.state == DataNode.State._TEMP)
                         continue;
                     int x;
@@ -196,7 +196,7 @@ namespace Solbetec.ValbeFen
             entries.Clear();
             lbEntries.DataSource = null;
 
-            if (!bound || mc == null || !mc.GetConnected())
+            if (!bound || owner == null || !owner.GetConnected())
                 return;
 
             // Must run before updating is set, because _deselectEntry does nothing while updating
@@ -232,7 +232,7 @@ namespace Solbetec.ValbeFen
 
         private void btAdd_Click(object sender, EventArgs e)
         {
-            if (!bound || mc == null || !mc.GetConnected())
+            if (!bound || owner == null || !owner.GetConnected())
                 return;
 
             // make sure there is no other entry with the same name
@@ -259,20 +259,20 @@ namespace Solbetec.ValbeFen
 
             // The rebuild creates new display objects, so the new entry is found by its data node.
             updateEntriesListView();
-            foreach (dnEntryDisplay e2 in lbEntries.Items)
-                if (e2.getDataNode() == dnNew)
+            foreach (dnEntryDisplay entry in lbEntries.Items)
+                if (entry.getDataNode() == dnNew)
                 {
-                    lbEntries.SelectedItem = e2;
+                    lbEntries.SelectedItem = entry;
                     break;
                 }
 
-            mc.EnableApply();
+            owner.EnableApply();
             changed();
         }
 
         private void btDelete_Click(object sender, EventArgs e)
         {
-            if (!bound || mc == null || !mc.GetConnected())
+            if (!bound || owner == null || !owner.GetConnected())
                 return;
             // do not delete last entry
             if (lbEntries.Items.Count == 1 && !allowDeleteLast)
@@ -284,11 +284,11 @@ namespace Solbetec.ValbeFen
             {
                 if (lbEntries.SelectedItem is dnEntryDisplay)
                 {
-                    dnEntryDisplay dncde = (dnEntryDisplay)lbEntries.SelectedItem;
+                    dnEntryDisplay selEntry = (dnEntryDisplay)lbEntries.SelectedItem;
                     int selIndex = lbEntries.SelectedIndex;
                     // Deleted only while it is still a child under that name. The rebuild then
                     // drops it, because deleted children are skipped.
-                    DataNode dnEntry = dncde.getDataNode();
+                    DataNode dnEntry = selEntry.getDataNode();
                     if (dn.childs.ContainsKey(dnEntry._rDN))
                     {
                         dn.childs[dnEntry._rDN].delete();         
@@ -299,9 +299,9 @@ namespace Solbetec.ValbeFen
                         updating = true;
                         // Closes the gap left by the deleted entry: deleting position 2 of 4 moves
                         // 3 and 4 to 2 and 3.
-                        int pI = dncde.posIndex;
+                        int deletedPos = selEntry.posIndex;
                         foreach (dnEntryDisplay dnItem in lbEntries.Items)
-                            if (dnItem.posIndex > pI)
+                            if (dnItem.posIndex > deletedPos)
                                 dnItem.posIndex = dnItem.posIndex - 1;
                         lbEntries.ClearSelected();
                         Resort();
@@ -321,7 +321,7 @@ namespace Solbetec.ValbeFen
         private void lbEntries_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Ignores selections made while the list is being rebuilt or resorted.
-            if (!bound || !mc.GetConnected() || updating)
+            if (!bound || !owner.GetConnected() || updating)
                 return;
 
             DataNode dnEntry = null;
@@ -389,7 +389,7 @@ namespace Solbetec.ValbeFen
 
             }
             cdb = null;
-            mc = null;
+            owner = null;
 
         }
 
@@ -399,7 +399,7 @@ namespace Solbetec.ValbeFen
             {
                 updating = true;
                 dnEntryDisplay selObj = (dnEntryDisplay)lbEntries.SelectedItem;
-                dnEntryDisplay sndA = null;
+                dnEntryDisplay neighbour = null;
                 // Positions are 1-based, so the first entry cannot move up.
                 int Idx = selObj.posIndex;
                 if (Idx == 1)
@@ -410,16 +410,16 @@ namespace Solbetec.ValbeFen
                 foreach (dnEntryDisplay dnItem in lbEntries.Items)
                     if (dnItem.posIndex == Idx - 1)
                     {
-                        sndA = dnItem;
+                        neighbour = dnItem;
                         break;
                     }
-                if (sndA != null)
+                if (neighbour != null)
                 {
                     // The neighbour is parked at 0 so no two entries hold the same position during
                     // the swap: selected 3 and neighbour 2 end as 2 and 3.
-                    sndA.posIndex = 0;
+                    neighbour.posIndex = 0;
                     selObj.posIndex = Idx - 1;
-                    sndA.posIndex = Idx;
+                    neighbour.posIndex = Idx;
                 }
                 else
                 {
@@ -438,7 +438,7 @@ namespace Solbetec.ValbeFen
             {
                 updating = true;
                 dnEntryDisplay selObj = (dnEntryDisplay)lbEntries.SelectedItem;
-                dnEntryDisplay sndA = null;
+                dnEntryDisplay neighbour = null;
                 int Idx = selObj.posIndex;
                 // The last position equals the item count, so the last entry cannot move down.
                 if (Idx == lbEntries.Items.Count)
@@ -449,15 +449,15 @@ namespace Solbetec.ValbeFen
                 foreach (dnEntryDisplay dnItem in lbEntries.Items)
                     if (dnItem.posIndex == Idx + 1)
                     {
-                        sndA = dnItem;
+                        neighbour = dnItem;
                         break;
                     }
-                if (sndA != null)
+                if (neighbour != null)
                 {
                     // Same swap as moving up: selected 2 and neighbour 3 end as 3 and 2.
-                    sndA.posIndex = 0;
+                    neighbour.posIndex = 0;
                     selObj.posIndex = Idx + 1;
-                    sndA.posIndex = Idx;
+                    neighbour.posIndex = Idx;
                 }
                 else
                 {
