@@ -26,13 +26,13 @@ namespace Solbetec.LDRConfigurator
         {
             DirectoryEntry metabaseRootEntry = IISGetMetabaseRootEntry();
             // One level below W3SVC, entries of key type IIsWebServer are the sites.
-            Solbetec.Configurator.IIS6.MetaBase.Searcher s = new Searcher(metabaseRootEntry, "KeyType", "IIsWebServer", Searcher.SearchDepth.One);
-            s.Search();
-            foreach (DirectoryEntry et in s.foundEntries)
+            Solbetec.Configurator.IIS6.MetaBase.Searcher searcher = new Searcher(metabaseRootEntry, "KeyType", "IIsWebServer", Searcher.SearchDepth.One);
+            searcher.Search();
+            foreach (DirectoryEntry webServerEntry in searcher.foundEntries)
             {
                 if (Program.debugging)
-                    System.Windows.Forms.MessageBox.Show("Site(i): " + (string)et.Properties["ServerComment"].Value);
-                iisSites.Add(new IIS6Site(et, this));
+                    System.Windows.Forms.MessageBox.Show("Site(i): " + (string)webServerEntry.Properties["ServerComment"].Value);
+                iisSites.Add(new IIS6Site(webServerEntry, this));
                 if (Program.debugging)
                     System.Windows.Forms.MessageBox.Show("AfterAdd");
             }
@@ -46,8 +46,7 @@ namespace Solbetec.LDRConfigurator
         private DirectoryEntry IISGetMetabaseRootEntry()
         {
             string metabaseRootPath = IISGetMetabaseRootPath();
-            DirectoryEntry metabaseRootEntry = new DirectoryEntry(metabaseRootPath);
-            return metabaseRootEntry;
+            return new DirectoryEntry(metabaseRootPath);
         }
 
         private string IISGetMetabaseRootPath()

@@ -35,33 +35,32 @@ namespace Solbetec.LDRConfigurator
         /// </summary>
         public string toURL(string serverhost)
         {
-            string u = protocol;
             string ip, port;
-            string[] sa = bindingInformation.Split(':');
+            string[] parts = bindingInformation.Split(':');
             // Three parts give address and port. Two parts are read as port first, with any
             // address. Anything else is a bare address with no port.
-            if (sa.Length == 3)
+            if (parts.Length == 3)
             {
-                ip = sa[0];
-                port = sa[1];
+                ip = parts[0];
+                port = parts[1];
             }
-            else if (sa.Length == 2)
+            else if (parts.Length == 2)
             {
                 ip = "*";
-                port = sa[0];
+                port = parts[0];
             }
             else
             {
-                ip = sa[0];
+                ip = parts[0];
                 port = "";
             }
-            if(u == "http"&&port=="80")
+            if(protocol == "http"&&port=="80")
                 port="";
-            if(u == "https"&&port=="443")
+            if(protocol == "https"&&port=="443")
                 port="";
             if(ip=="*")
                 ip = serverhost;
-            return u + "://" + ip + (port.Length > 0 ? ":" + port : "") + "/";
+            return protocol + "://" + ip + (port.Length > 0 ? ":" + port : "") + "/";
         }
 
         /// <summary>
