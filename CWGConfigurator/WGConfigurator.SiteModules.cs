@@ -76,45 +76,45 @@ namespace Solbetec.LDRConfigurator
         private void SiteBindDranolinLoginPageControls(DataNode dnConfiguration)
         {
             // Bindings
-            cdb.bind(tbSiteConfigLoginHeader, (IDataAttribute)dnConfiguration.getEntryByName("loginHeader"));
-            cdb.bind(cbSiteConfigHideDomainInput, (IDataAttribute)dnConfiguration.getEntryByName("hideDomainInput"), 1);
-            cdb.bind(cbSiteEnsureTopFrame, (IDataAttribute)dnConfiguration.getEntryByName("ensureTopframe"), 1);
+            cdb.bind(tbSiteConfigLoginHeader, dnConfiguration.getEntryByName("loginHeader"));
+            cdb.bind(cbSiteConfigHideDomainInput, dnConfiguration.getEntryByName("hideDomainInput"), 1);
+            cdb.bind(cbSiteEnsureTopFrame, dnConfiguration.getEntryByName("ensureTopframe"), 1);
             gbSiteAuthDranolinLoginPage.Visible = true;
-            cdb.bind(tbSiteProxies, (IDataAttribute)dnConfiguration.getEntryByName("proxies"));
+            cdb.bind(tbSiteProxies, dnConfiguration.getEntryByName("proxies"));
             SiteProxiesEnable(true);
         }
         private void SiteBindDranolinLoginPageControlsNOGUI(DataNode dnConfiguration)
         {
             // Bindings
-            cdb.bind(tbSiteProxies, (IDataAttribute)dnConfiguration.getEntryByName("proxies"));
+            cdb.bind(tbSiteProxies, dnConfiguration.getEntryByName("proxies"));
             gbSiteAuthDranolinLoginPage.Visible = false;
             SiteProxiesEnable(true);
         }
         private void SiteBindHTTPAuth(DataNode dnConfiguration)
         {
             // Bindings
-            cdb.bind(tbUsernameTemplate, (IDataAttribute)dnConfiguration.getEntryByName("usernameTemplate"));
+            cdb.bind(tbUsernameTemplate, dnConfiguration.getEntryByName("usernameTemplate"));
         }
         private void SiteBindCitrixPNAgent(DataNode dnConfiguration)
         {
-            cdb.bind(tbPNAgentUserCacheTTL, (IDataAttribute)dnConfiguration.getEntryByName("userCacheTTL"));
+            cdb.bind(tbPNAgentUserCacheTTL, dnConfiguration.getEntryByName("userCacheTTL"));
         }
         private void SiteBindForwardingControls(DataNode dnConfiguration)
         {
             // Bindings
-            cdb.bind(tbSiteDstHost, (IDataAttribute)dnConfiguration.getEntryByName("dstHost"));
-            cdb.bind(tbSiteDstPort, (IDataAttribute)dnConfiguration.getEntryByName("dstPort"));
-            cdb.bind(cbSiteConfigSupportDecompression, (IDataAttribute)dnConfiguration.getEntryByName("supportDecompression"), 1);
+            cdb.bind(tbSiteDstHost, dnConfiguration.getEntryByName("dstHost"));
+            cdb.bind(tbSiteDstPort, dnConfiguration.getEntryByName("dstPort"));
+            cdb.bind(cbSiteConfigSupportDecompression, dnConfiguration.getEntryByName("supportDecompression"), 1);
             // All three checkboxes share the one dstFlags attribute, and each toggles only its own
             // bit. For example, SSL plus ignore-DN gives 0x800000 | 0x1000 = 0x801000.
-            cdb.bind(cbSiteConfigdstFlags0x800000_EnableSSL, (IDataAttribute)dnConfiguration.getEntryByName("dstFlags"), 0x800000);
-            cdb.bind(cbSiteConfigdstFlags0x01000_IgnoreCertDN, (IDataAttribute)dnConfiguration.getEntryByName("dstFlags"), 0x1000);
-            cdb.bind(cbSiteConfigdstFlags0x02000_IgnoreCertDate, (IDataAttribute)dnConfiguration.getEntryByName("dstFlags"), 0x2000);
+            cdb.bind(cbSiteConfigdstFlags0x800000_EnableSSL, dnConfiguration.getEntryByName("dstFlags"), 0x800000);
+            cdb.bind(cbSiteConfigdstFlags0x01000_IgnoreCertDN, dnConfiguration.getEntryByName("dstFlags"), 0x1000);
+            cdb.bind(cbSiteConfigdstFlags0x02000_IgnoreCertDate, dnConfiguration.getEntryByName("dstFlags"), 0x2000);
             // These three also share one attribute, dstSecurityFlags; with all three checked it
             // holds 0x80 | 0x100 | 0x200 = 0x380.
-            cdb.bind(cbSiteConfigdstSecurityFlags0x00080_IgnoreRevocation, (IDataAttribute)dnConfiguration.getEntryByName("dstSecurityFlags"), 0x00080);
-            cdb.bind(cbSiteConfigdstSecurityFlags0x00100_IgnoreUnknownCA, (IDataAttribute)dnConfiguration.getEntryByName("dstSecurityFlags"), 0x00100);
-            cdb.bind(cbSiteConfigdstSecurityFlags0x00200_IgnoreWrongUsage, (IDataAttribute)dnConfiguration.getEntryByName("dstSecurityFlags"), 0x00200);
+            cdb.bind(cbSiteConfigdstSecurityFlags0x00080_IgnoreRevocation, dnConfiguration.getEntryByName("dstSecurityFlags"), 0x00080);
+            cdb.bind(cbSiteConfigdstSecurityFlags0x00100_IgnoreUnknownCA, dnConfiguration.getEntryByName("dstSecurityFlags"), 0x00100);
+            cdb.bind(cbSiteConfigdstSecurityFlags0x00200_IgnoreWrongUsage, dnConfiguration.getEntryByName("dstSecurityFlags"), 0x00200);
             // This is evaluated once at bind time, from the value the SSL checkbox shows after
             // binding.
             gbSiteConfigdstFlagsSSLOptions.Enabled = cbSiteConfigdstFlags0x800000_EnableSSL.Checked;
@@ -124,8 +124,8 @@ namespace Solbetec.LDRConfigurator
             cobSiteContentTypesFilterType.Items.Add(new CKeyValuePair("Process content types in list", 1));
             cobSiteContentTypesFilterType.Items.Add(new CKeyValuePair("Process content types NOT in list", 2));
 
-            cdb.bind(cobSiteContentTypesFilterType, (IDataAttribute)dnConfiguration.getEntryByName("contentTypesFilterType"));
-            cdb.bind(tbSiteContentTypesFilter, (IDataAttribute)dnConfiguration.getEntryByName("contentTypesFilter"));
+            cdb.bind(cobSiteContentTypesFilterType, dnConfiguration.getEntryByName("contentTypesFilterType"));
+            cdb.bind(tbSiteContentTypesFilter, dnConfiguration.getEntryByName("contentTypesFilter"));
             // The ProcessAll item is compared by reference, so this exact field instance must be
             // the one added to the list; an equal-looking new pair would never match. With nothing
             // selected, the comparison is also unequal and the filter box stays enabled.
@@ -142,29 +142,29 @@ namespace Solbetec.LDRConfigurator
             // Bugfix: SynCli 4.23 site configuration does not ship with individual data-modifier configurations
             CDataHelpers.ConfigAssignDefaultValues(e.selectedDataNode, ConfigGetDefaultDataModifier());
 
-            cdb.bind(cbDataModifierHold, (IDataAttribute)e.selectedDataNode.getEntryByName("hold"), 1);
+            cdb.bind(cbDataModifierHold, e.selectedDataNode.getEntryByName("hold"), 1);
             // Intialize The Search Control
-            cdb.bind(tbSiteConfigDataModifiersTriggerURL, (IDataAttribute)e.selectedDataNode.getEntryByName("triggerTextURL"));
+            cdb.bind(tbSiteConfigDataModifiersTriggerURL, e.selectedDataNode.getEntryByName("triggerTextURL"));
             // The items must be present before the bind, so that the stored value can be shown as
             // a selection.
             SetDetectTextTypesItems(cobSiteConfigDataModifiersTriggerURLEnabled);
-            cdb.bind(cobSiteConfigDataModifiersTriggerURLEnabled, (IDataAttribute)e.selectedDataNode.getEntryByName("triggerTextURLEnabled"));
-            cdb.bind(tbSiteConfigDataModifiersTriggerHeader, (IDataAttribute)e.selectedDataNode.getEntryByName("triggerTextHeader"));
+            cdb.bind(cobSiteConfigDataModifiersTriggerURLEnabled, e.selectedDataNode.getEntryByName("triggerTextURLEnabled"));
+            cdb.bind(tbSiteConfigDataModifiersTriggerHeader, e.selectedDataNode.getEntryByName("triggerTextHeader"));
             SetDetectTextTypesItems(cobSiteConfigDataModifiersTriggerHeaderEnabled);
-            cdb.bind(cobSiteConfigDataModifiersTriggerHeaderEnabled, (IDataAttribute)e.selectedDataNode.getEntryByName("triggerTextHeaderEnabled"));
-            cdb.bind(tbSiteConfigDataModifiersTriggerContent, (IDataAttribute)e.selectedDataNode.getEntryByName("triggerTextContent"));
+            cdb.bind(cobSiteConfigDataModifiersTriggerHeaderEnabled, e.selectedDataNode.getEntryByName("triggerTextHeaderEnabled"));
+            cdb.bind(tbSiteConfigDataModifiersTriggerContent, e.selectedDataNode.getEntryByName("triggerTextContent"));
             SetDetectTextTypesItems(cobSiteConfigDataModifiersTriggerContentEnabled);
-            cdb.bind(cobSiteConfigDataModifiersTriggerContentEnabled, (IDataAttribute)e.selectedDataNode.getEntryByName("triggerTextContentEnabled"));
+            cdb.bind(cobSiteConfigDataModifiersTriggerContentEnabled, e.selectedDataNode.getEntryByName("triggerTextContentEnabled"));
             // Unlike the trigger combos, this list is not cleared here; it relies on
             // dnelDataModifiers_EntryDeselected having emptied it, or the two items would be
             // appended again on every selection.
             cobSiteConfigDataModifiersSource.Items.Add(new CKeyValuePair("Header", 1));
             cobSiteConfigDataModifiersSource.Items.Add(new CKeyValuePair("Content", 2));
-            cdb.bind(cobSiteConfigDataModifiersSource, (IDataAttribute)e.selectedDataNode.getEntryByName("source"));
-            cdb.bind(tbSiteConfigDataModifiersFlags, (IDataAttribute)e.selectedDataNode.getEntryByName("flags"));
-            cdb.bind(tbSiteConfigDataModifiersIndex, (IDataAttribute)e.selectedDataNode.getEntryByName("index"));
-            cdb.bind(tbSiteConfigDataModifiersSearch, (IDataAttribute)e.selectedDataNode.getEntryByName("expression"));
-            cdb.bind(tbSiteConfigDataModifiersReplace, (IDataAttribute)e.selectedDataNode.getEntryByName("formatter"));
+            cdb.bind(cobSiteConfigDataModifiersSource, e.selectedDataNode.getEntryByName("source"));
+            cdb.bind(tbSiteConfigDataModifiersFlags, e.selectedDataNode.getEntryByName("flags"));
+            cdb.bind(tbSiteConfigDataModifiersIndex, e.selectedDataNode.getEntryByName("index"));
+            cdb.bind(tbSiteConfigDataModifiersSearch, e.selectedDataNode.getEntryByName("expression"));
+            cdb.bind(tbSiteConfigDataModifiersReplace, e.selectedDataNode.getEntryByName("formatter"));
             // Enabled states are refreshed only after all values are bound.
             UpdateSiteModuleDataModifiersControls();
         }
@@ -206,40 +206,40 @@ namespace Solbetec.LDRConfigurator
         private void SiteBindLoginLogoutDetectControls(DataNode dnConfiguration)
         {
             // Login Detect Bindings
-            cdb.bind(tbSiteLoginDetectTextURL, (IDataAttribute)dnConfiguration.getEntryByName("loginDetectTextURL"));
-            cdb.bind(tbSiteLoginDetectTextHeader, (IDataAttribute)dnConfiguration.getEntryByName("loginDetectTextHeader"));
-            cdb.bind(tbSiteLoginDetectTextContent, (IDataAttribute)dnConfiguration.getEntryByName("loginDetectTextContent"));
+            cdb.bind(tbSiteLoginDetectTextURL, dnConfiguration.getEntryByName("loginDetectTextURL"));
+            cdb.bind(tbSiteLoginDetectTextHeader, dnConfiguration.getEntryByName("loginDetectTextHeader"));
+            cdb.bind(tbSiteLoginDetectTextContent, dnConfiguration.getEntryByName("loginDetectTextContent"));
             SetDetectTextTypesItems(cobSiteLoginDetectTextURLEnabled);
             SetDetectTextTypesItems(cobSiteLoginDetectTextHeaderEnabled);
             SetDetectTextTypesItems(cobSiteLoginDetectTextContentEnabled);
-            cdb.bind(cobSiteLoginDetectTextURLEnabled, (IDataAttribute)dnConfiguration.getEntryByName("loginDetectTextURLEnabled"));
-            cdb.bind(cobSiteLoginDetectTextHeaderEnabled, (IDataAttribute)dnConfiguration.getEntryByName("loginDetectTextHeaderEnabled"));
-            cdb.bind(cobSiteLoginDetectTextContentEnabled, (IDataAttribute)dnConfiguration.getEntryByName("loginDetectTextContentEnabled"));
+            cdb.bind(cobSiteLoginDetectTextURLEnabled, dnConfiguration.getEntryByName("loginDetectTextURLEnabled"));
+            cdb.bind(cobSiteLoginDetectTextHeaderEnabled, dnConfiguration.getEntryByName("loginDetectTextHeaderEnabled"));
+            cdb.bind(cobSiteLoginDetectTextContentEnabled, dnConfiguration.getEntryByName("loginDetectTextContentEnabled"));
             // The login variable list is rebuilt only for modules that bind login detection.
             updateLoginVariablesListView();
             // Logout Detect Bindings
-            cdb.bind(tbSiteLogoutDetectTextURL, (IDataAttribute)dnConfiguration.getEntryByName("logoutDetectTextURL"));
-            cdb.bind(tbSiteLogoutDetectTextHeader, (IDataAttribute)dnConfiguration.getEntryByName("logoutDetectTextHeader"));
-            cdb.bind(tbSiteLogoutDetectTextContent, (IDataAttribute)dnConfiguration.getEntryByName("logoutDetectTextContent"));
+            cdb.bind(tbSiteLogoutDetectTextURL, dnConfiguration.getEntryByName("logoutDetectTextURL"));
+            cdb.bind(tbSiteLogoutDetectTextHeader, dnConfiguration.getEntryByName("logoutDetectTextHeader"));
+            cdb.bind(tbSiteLogoutDetectTextContent, dnConfiguration.getEntryByName("logoutDetectTextContent"));
             SetDetectTextTypesItems(cobSiteLogoutDetectTextURLEnabled);
             SetDetectTextTypesItems(cobSiteLogoutDetectTextHeaderEnabled);
             SetDetectTextTypesItems(cobSiteLogoutDetectTextContentEnabled);
-            cdb.bind(cobSiteLogoutDetectTextURLEnabled, (IDataAttribute)dnConfiguration.getEntryByName("logoutDetectTextURLEnabled"));
-            cdb.bind(cobSiteLogoutDetectTextHeaderEnabled, (IDataAttribute)dnConfiguration.getEntryByName("logoutDetectTextHeaderEnabled"));
-            cdb.bind(cobSiteLogoutDetectTextContentEnabled, (IDataAttribute)dnConfiguration.getEntryByName("logoutDetectTextContentEnabled"));
+            cdb.bind(cobSiteLogoutDetectTextURLEnabled, dnConfiguration.getEntryByName("logoutDetectTextURLEnabled"));
+            cdb.bind(cobSiteLogoutDetectTextHeaderEnabled, dnConfiguration.getEntryByName("logoutDetectTextHeaderEnabled"));
+            cdb.bind(cobSiteLogoutDetectTextContentEnabled, dnConfiguration.getEntryByName("logoutDetectTextContentEnabled"));
             // Login Data Modifier Bindings
-            cdb.bind(tbLoginDataModifierURL, (IDataAttribute)dnConfiguration.getEntryByName("loginDataModifierURL"));
-            cdb.bind(tbLoginDataModifierHeader, (IDataAttribute)dnConfiguration.getEntryByName("loginDataModifierHeader"));
-            cdb.bind(tbLoginDataModifierContent, (IDataAttribute)dnConfiguration.getEntryByName("loginDataModifierContent"));
+            cdb.bind(tbLoginDataModifierURL, dnConfiguration.getEntryByName("loginDataModifierURL"));
+            cdb.bind(tbLoginDataModifierHeader, dnConfiguration.getEntryByName("loginDataModifierHeader"));
+            cdb.bind(tbLoginDataModifierContent, dnConfiguration.getEntryByName("loginDataModifierContent"));
             SetDetectTextTypesItems(cobLoginDataModifierURLEnabled);
             SetDetectTextTypesItems(cobLoginDataModifierHeaderEnabled);
             SetDetectTextTypesItems(cobLoginDataModifierContentEnabled);
-            cdb.bind(cobLoginDataModifierURLEnabled, (IDataAttribute)dnConfiguration.getEntryByName("loginDataModifierURLEnabled"));
-            cdb.bind(cobLoginDataModifierHeaderEnabled, (IDataAttribute)dnConfiguration.getEntryByName("loginDataModifierHeaderEnabled"));
-            cdb.bind(cobLoginDataModifierContentEnabled, (IDataAttribute)dnConfiguration.getEntryByName("loginDataModifierContentEnabled"));
+            cdb.bind(cobLoginDataModifierURLEnabled, dnConfiguration.getEntryByName("loginDataModifierURLEnabled"));
+            cdb.bind(cobLoginDataModifierHeaderEnabled, dnConfiguration.getEntryByName("loginDataModifierHeaderEnabled"));
+            cdb.bind(cobLoginDataModifierContentEnabled, dnConfiguration.getEntryByName("loginDataModifierContentEnabled"));
             // Logout Bindings
-            cdb.bind(tbSiteLogoutCookies, (IDataAttribute)dnConfiguration.getEntryByName("logoutSetCookie"));
-            cdb.bind(tbSiteLogoutRedirectURL, (IDataAttribute)dnConfiguration.getEntryByName("logoutRedirectURL"));
+            cdb.bind(tbSiteLogoutCookies, dnConfiguration.getEntryByName("logoutSetCookie"));
+            cdb.bind(tbSiteLogoutRedirectURL, dnConfiguration.getEntryByName("logoutRedirectURL"));
         }
         private void UpdateSiteModuleControls()
         {
@@ -320,24 +320,24 @@ namespace Solbetec.LDRConfigurator
                                 ConfigSetDefaultSiteConfigurationCookieSession(dnSites.childs[siteName]);
                                 // Only this module's checkbox is bound; the other one stays
                                 // unbound from the unbind at the start.
-                                cdb.bind(cbSiteConfigUseUIDInsteadOfUsername, (IDataAttribute)dnConfiguration.getEntryByName("useUIDInsteadOfUsername"), 1);
+                                cdb.bind(cbSiteConfigUseUIDInsteadOfUsername, dnConfiguration.getEntryByName("useUIDInsteadOfUsername"), 1);
                             }
                             else
                             {
                                 ConfigSetDefaultSiteConfigurationTypo3(dnSites.childs[siteName]);
-                                cdb.bind(cbSiteConfigSuperChallenged, (IDataAttribute)dnConfiguration.getEntryByName("superchallenged"), 1);
+                                cdb.bind(cbSiteConfigSuperChallenged, dnConfiguration.getEntryByName("superchallenged"), 1);
                             }
                             SiteBindForwardingControls(dnConfiguration);
                             SiteBindDranolinLoginPageControls(dnConfiguration);
                             SiteBindLoginLogoutDetectControls(dnConfiguration);
-                            cdb.bind(tbSiteConfigLoginURL, (IDataAttribute)dnConfiguration.getEntryByName("loginURL"));
+                            cdb.bind(tbSiteConfigLoginURL, dnConfiguration.getEntryByName("loginURL"));
                             // The items must exist before the bind; POST is index 0, which the
                             // postData rule below depends on.
                             cbLoginRequestMethod.Items.Clear();
                             cbLoginRequestMethod.Items.Add(new CKeyValuePair("POST", 0));
                             cbLoginRequestMethod.Items.Add(new CKeyValuePair("GET", 1));
-                            cdb.bind(cbLoginRequestMethod, (IDataAttribute)dnConfiguration.getEntryByName("loginRequestMethod"));
-                            cdb.bind(tbSiteConfigPostData, (IDataAttribute)dnConfiguration.getEntryByName("postData"));
+                            cdb.bind(cbLoginRequestMethod, dnConfiguration.getEntryByName("loginRequestMethod"));
+                            cdb.bind(tbSiteConfigPostData, dnConfiguration.getEntryByName("postData"));
                             // Post data is editable only for POST. This is set once here, from the
                             // bound value.
                             tbSiteConfigPostData.Enabled = cbLoginRequestMethod.SelectedIndex == 0;
