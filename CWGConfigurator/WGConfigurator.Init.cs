@@ -417,10 +417,10 @@ namespace Solbetec.LDRConfigurator
         void control_EnterFocus(object sender, EventArgs e)
         {
             Control c = (Control)sender;
-            string str;
-            if (helpTexts.TryGetValue(c.Name, out str))
+            string helpText;
+            if (helpTexts.TryGetValue(c.Name, out helpText))
             {
-                tbHelp.Text = str;
+                tbHelp.Text = helpText;
             }
         }
 

@@ -528,14 +528,14 @@ namespace Solbetec.ValbeFen
             sb.AppendLine("--- " + lbEntries.ToString() + ":");
             for (int i = 0; i < lbEntries.Items.Count; i++)
             {
-                object obj = lbEntries.Items[i];
-                if (obj is dnEntryDisplay)
+                object item = lbEntries.Items[i];
+                if (item is dnEntryDisplay)
                 {
-                    dnEntryDisplay dnd = (dnEntryDisplay)obj;
-                    sb.AppendLine(dnd.getDataNode()._rDN + " : " + dnd.posIndex + " : " + dnd.displayName + (obj == lbEntries.SelectedItem ? " [selected]" : ""));
+                    dnEntryDisplay dnd = (dnEntryDisplay)item;
+                    sb.AppendLine(dnd.getDataNode()._rDN + " : " + dnd.posIndex + " : " + dnd.displayName + (item == lbEntries.SelectedItem ? " [selected]" : ""));
                 }
                 else
-                    sb.AppendLine(obj.ToString() + (obj == lbEntries.SelectedItem ? " [selected]" : ""));            
+                    sb.AppendLine(item.ToString() + (item == lbEntries.SelectedItem ? " [selected]" : ""));            
              }            
             MessageBox.Show(sb.ToString());
         }
