@@ -84,7 +84,7 @@ namespace Solbetec.LDRConfigurator
     }
 }
 
-// Namespaces the slices import; nothing of them is used.
+// Namespaces the WGConfigurator files import; nothing of them is used.
 namespace Solbetec.Crypto { }
 namespace Solbetec.Logging { }
 namespace Solbetec.Security { }

@@ -304,7 +304,7 @@ namespace Solbetec.LDRConfigurator
 
     /// <summary>
     /// WGConfigurator.Init.cs names the metabase library as a class (MetaBase.IISDirectory with only
-    /// the Solbetec.Configurator.IIS6 namespace imported), the other slices as the namespace
+    /// the Solbetec.Configurator.IIS6 namespace imported), its other files as the namespace
     /// Solbetec.Configurator.IIS6.MetaBase. This class joins both: it holds the two types under
     /// the class name and the creation of virtual directories.
     /// </summary>
