@@ -532,7 +532,7 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	internal unsafe static AssignableOperand* AssignAy(AssignableOperand* self, AssignableOperand* _Right)
+	internal unsafe static AssignableOperand* AssignAssignableOperand(AssignableOperand* self, AssignableOperand* _Right)
 	{
 		return self;
 	}
@@ -934,29 +934,29 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void ExpandEnvironmentString(cwstring* self)
 	{
-		uint num = Module1.GetStringLength(self);
-		uint num2 = num + 128U;
-		uint num3 = num2 + 2U;
-		// Bytes for num2 chars plus 2 spare chars, two bytes each; for a 10-char string, num2 is
+		uint length = Module1.GetStringLength(self);
+		uint capacity = length + 128U;
+		uint bufferChars = capacity + 2U;
+		// Bytes for capacity chars plus 2 spare chars, two bytes each; for a 10-char string, capacity is
 		// 138 and the request is (138 + 2) * 2 = 280 bytes. Counts that would overflow when
 		// doubled are clamped to uint.MaxValue instead of wrapping.
-		uint num4 = (num3 <= 2147483647U) ? (num3 * 2U) : uint.MaxValue;
-		char* ptr = (char*)Module1.AllocateMemory(num4);
-		uint num6 = ExpandEnvironmentStringsW(Module1.GetStringCharsAlt(self), ptr, num2);
+		uint bufferBytes = (bufferChars <= 2147483647U) ? (bufferChars * 2U) : uint.MaxValue;
+		char* ptr = (char*)Module1.AllocateMemory(bufferBytes);
+		uint expandedLength = ExpandEnvironmentStringsW(Module1.GetStringCharsAlt(self), ptr, capacity);
 		// A return value larger than the buffer size is the required length, not a result, so
 		// nothing has been written yet and the call must be repeated.
-		if (num6 > num2)
+		if (expandedLength > capacity)
 		{
 			Module1.FreeMemory((void*)ptr);
-			num2 = num6;
-			uint num7 = num2 + 2U;
-			uint num8 = (num7 <= 2147483647U) ? (num7 * 2U) : uint.MaxValue;
-			ptr = (char*)Module1.AllocateMemory(num8);
-			num6 = ExpandEnvironmentStringsW(Module1.GetStringCharsAlt(self), ptr, num2);
+			capacity = expandedLength;
+			uint retryChars = capacity + 2U;
+			uint retryBytes = (retryChars <= 2147483647U) ? (retryChars * 2U) : uint.MaxValue;
+			ptr = (char*)Module1.AllocateMemory(retryBytes);
+			expandedLength = ExpandEnvironmentStringsW(Module1.GetStringCharsAlt(self), ptr, capacity);
 		}
 		// Zero from the second call means the expansion failed; the string is then left as it was
 		// rather than replaced.
-		if (num6 != 0U)
+		if (expandedLength != 0U)
 		{
 			// Must run before the free on the next line, since SetWideString reads from ptr.
 			Module1.SetWideString(self, ptr);
@@ -1130,7 +1130,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static void* DestroyHd(LogMessageVector* self, uint __flags)
+	internal unsafe static void* DestroyLogMessageVector(LogMessageVector* self, uint __flags)
 	{
 		Module1.ReleaseLogMessageVector(self);
 		if ((__flags & 1U) != 0U)

@@ -9,6 +9,6 @@ namespace std
         /// </summary>
         [SpecialName]
         public static unsafe void Assign(AssignableOperand* param1, AssignableOperand* param2)
-            => Module1.AssignAy(param1, param2);
+            => Module1.AssignAssignableOperand(param1, param2);
     }
 }

@@ -8,15 +8,12 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static std._Undefined_move_tag CreateMoveTag(Dranolin.Log.Log*** __formal)
 	{
-		std._Undefined_move_tag undefined_move_tag = default(std._Undefined_move_tag);
-		std._Undefined_move_tag undefined_move_tag2 = undefined_move_tag;
-		return undefined_move_tag2;
+		return default(std._Undefined_move_tag);
 	}
 
 	internal unsafe static Dranolin.Log.Log** CopyRangeChecked(Dranolin.Log.Log** _First, Dranolin.Log.Log** _Last, Dranolin.Log.Log** _Dest, std.SwapOperand* _Al, std._Undefined_move_tag __formal, std._Range_checked_iterator_tag __formal2)
 	{
-		Dranolin.Log.Log** ptr = Module1.ewh(_First, _Last, _Dest, _Al);
-		return ptr;
+		return Module1.ewh(_First, _Last, _Dest, _Al);
 	}
 
 	internal unsafe static Dranolin.Log.Log** MoveBackwardScalar(Dranolin.Log.Log** _First, Dranolin.Log.Log** _Last, Dranolin.Log.Log** _Dest, std.random_access_iterator_tag __formal, std._Scalar_ptr_iterator_tag __formal2, std._Range_checked_iterator_tag __formal3)
@@ -32,8 +29,7 @@ internal partial class Module1
 			// needs.
 			Module1.memmove_s((void*)ptr, (uint)(num * 4), (void*)_First, (uint)(num * 4));
 		}
-		Dranolin.Log.Log** ptr2 = ptr;
-		return ptr2;
+		return ptr;
 	}
 
 	internal unsafe static Dranolin.Log.Log** MoveForwardScalar(Dranolin.Log.Log** _First, Dranolin.Log.Log** _Last, Dranolin.Log.Log** _Dest, std.SwapOperand* __formal, std._Scalar_ptr_iterator_tag __formal2, std._Range_checked_iterator_tag __formal3)
@@ -47,15 +43,12 @@ internal partial class Module1
 			// Zero-length ranges skip the native call entirely.
 			Module1.memmove_s((void*)_Dest, num * 4, (void*)_First, num * 4);
 		}
-		Dranolin.Log.Log** ptr2 = ptr;
-		return ptr2;
+		return ptr;
 	}
 
 	internal unsafe static std.random_access_iterator_tag* PassIteratorTag(std.random_access_iterator_tag* _Cat, Dranolin.Log.Log*** __formal)
 	{
-		std.random_access_iterator_tag* ptr = _Cat;
-		std.random_access_iterator_tag* ptr2 = ptr;
-		return ptr2;
+		return _Cat;
 	}
 
 	internal unsafe static void FillRange(Dranolin.Log.Log** _First, uint _Count, Dranolin.Log.Log** _Val, std._Range_checked_iterator_tag __formal)
