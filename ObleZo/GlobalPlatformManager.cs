@@ -57,27 +57,27 @@ namespace ObleZo {
 				GlobalPlatform gp = new GlobalPlatform(card.hCardHandle, EncKey, MacKey, KekKey);
 				string format = "{0,-24} {1,-12} {2,-8}";
 
-				List<GlobalPlatform.IssuerSecurityDomain> l1 = gp.listIssuerSecurityDomains();
+				List<GlobalPlatform.IssuerSecurityDomain> domains = gp.listIssuerSecurityDomains();
 				Global.WL("Issuer Security Domains");
 				Global.startList();
-				for (int i = 0; i < l1.Count; i++) {
-					Global.WL(format, new object[] {byteArrayToString(l1[i].aid), l1[i].lifeCycleStateString(), GlobalPlatform.privilegesToString((int)l1[i].privileges)});
+				for (int i = 0; i < domains.Count; i++) {
+					Global.WL(format, new object[] {byteArrayToString(domains[i].aid), domains[i].lifeCycleStateString(), GlobalPlatform.privilegesToString(domains[i].privileges)});
 				}
 				Global.endList();
 
-				List<GlobalPlatform.Application> l2 = gp.listApplicationsAndSecurityDomains();
+				List<GlobalPlatform.Application> applications = gp.listApplicationsAndSecurityDomains();
 				Global.WL("Applications or Security Domains");
 				Global.startList();
-				for (int i = 0; i < l2.Count; i++) {
-					Global.WL(format, new object[] {byteArrayToString(l2[i].aid), l2[i].lifeCycleStateString(), GlobalPlatform.privilegesToString((int)l2[i].privileges)});
+				for (int i = 0; i < applications.Count; i++) {
+					Global.WL(format, new object[] {byteArrayToString(applications[i].aid), applications[i].lifeCycleStateString(), GlobalPlatform.privilegesToString(applications[i].privileges)});
 				}
 				Global.endList();
 
-				List<GlobalPlatform.ExecutableLoadFile> l3 = gp.listExecutableLoadFiles();
+				List<GlobalPlatform.ExecutableLoadFile> loadFiles = gp.listExecutableLoadFiles();
 				Global.WL("Executable Load Files");
 				Global.startList();
-				for (int i = 0; i < l3.Count; i++) {
-					Global.WL(format, new object[] {byteArrayToString(l3[i].aid), l3[i].lifeCycleStateString(), GlobalPlatform.privilegesToString((int)l3[i].privileges)});
+				for (int i = 0; i < loadFiles.Count; i++) {
+					Global.WL(format, new object[] {byteArrayToString(loadFiles[i].aid), loadFiles[i].lifeCycleStateString(), GlobalPlatform.privilegesToString(loadFiles[i].privileges)});
 				}
 				Global.endList();
 
@@ -147,7 +147,7 @@ namespace ObleZo {
 				// A nonzero return code from the middleware is turned into an exception carrying
 				// that code; the finally block still resets containers and returns the card to
 				// shared mode.
-				if (rc != 0)
+				if (rc != SCardHelper.SCARD_RC.OK)
 					throw new SCARDException("Error initialising applet.", (int)rc);
 
 			} catch (Exception e) {
@@ -219,26 +219,26 @@ namespace ObleZo {
 		/// </summary>
 		private static bool HasAID(GlobalPlatform gp, byte [] aid) {
 
-		 	List<GlobalPlatform.ExecutableLoadFile> l1 =
+		 	List<GlobalPlatform.ExecutableLoadFile> loadFiles =
 				gp.listExecutableLoadFiles();
 				 
-			foreach (GlobalPlatform.ExecutableLoadFile ex in l1) {
+			foreach (GlobalPlatform.ExecutableLoadFile ex in loadFiles) {
 				if (equals(ex.aid, aid))
 					return true;
 			}
 
-		 	List<GlobalPlatform.Application> l2 =
+		 	List<GlobalPlatform.Application> applications =
 				gp.listApplicationsAndSecurityDomains();
 				 
-			foreach (GlobalPlatform.Application ap in l2) {
+			foreach (GlobalPlatform.Application ap in applications) {
 				if (equals(ap.aid, aid))
 					return true;
 			}
 
-		 		List<GlobalPlatform.IssuerSecurityDomain> l3 =
+		 		List<GlobalPlatform.IssuerSecurityDomain> domains =
 				gp.listIssuerSecurityDomains();
 				 
-			foreach (GlobalPlatform.IssuerSecurityDomain isd in l3) {
+			foreach (GlobalPlatform.IssuerSecurityDomain isd in domains) {
 				if (equals(isd.aid, aid))
 					return true;
 			}
@@ -346,7 +346,7 @@ namespace ObleZo {
 			InitializeComponent();
 		}
 	
-		private void Main_Load(object sender, EventArgs e) {
+		private void GlobalPlatformManager_Load(object sender, EventArgs e) {
 			reload();
 		}
 
@@ -510,34 +510,34 @@ namespace ObleZo {
 				addItemToListView1("Card name", ae.GetString(aCardName));
 				addItemToListView1("Serial", byteArrayToString(cplc.serial));
 
-				List<GlobalPlatform.IssuerSecurityDomain> l1 = gp.listIssuerSecurityDomains();
-				for (int i = 0; i < l1.Count; i++) {
+				List<GlobalPlatform.IssuerSecurityDomain> domains = gp.listIssuerSecurityDomains();
+				for (int i = 0; i < domains.Count; i++) {
 					ListViewItem item = new ListViewItem("Issuer Security Domain");
-					item.SubItems.Add(byteArrayToString(l1[i].aid));
-					item.SubItems.Add(l1[i].lifeCycleStateString());
-					item.SubItems.Add(GlobalPlatform.privilegesToString((int)l1[i].privileges));
+					item.SubItems.Add(byteArrayToString(domains[i].aid));
+					item.SubItems.Add(domains[i].lifeCycleStateString());
+					item.SubItems.Add(GlobalPlatform.privilegesToString(domains[i].privileges));
 					listViewAID.Items.Add(item);
-					listAIDs.Add(l1[i].aid);
+					listAIDs.Add(domains[i].aid);
 				}
 
-				List<GlobalPlatform.Application> l2 = gp.listApplicationsAndSecurityDomains();
-				for (int i = 0; i < l2.Count; i++) {
+				List<GlobalPlatform.Application> applications = gp.listApplicationsAndSecurityDomains();
+				for (int i = 0; i < applications.Count; i++) {
 					ListViewItem item = new ListViewItem("Applications or Security Domain");
-					item.SubItems.Add(byteArrayToString(l2[i].aid));
-					item.SubItems.Add(l2[i].lifeCycleStateString());
-					item.SubItems.Add(GlobalPlatform.privilegesToString((int)l2[i].privileges));
+					item.SubItems.Add(byteArrayToString(applications[i].aid));
+					item.SubItems.Add(applications[i].lifeCycleStateString());
+					item.SubItems.Add(GlobalPlatform.privilegesToString(applications[i].privileges));
 					listViewAID.Items.Add(item);
-					listAIDs.Add(l2[i].aid);
+					listAIDs.Add(applications[i].aid);
 				}
 
-				List<GlobalPlatform.ExecutableLoadFile> l3 = gp.listExecutableLoadFiles();
-				for (int i = 0; i < l3.Count; i++) {
+				List<GlobalPlatform.ExecutableLoadFile> loadFiles = gp.listExecutableLoadFiles();
+				for (int i = 0; i < loadFiles.Count; i++) {
 					ListViewItem item = new ListViewItem("Executable Load File");
-					item.SubItems.Add(byteArrayToString(l3[i].aid));
-					item.SubItems.Add(l3[i].lifeCycleStateString());
-					item.SubItems.Add(GlobalPlatform.privilegesToString((int)l3[i].privileges));
+					item.SubItems.Add(byteArrayToString(loadFiles[i].aid));
+					item.SubItems.Add(loadFiles[i].lifeCycleStateString());
+					item.SubItems.Add(GlobalPlatform.privilegesToString(loadFiles[i].privileges));
 					listViewAID.Items.Add(item);
-					listAIDs.Add(l3[i].aid);
+					listAIDs.Add(loadFiles[i].aid);
 				}
 						
 		}
@@ -857,7 +857,7 @@ namespace ObleZo {
             this.Name = "GlobalPlatformManager";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "GlobalPlatformManager";
-            this.Load += new System.EventHandler(this.Main_Load);
+            this.Load += new System.EventHandler(this.GlobalPlatformManager_Load);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();
             this.panel1.ResumeLayout(false);

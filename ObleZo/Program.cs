@@ -31,12 +31,12 @@ namespace ObleZo
         static void Main(string[] args)
         {
 
-            Main2(args);
+            Run(args);
 
 
         }
 
-        private static void Main2(string[] args)
+        private static void Run(string[] args)
         {
             //find out if there's a console present when the process started
             bool hasConsole = true;
@@ -791,12 +791,12 @@ namespace ObleZo
         /// </summary>
         static void getKeyFromReg(RegistryKey rkGlobalPlatform, string keyName, ref byte[] key)
         {
-            object enckey = rkGlobalPlatform.GetValue(keyName);
-            if (enckey != null)
+            object value = rkGlobalPlatform.GetValue(keyName);
+            if (value != null)
             {
-                if (enckey is byte[] && ((byte[])enckey).Length == 16)
+                if (value is byte[] && ((byte[])value).Length == 16)
                 {
-                    key = (byte[])enckey;
+                    key = (byte[])value;
                 }
                 else
                 {
@@ -892,7 +892,7 @@ namespace ObleZo
             try
             {
                 SCardHelper.SCARD_RC authRes = sc.mdiWrapper.AuthenticatePin(MDIWrapper.CardUserID.user, pin, out remaining);
-                if ((uint)authRes == 0x00000000)
+                if (authRes == SCardHelper.SCARD_RC.OK)
                 {
                     WL("Authenticate OK.");
                     return true;
@@ -930,7 +930,7 @@ namespace ObleZo
             try
             {
                 SCardHelper.SCARD_RC pinChangeRes = sc.mdiWrapper.ChangeAuthenticator(MDIWrapper.CardUserID.user, pin, newpin, out remaining);
-                if ((uint)pinChangeRes == 0x00000000)
+                if (pinChangeRes == SCardHelper.SCARD_RC.OK)
                 {
                     WL("PIN change OK.");
                     return true;
@@ -1234,17 +1234,17 @@ namespace ObleZo
         /// </summary>
         static void dumpContainers(List<MDIWrapper.CertificateMap> containers)
         {
-            int maxColLenkeyUri = "Container Name".Length;
+            int nameColumnWidth = "Container Name".Length;
             foreach (MDIWrapper.CertificateMap cm in containers)
             {
-                if (cm.containerName.Length > maxColLenkeyUri) maxColLenkeyUri = cm.containerName.Length;
+                if (cm.containerName.Length > nameColumnWidth) nameColumnWidth = cm.containerName.Length;
             }
 
-            maxColLenkeyUri++;
-            WL("{0,-6}{1,-8}{2,-" + maxColLenkeyUri + "}{3}", "Index", "Default", "Container Name", "Certificate");
+            nameColumnWidth++;
+            WL("{0,-6}{1,-8}{2,-" + nameColumnWidth + "}{3}", "Index", "Default", "Container Name", "Certificate");
             foreach (MDIWrapper.CertificateMap cm in containers)
             {
-                WL("{0,-6}{1,-8}{2,-" + maxColLenkeyUri + "}{3}", cm.idx, cm.isDefault ? "*" : "", cm.containerName, cm.ToString());
+                WL("{0,-6}{1,-8}{2,-" + nameColumnWidth + "}{3}", cm.idx, cm.isDefault ? "*" : "", cm.containerName, cm.ToString());
             }
         }
 

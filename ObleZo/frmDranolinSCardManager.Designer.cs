@@ -23,8 +23,8 @@ namespace ObleZo
                 MDIWrapper.MDITerminateSCardEventHandler();
                 try
                 {
-                    int ta = 5;
-                    while (smartcardHandlerThread.IsAlive == true && ta-- > 0)
+                    int attempts = 5;
+                    while (smartcardHandlerThread.IsAlive == true && attempts-- > 0)
                     {
                         MDIWrapper.MDITerminateSCardEventHandler();
                         Thread.Sleep(50);
@@ -112,7 +112,7 @@ namespace ObleZo
             this.tvTree.Size = new System.Drawing.Size(231, 390);
             this.tvTree.TabIndex = 1;
             this.tvTree.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tvTree_AfterSelect);
-            this.tvTree.KeyDown += new System.Windows.Forms.KeyEventHandler(this.treeView1_KeyDown);
+            this.tvTree.KeyDown += new System.Windows.Forms.KeyEventHandler(this.tvTree_KeyDown);
             // 
             // ilTreeViewIcons
             // 
@@ -227,14 +227,14 @@ namespace ObleZo
             this.initCardToolStripMenuItem.Name = "initCardToolStripMenuItem";
             this.initCardToolStripMenuItem.Size = new System.Drawing.Size(207, 22);
             this.initCardToolStripMenuItem.Text = "Initialise";
-            this.initCardToolStripMenuItem.Click += new System.EventHandler(this.inToolStripMenuItem_Click);
+            this.initCardToolStripMenuItem.Click += new System.EventHandler(this.initCardToolStripMenuItem_Click);
             // 
             // globalPlatformManagerToolStripMenuItem
             // 
             this.globalPlatformManagerToolStripMenuItem.Name = "globalPlatformManagerToolStripMenuItem";
             this.globalPlatformManagerToolStripMenuItem.Size = new System.Drawing.Size(207, 22);
             this.globalPlatformManagerToolStripMenuItem.Text = "Global Platform Manager";
-            this.globalPlatformManagerToolStripMenuItem.Click += new System.EventHandler(this.testToolStripMenuItem_Click);
+            this.globalPlatformManagerToolStripMenuItem.Click += new System.EventHandler(this.globalPlatformManagerToolStripMenuItem_Click);
             // 
             // globalPlatformKeysToolStripMenuItem
             // 
@@ -356,7 +356,7 @@ namespace ObleZo
             this.Name = "frmDranolinSCardManager";
             this.Text = "Solbetec Smart Card Middleware 2012 - Management";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmDranolinSCardManager_FormClosing);
-            this.Shown += new System.EventHandler(this.Form1_Shown);
+            this.Shown += new System.EventHandler(this.frmDranolinSCardManager_Shown);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();
             this.splitContainer1.Panel1.ResumeLayout(false);

@@ -28,7 +28,7 @@ namespace ObleZo
         public frmDranolinSCardManager() : this(false) { }
 
 
-        private void Form1_Shown(object sender, EventArgs e)
+        private void frmDranolinSCardManager_Shown(object sender, EventArgs e)
         {
             RefreshTree();
             tvTree.Focus();
@@ -86,7 +86,7 @@ namespace ObleZo
             }
         }
         #endregion
-        private void treeView1_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        private void tvTree_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (e.KeyCode == Keys.F5)
                 RefreshTree();
@@ -817,7 +817,7 @@ namespace ObleZo
             }
         }
 
-        private void NI()
+        private void ShowNotImplemented()
         {
             MessageBox.Show("Not implemented.", this.Text);
         }
@@ -996,7 +996,7 @@ namespace ObleZo
             }
         }
 
-        private void testToolStripMenuItem_Click(object sender, EventArgs e)
+        private void globalPlatformManagerToolStripMenuItem_Click(object sender, EventArgs e)
         {
             SCardHelper.SCard card = GetSelectedSolbetecCard();
             if (card != null)
@@ -1121,7 +1121,7 @@ namespace ObleZo
             sgpk.ShowDialog();
         }
 
-        private void inToolStripMenuItem_Click(object sender, EventArgs e)
+        private void initCardToolStripMenuItem_Click(object sender, EventArgs e)
         {
             SCardHelper.SCard card = GetSelectedSolbetecCard();
             if (card != null)
