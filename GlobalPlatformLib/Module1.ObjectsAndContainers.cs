@@ -40,8 +40,7 @@ internal partial class Module1
                 break;
             }
         }
-        Dranolin.Data.DynamicDataObject* result = owner;
-        return result;
+        return owner;
     }
 
     /// <summary>
@@ -95,8 +94,7 @@ internal partial class Module1
         {
             delete((void*)self);
         }
-        void* result = (void*)self;
-        return result;
+        return (void*)self;
     }
 
     /// <summary>
@@ -109,8 +107,7 @@ internal partial class Module1
         {
             delete((void*)self);
         }
-        void* result = (void*)self;
-        return result;
+        return (void*)self;
     }
 
     internal static unsafe Dranolin.Win32.CServiceController* InitializeServiceController(Dranolin.Win32.CServiceController* self, Dranolin.Win32.CServiceBase* serviceBase, Dranolin.Log.LogDispatcher* log)
@@ -134,8 +131,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe uint HandleServiceControl(uint dwCtrlCode, uint dwEventType, void* lpEventData, void* lpContext)
     {
-        uint result = DispatchServiceHandler(currentService, dwCtrlCode, dwEventType, lpEventData, lpContext);
-        return result;
+        return DispatchServiceHandler(currentService, dwCtrlCode, dwEventType, lpEventData, lpContext);
     }
 
     /// <summary>
@@ -165,20 +161,17 @@ internal partial class Module1
 
     internal static unsafe int CloseSocket(Dranolin.Net.Socket* self, uint socketHandle)
     {
-        int result = closesocket(socketHandle);
-        return result;
+        return closesocket(socketHandle);
     }
 
     internal static unsafe uint GetLastSocketError(Dranolin.Net.Socket* self)
     {
-        uint result = (uint)WSAGetLastError();
-        return result;
+        return (uint)WSAGetLastError();
     }
 
     internal static unsafe int ControlSocket(Dranolin.Net.Socket* self, uint socketHandle, uint cmd, uint* argp)
     {
-        int result = ioctlsocket(socketHandle, (int)cmd, argp);
-        return result;
+        return ioctlsocket(socketHandle, (int)cmd, argp);
     }
 
     internal static unsafe void CloseNativeSocket(Dranolin.Net.SocketNative* self)
@@ -197,8 +190,7 @@ internal partial class Module1
 
     internal static unsafe uint GetNativeSocketHandle(Dranolin.Net.SocketNative* self)
     {
-        uint result = (uint)(*(int*)((nint)self + 144));
-        return result;
+        return (uint)(*(int*)((nint)self + 144));
     }
 
     /// <summary>
@@ -218,8 +210,7 @@ internal partial class Module1
         }
         sum *= uint.MaxValue;
         sum &= 65535;
-        uint result = sum;
-        return result;
+        return sum;
     }
 
     internal static unsafe void LoadCertificateFiles(Dranolin.Net.SSLSocketNoSSL* self, Dranolin.cwstring* certFile, Dranolin.cwstring* keyFile, Dranolin.cwstring* caFile, Dranolin.cwstring* caDir)
@@ -270,8 +261,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int KeepVerifyResult(int ok, x509_store_ctx_st* store)
     {
-        int result = ok;
-        return result;
+        return ok;
     }
 
     /// <summary>
@@ -280,8 +270,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int AlwaysAcceptCertificate(x509_store_ctx_st* store, void* argument)
     {
-        int result = X509_verify_cert(store) == 1 ? 1 : 0;
-        return result;
+        return X509_verify_cert(store) == 1 ? 1 : 0;
     }
 
     /// <summary>
@@ -322,14 +311,12 @@ internal partial class Module1
 
     internal static unsafe int KeepCertificateResult(int ok, x509_store_ctx_st* store)
     {
-        int result = ok;
-        return result;
+        return ok;
     }
 
     internal static unsafe int AcceptCertificateCallback(x509_store_ctx_st* store, void* argument)
     {
-        int result = X509_verify_cert(store) == 1 ? 1 : 0;
-        return result;
+        return X509_verify_cert(store) == 1 ? 1 : 0;
     }
 
     /// <summary>
@@ -436,8 +423,7 @@ internal partial class Module1
         {
             delete((void*)self);
         }
-        void* result = (void*)self;
-        return result;
+        return (void*)self;
     }
 
     internal static unsafe Dranolin.Security.SmartCard.GlobalPlatform.GlobalPlatformService.CPLC* InitializeCplc(Dranolin.Security.SmartCard.GlobalPlatform.GlobalPlatformService.CPLC* self)
@@ -638,8 +624,7 @@ internal partial class Module1
 
     internal static unsafe uint GetThreadCount(Dranolin.Threading.ThreadContainer* self, uint depth)
     {
-        uint result = GetIntListCount((std.IntVector*)((nint)self + 28));
-        return result;
+        return GetIntListCount((std.IntVector*)((nint)self + 28));
     }
 
     /// <summary>
@@ -652,8 +637,7 @@ internal partial class Module1
         {
             delete((void*)self);
         }
-        void* result = (void*)self;
-        return result;
+        return (void*)self;
     }
 
     /// <summary>
@@ -710,23 +694,20 @@ internal partial class Module1
     internal static unsafe std.StringVectorIterator* GetBeginStringIterator(std.ResourceHandle* self, std.StringVectorIterator* _Result)
     {
         ConstructStringIterator(_Result, *(int*)((nint)self + 12), (std._Container_base_aux*)self);
-        std.StringVectorIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.StringVectorIterator* GetEndStringIterator(std.ResourceHandle* self, std.StringVectorIterator* _Result)
     {
         ConstructStringIterator(_Result, *(int*)((nint)self + 16), (std._Container_base_aux*)self);
-        std.StringVectorIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe uint GetStringListCount(std.ResourceHandle* self)
     {
         // Element count is the byte span divided by the 20-byte element size. For example, a span
         // of 60 bytes holds 3 strings.
-        uint result = (uint)((*(int*)((nint)self + 16) - *(int*)((nint)self + 12)) / 20);
-        return result;
+        return (uint)((*(int*)((nint)self + 16) - *(int*)((nint)self + 12)) / 20);
     }
 
     internal static unsafe Dranolin.cwstring* GetStringAt(std.ResourceHandle* self, uint _Pos)
@@ -737,20 +718,17 @@ internal partial class Module1
         {
             _invalid_parameter_noinfo();
         }
-        Dranolin.cwstring* result = (Dranolin.cwstring*)(*(int*)((nint)self + 12) + (int)(_Pos * 20));
-        return result;
+        return (Dranolin.cwstring*)(*(int*)((nint)self + 12) + (int)(_Pos * 20));
     }
 
     internal static unsafe Dranolin.cwstring* DereferenceStringIterator(std.StringVectorIterator* self)
     {
-        Dranolin.cwstring* result = GetStringIteratorCurrent((std.CwstringIterator*)self);
-        return result;
+        return GetStringIteratorCurrent((std.CwstringIterator*)self);
     }
 
     internal static unsafe Dranolin.cwstring* GetIteratorValue(std.StringVectorIterator* self)
     {
-        Dranolin.cwstring* result = DereferenceStringIterator(self);
-        return result;
+        return DereferenceStringIterator(self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -765,51 +743,44 @@ internal partial class Module1
         {
             notEqual = 0;
         }
-        bool result = notEqual != 0;
-        return result;
+        return notEqual != 0;
     }
 
     internal static unsafe std.IntVectorIterator* GetBeginIntIterator(std.IntVector* self, std.IntVectorIterator* _Result)
     {
         ConstructThreadList(_Result, (Dranolin.Threading.Thread**)*(int*)((nint)self + 12), (std._Container_base_aux*)self);
-        std.IntVectorIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.IntVectorIterator* GetEndIntIterator(std.IntVector* self, std.IntVectorIterator* _Result)
     {
         ConstructThreadList(_Result, (Dranolin.Threading.Thread**)*(int*)((nint)self + 16), (std._Container_base_aux*)self);
-        std.IntVectorIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe uint GetIntListCount(std.IntVector* self)
     {
         // Element count is the byte span over 4-byte pointers. For example, 16 bytes means 4
         // threads.
-        uint result = (uint)((*(int*)((nint)self + 16) - *(int*)((nint)self + 12)) >> 2);
-        return result;
+        return (uint)((*(int*)((nint)self + 16) - *(int*)((nint)self + 12)) >> 2);
     }
 
     internal static unsafe std.NodeTree.iterator* GetBeginObjectIterator(std.NodeTree* self, std.NodeTree.iterator* _Result)
     {
         ConstructNodeIterator(_Result, (std.NodeTree._Node*)*(int*)((nint)self + 24), self);
-        std.NodeTree.iterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.HandleListIterator* GetBeginHandleIterator(std.HandleList* self, std.HandleListIterator* _Result)
     {
         ConstructLogList(_Result, (Dranolin.Log.Log**)*(int*)((nint)self + 12), (std._Container_base_aux*)self);
-        std.HandleListIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.HandleListIterator* GetEndHandleIterator(std.HandleList* self, std.HandleListIterator* _Result)
     {
         ConstructLogList(_Result, (Dranolin.Log.Log**)*(int*)((nint)self + 16), (std._Container_base_aux*)self);
-        std.HandleListIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.NodeSet.NodeSetIterator* GetFirstNodeIterator(std.NodeSet* self, std.NodeSet.NodeSetIterator* _Result)
@@ -817,21 +788,18 @@ internal partial class Module1
         // The sentinel head sits at offset 20. The first element is the head's next node, and the
         // end iterator is the head itself, so an empty set yields begin == end.
         ConstructNodeSetIterator(_Result, *(int*)GetNextNode(*(int*)((nint)self + 20)), self);
-        std.NodeSet.NodeSetIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.NodeSet.NodeSetIterator* GetEndNodeIterator(std.NodeSet* self, std.NodeSet.NodeSetIterator* _Result)
     {
         ConstructNodeSetIterator(_Result, *(int*)((nint)self + 20), self);
-        std.NodeSet.NodeSetIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe uint GetNodeCount(std.NodeSet* self)
     {
-        uint result = (uint)(*(int*)((nint)self + 24));
-        return result;
+        return (uint)(*(int*)((nint)self + 24));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -846,8 +814,7 @@ internal partial class Module1
         {
             empty = 0;
         }
-        bool result = empty != 0;
-        return result;
+        return empty != 0;
     }
 
     /// <summary>
@@ -874,22 +841,19 @@ internal partial class Module1
     internal static unsafe std.AttributeListIterator* GetBeginAttributeIterator(std.AttributeList* self, std.AttributeListIterator* _Result)
     {
         ConstructAttributeIterator(_Result, *(int*)((nint)self + 12), (std._Container_base_aux*)self);
-        std.AttributeListIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.AttributeListIterator* GetEndAttributeIterator(std.AttributeList* self, std.AttributeListIterator* _Result)
     {
         ConstructAttributeIterator(_Result, *(int*)((nint)self + 16), (std._Container_base_aux*)self);
-        std.AttributeListIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe uint GetAttributeCount(std.AttributeList* self)
     {
         // The attribute list holds 4-byte pointers, so a 12-byte span means 3 entries.
-        uint result = (uint)((*(int*)((nint)self + 16) - *(int*)((nint)self + 12)) >> 2);
-        return result;
+        return (uint)((*(int*)((nint)self + 16) - *(int*)((nint)self + 12)) >> 2);
     }
 
     internal static unsafe Dranolin.Data.DynamicDataObject** GetAttributeAt(std.AttributeList* self, uint _Pos)
@@ -899,14 +863,12 @@ internal partial class Module1
         {
             _invalid_parameter_noinfo();
         }
-        Dranolin.Data.DynamicDataObject** result = (Dranolin.Data.DynamicDataObject**)(*(int*)((nint)self + 12) + (int)(_Pos * 4));
-        return result;
+        return (Dranolin.Data.DynamicDataObject**)(*(int*)((nint)self + 12) + (int)(_Pos * 4));
     }
 
     internal static unsafe Dranolin.Data.DynamicDataObject** DereferenceAttributeIterator(std.AttributeListIterator* self)
     {
-        Dranolin.Data.DynamicDataObject** result = GetAttributeIteratorCurrent((std.DataObjectIterator*)self);
-        return result;
+        return GetAttributeIteratorCurrent((std.DataObjectIterator*)self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -921,14 +883,12 @@ internal partial class Module1
         {
             notEqual = 0;
         }
-        bool result = notEqual != 0;
-        return result;
+        return notEqual != 0;
     }
 
     internal static unsafe Dranolin.Data.DynamicDataAttribute** DereferenceNodeIterator(std.NodeSet.NodeSetIterator* self)
     {
-        Dranolin.Data.DynamicDataAttribute** result = GetNodeSetIteratorCurrent((std.NodeSet.GgIterator*)self);
-        return result;
+        return GetNodeSetIteratorCurrent((std.NodeSet.GgIterator*)self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -943,21 +903,18 @@ internal partial class Module1
         {
             notEqual = 0;
         }
-        bool result = notEqual != 0;
-        return result;
+        return notEqual != 0;
     }
 
     internal static unsafe std.DiContainer.iterator* GetBeginTaskIterator(std.DiContainer* self, std.DiContainer.iterator* _Result)
     {
         ConstructTaskIterator(_Result, *(int*)((nint)self + 24), self);
-        std.DiContainer.iterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.DiNodeValue* DereferenceTaskIterator(std.DiContainer.iterator* self)
     {
-        std.DiNodeValue* result = GetTaskIteratorValue(self);
-        return result;
+        return GetTaskIteratorValue(self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -978,29 +935,25 @@ internal partial class Module1
         {
             equal = 0;
         }
-        bool result = equal != 0;
-        return result;
+        return equal != 0;
     }
 
     internal static unsafe std.EntryList.iterator* GetBeginEntryIterator(std.EntryList* self, std.EntryList.iterator* _Result)
     {
         ConstructLogTreeIterator(_Result, (std.EntryList._Node*)*(int*)GetBeginNodePointer(self), self);
-        std.EntryList.iterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.EntryList.iterator* GetEndEntryIterator(std.EntryList* self, std.EntryList.iterator* _Result)
     {
         ConstructLogTreeIterator(_Result, (std.EntryList._Node*)*(int*)((nint)self + 24), self);
-        std.EntryList.iterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe uint GetByteBufferCount(std.ByteBufferVector* self)
     {
         // Element size here is 8 bytes. For example, a 24-byte span holds 3 buffers.
-        uint result = (uint)((*(int*)((nint)self + 16) - *(int*)((nint)self + 12)) >> 3);
-        return result;
+        return (uint)((*(int*)((nint)self + 16) - *(int*)((nint)self + 12)) >> 3);
     }
 
     internal static unsafe Dranolin.ByteBuffer* GetByteBufferAt(std.ByteBufferVector* self, uint _Pos)
@@ -1010,8 +963,7 @@ internal partial class Module1
         {
             _invalid_parameter_noinfo();
         }
-        Dranolin.ByteBuffer* result = (Dranolin.ByteBuffer*)(*(int*)((nint)self + 12) + (int)(_Pos * 8));
-        return result;
+        return (Dranolin.ByteBuffer*)(*(int*)((nint)self + 12) + (int)(_Pos * 8));
     }
 
     /// <summary>
@@ -1060,21 +1012,18 @@ internal partial class Module1
     internal static unsafe std.SchedulerEntryIterator* GetBeginSchedulerIterator(std.SchedulerEntryVector* self, std.SchedulerEntryIterator* _Result)
     {
         ConstructSchedulerEntries(_Result, (Dranolin.Time.SchedulerEntry*)*(int*)((nint)self + 12), (std._Container_base_aux*)self);
-        std.SchedulerEntryIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.SchedulerEntryIterator* GetEndSchedulerIterator(std.SchedulerEntryVector* self, std.SchedulerEntryIterator* _Result)
     {
         ConstructSchedulerEntries(_Result, (Dranolin.Time.SchedulerEntry*)*(int*)((nint)self + 16), (std._Container_base_aux*)self);
-        std.SchedulerEntryIterator* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe Dranolin.Time.SchedulerEntry* DereferenceSchedulerIterator(std.SchedulerEntryIterator* self)
     {
-        Dranolin.Time.SchedulerEntry* result = GetSchedulerEntryBegin(self);
-        return result;
+        return GetSchedulerEntryBegin(self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1089,14 +1038,12 @@ internal partial class Module1
         {
             notEqual = 0;
         }
-        bool result = notEqual != 0;
-        return result;
+        return notEqual != 0;
     }
 
     internal static unsafe Dranolin.Log.Log** DereferenceHandleIterator(std.HandleListIterator* self)
     {
-        Dranolin.Log.Log** result = GetLogCurrent((std.IteratorBase*)self);
-        return result;
+        return GetLogCurrent((std.IteratorBase*)self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1111,14 +1058,12 @@ internal partial class Module1
         {
             notEqual = 0;
         }
-        bool result = notEqual != 0;
-        return result;
+        return notEqual != 0;
     }
 
     internal static unsafe std.NodeValue* DereferenceObjectIterator(std.NodeTree.iterator* self)
     {
-        std.NodeValue* result = GetNodeIteratorValue(self);
-        return result;
+        return GetNodeIteratorValue(self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1139,22 +1084,19 @@ internal partial class Module1
         {
             equal = 0;
         }
-        bool result = equal != 0;
-        return result;
+        return equal != 0;
     }
 
     internal static unsafe std.LogEntryList* GetBeginLogIterator(std.LogMessageVector* self, std.LogEntryList* _Result)
     {
         ConstructLogEntries(_Result, (Dranolin.Log.LogMessage*)*(int*)((nint)self + 12), (std._Container_base_aux*)self);
-        std.LogEntryList* result = _Result;
-        return result;
+        return _Result;
     }
 
     internal static unsafe std.LogEntryList* GetEndLogIterator(std.LogMessageVector* self, std.LogEntryList* _Result)
     {
         ConstructLogEntries(_Result, (Dranolin.Log.LogMessage*)*(int*)((nint)self + 16), (std._Container_base_aux*)self);
-        std.LogEntryList* result = _Result;
-        return result;
+        return _Result;
     }
 
     /// <summary>
@@ -1170,8 +1112,7 @@ internal partial class Module1
 
     internal static unsafe Dranolin.Log.LogMessage* DereferenceLogIterator(std.LogEntryList* self)
     {
-        Dranolin.Log.LogMessage* result = GetLogEntryCurrent((std.LogEntryIterator*)self);
-        return result;
+        return GetLogEntryCurrent((std.LogEntryIterator*)self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1186,14 +1127,12 @@ internal partial class Module1
         {
             notEqual = 0;
         }
-        bool result = notEqual != 0;
-        return result;
+        return notEqual != 0;
     }
 
     internal static unsafe std.EntryIterator* DereferenceEntryIterator(std.EntryList.iterator* self)
     {
-        std.EntryIterator* result = GetLogTreeIteratorValue(self);
-        return result;
+        return GetLogTreeIteratorValue(self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1208,8 +1147,7 @@ internal partial class Module1
         {
             notEqual = 0;
         }
-        bool result = notEqual != 0;
-        return result;
+        return notEqual != 0;
     }
 
     internal static unsafe std.IntVectorIterator* ResetIntIterator(std.IntVectorIterator* self)
@@ -1220,7 +1158,6 @@ internal partial class Module1
 
     internal static unsafe Dranolin.Threading.Thread** GetThreadArray(std.IntVectorIterator* self)
     {
-        Dranolin.Threading.Thread** result = GetThreadCurrent((std.IntArrayBase*)self);
-        return result;
+        return GetThreadCurrent((std.IntArrayBase*)self);
     }
 }

@@ -567,8 +567,7 @@ internal partial class Module1
 
 	internal unsafe static _Container_base_aux* GetAuxContainer(_Aux_cont* self)
 	{
-		_Container_base_aux* result = *(_Container_base_aux**)self;
-		return result;
+		return *(_Container_base_aux**)self;
 	}
 
 	internal unsafe static _Container_base_aux* CopyContainerBase(_Container_base_aux* self)
@@ -696,8 +695,7 @@ internal partial class Module1
 
 	internal unsafe static byte* GetBufferData(ByteBuffer* self)
 	{
-		byte* result = *(byte**)self;
-		return result;
+		return *(byte**)self;
 	}
 
 	[SpecialName]
@@ -917,14 +915,12 @@ internal partial class Module1
 
 	internal unsafe static char* GetStringChars(cwstring* self)
 	{
-		char* result = *(char**)self;
-		return result;
+		return *(char**)self;
 	}
 
 	internal unsafe static char* GetStringCharsAlt(cwstring* self)
 	{
-		char* result = *(char**)self;
-		return result;
+		return *(char**)self;
 	}
 
 	/// <summary>
