@@ -148,9 +148,9 @@ internal partial class Module1
 			int num2 = 0;
 			// The count is decremented before the exit callback runs, but uninitialization waits
 			// until after the callback and only runs when this was the last reference.
-			bool flag = Interlocked.Decrement(ref Module1.moduleReferenceCount) == num2;
+			bool lastReference = Interlocked.Decrement(ref Module1.moduleReferenceCount) == num2;
 			Module1.RunAppExitCallback();
-			if (flag)
+			if (lastReference)
 			{
 				Module1.RunUninitialization();
 			}
@@ -164,9 +164,9 @@ internal partial class Module1
 		try
 		{
 			int num = 0;
-			bool flag = Interlocked.Decrement(ref Module1.moduleReferenceCount) == num;
+			bool lastReference = Interlocked.Decrement(ref Module1.moduleReferenceCount) == num;
 			Module1.RunAppExitCallback();
-			if (flag)
+			if (lastReference)
 			{
 				Module1.RunUninitialization();
 			}
@@ -185,7 +185,7 @@ internal partial class Module1
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	internal unsafe static void InitializeModule(LanguageSupport* self)
 	{
-		bool flag = false;
+		bool referenceTaken = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -197,16 +197,16 @@ internal partial class Module1
 			finally
 			{
 				// The increment and the flag sit in a finally inside a constrained region so that
-				// a thread abort cannot land between them; the catch blocks rely on flag to decide
+				// a thread abort cannot land between them; the catch blocks rely on referenceTaken to decide
 				// whether the count must be undone.
 				Interlocked.Increment(ref Module1.moduleReferenceCount);
-				flag = true;
+				referenceTaken = true;
 			}
 			Module1.RunInitialization(self);
 		}
 		catch (System.Exception serviceException)
 		{
-			if (flag)
+			if (referenceTaken)
 			{
 				Module1.CleanupAfterFailure(self, serviceException);
 			}
@@ -216,7 +216,7 @@ internal partial class Module1
 		}
 		catch
 		{
-			if (flag)
+			if (referenceTaken)
 			{
 				Module1.CleanupAfterFailure(self, null);
 			}
@@ -386,7 +386,7 @@ internal partial class Module1
 	internal unsafe static int _initatexit_m()
 	{
 		bool flag = true;
-		int num2 = 0;
+		int result = 0;
 		// The exit list gets 128 bytes, room for 32 pointer-sized entries, and begin and end start
 		// equal to mark it empty. The pointer is stored encoded and must be decoded before use.
 		if (Module1.EnsureAndCheckLock() == flag)
@@ -395,9 +395,9 @@ internal partial class Module1
 			Module1.onExitBegin = (delegate*<void>*)_encode_pointer(value.ToPointer());
 			Module1.onExitEnd = Module1.onExitBegin;
 			Module1.exitListSize = 32U;
-			num2 = 1;
+			result = 1;
 		}
-		return num2;
+		return result;
 	}
 
 	[DebuggerStepThrough]
@@ -450,7 +450,7 @@ internal partial class Module1
 
 	internal unsafe static void _Fac_tidy_m()
 	{
-		bool flag = false;
+		bool locked = false;
 		int num = 0;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
@@ -462,7 +462,7 @@ internal partial class Module1
 			finally
 			{
 				Module1.LockFacets(num);
-				flag = true;
+				locked = true;
 			}
 			// Every node is unlinked from the head before it is destroyed, so the list is never
 			// left pointing at freed memory. The whole walk holds the facet lock.
@@ -475,7 +475,7 @@ internal partial class Module1
 		}
 		finally
 		{
-			if (flag)
+			if (locked)
 			{
 				Module1.UnlockFacets(num);
 			}
@@ -650,10 +650,10 @@ internal partial class Module1
 
 	internal unsafe static uint GetTtlRemaining(TTLTimer* self)
 	{
-		uint num = Module1.GetElapsedTicks((Time*)self);
+		uint elapsed = Module1.GetElapsedTicks((Time*)self);
 		// Returns 0 once the deadline has passed instead of letting the unsigned subtraction wrap
 		// to a huge value.
-		return ((uint)(*(int*)((uint)self + 12U)) >= num) ? ((uint)(*(int*)((uint)self + 12U) - (int)num)) : 0U;
+		return ((uint)(*(int*)((uint)self + 12U)) >= elapsed) ? ((uint)(*(int*)((uint)self + 12U) - (int)elapsed)) : 0U;
 	}
 
 	internal unsafe static TTLTimerSec* InitTtlTimerSec(TTLTimerSec* self)
