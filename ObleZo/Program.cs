@@ -1254,7 +1254,7 @@ namespace ObleZo
         /// </summary>
         static List<SCardHelper.Reader> getReaders(SCardHelper sch)
         {
-            List<SCardHelper.Reader> readers = new List<SCardHelper.Reader>();
+            List<SCardHelper.Reader> readers;
             sch.MSCardListReaders(out readers);
             Global.log.send("sch.MSCardListReaders returned: " + (readers == null ? "null" : readers.Count + " readers"));
             return readers;
@@ -1339,7 +1339,7 @@ namespace ObleZo
         static void dumpCard(SCardHelper.SCard sc, bool dumpContainers, bool dumpApplets)
         {
             Global.log.send("Got reader card.");
-            bool foundMDFWCard = false;
+            bool foundSupportedCard = false;
             try
             {
                 if (sc.supportedCard)
@@ -1356,7 +1356,7 @@ namespace ObleZo
                         Global.log.send("Card supported: " + sc.cardName);
                         WL(sc.cardName + " [" + sc.atrString + "]");
                     }
-                    foundMDFWCard = true;
+                    foundSupportedCard = true;
                     if (dumpContainers)
                     {
                         dumpCardContainers(sc);
@@ -1375,7 +1375,7 @@ namespace ObleZo
             {
                 Global.log.send("SCARDException: 0x" + ex.rc.ToString("X") + ": " + ex.ToString());
             }
-            if (!foundMDFWCard)
+            if (!foundSupportedCard)
             {
                 WL(sc.cardName + " (not supported) [" + sc.atrString + "]");
             }

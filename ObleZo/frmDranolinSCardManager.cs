@@ -155,7 +155,7 @@ namespace ObleZo
 
             tvTree.Tag = sch;
 
-            List<SCardHelper.Reader> readerList = new List<SCardHelper.Reader>();
+            List<SCardHelper.Reader> readerList;
             // If MSCardListReaders hands back null, the foreach below throws. The log line only
             // reports that case.
             sch.MSCardListReaders(out readerList);
