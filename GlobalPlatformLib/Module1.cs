@@ -148,9 +148,9 @@ internal partial class Module1
 			int num2 = 0;
 			// The count is decremented before the exit callback runs, but uninitialization waits
 			// until after the callback and only runs when this was the last reference.
-			bool flag = Interlocked.Decrement(ref Module1.moduleReferenceCount) == num2;
+			bool lastReference = Interlocked.Decrement(ref Module1.moduleReferenceCount) == num2;
 			Module1.RunAppExitCallback();
-			if (flag)
+			if (lastReference)
 			{
 				Module1.RunUninitialization();
 			}
@@ -164,9 +164,9 @@ internal partial class Module1
 		try
 		{
 			int num = 0;
-			bool flag = Interlocked.Decrement(ref Module1.moduleReferenceCount) == num;
+			bool lastReference = Interlocked.Decrement(ref Module1.moduleReferenceCount) == num;
 			Module1.RunAppExitCallback();
-			if (flag)
+			if (lastReference)
 			{
 				Module1.RunUninitialization();
 			}
@@ -185,7 +185,7 @@ internal partial class Module1
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	internal unsafe static void InitializeModule(LanguageSupport* self)
 	{
-		bool flag = false;
+		bool referenceTaken = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -197,16 +197,16 @@ internal partial class Module1
 			finally
 			{
 				// The increment and the flag sit in a finally inside a constrained region so that
-				// a thread abort cannot land between them; the catch blocks rely on flag to decide
+				// a thread abort cannot land between them; the catch blocks rely on referenceTaken to decide
 				// whether the count must be undone.
 				Interlocked.Increment(ref Module1.moduleReferenceCount);
-				flag = true;
+				referenceTaken = true;
 			}
 			Module1.RunInitialization(self);
 		}
 		catch (System.Exception serviceException)
 		{
-			if (flag)
+			if (referenceTaken)
 			{
 				Module1.CleanupAfterFailure(self, serviceException);
 			}
@@ -216,7 +216,7 @@ internal partial class Module1
 		}
 		catch
 		{
-			if (flag)
+			if (referenceTaken)
 			{
 				Module1.CleanupAfterFailure(self, null);
 			}
@@ -386,7 +386,7 @@ internal partial class Module1
 	internal unsafe static int _initatexit_m()
 	{
 		bool flag = true;
-		int num2 = 0;
+		int result = 0;
 		// The exit list gets 128 bytes, room for 32 pointer-sized entries, and begin and end start
 		// equal to mark it empty. The pointer is stored encoded and must be decoded before use.
 		if (Module1.EnsureAndCheckLock() == flag)
@@ -395,9 +395,9 @@ internal partial class Module1
 			Module1.onExitBegin = (delegate*<void>*)_encode_pointer(value.ToPointer());
 			Module1.onExitEnd = Module1.onExitBegin;
 			Module1.exitListSize = 32U;
-			num2 = 1;
+			result = 1;
 		}
-		return num2;
+		return result;
 	}
 
 	[DebuggerStepThrough]
@@ -450,7 +450,7 @@ internal partial class Module1
 
 	internal unsafe static void _Fac_tidy_m()
 	{
-		bool flag = false;
+		bool locked = false;
 		int num = 0;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
@@ -462,7 +462,7 @@ internal partial class Module1
 			finally
 			{
 				Module1.LockFacets(num);
-				flag = true;
+				locked = true;
 			}
 			// Every node is unlinked from the head before it is destroyed, so the list is never
 			// left pointing at freed memory. The whole walk holds the facet lock.
@@ -475,7 +475,7 @@ internal partial class Module1
 		}
 		finally
 		{
-			if (flag)
+			if (locked)
 			{
 				Module1.UnlockFacets(num);
 			}
@@ -532,7 +532,7 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	internal unsafe static AssignableOperand* AssignAy(AssignableOperand* self, AssignableOperand* _Right)
+	internal unsafe static AssignableOperand* AssignAssignableOperand(AssignableOperand* self, AssignableOperand* _Right)
 	{
 		return self;
 	}
@@ -567,8 +567,7 @@ internal partial class Module1
 
 	internal unsafe static _Container_base_aux* GetAuxContainer(_Aux_cont* self)
 	{
-		_Container_base_aux* result = *(_Container_base_aux**)self;
-		return result;
+		return *(_Container_base_aux**)self;
 	}
 
 	internal unsafe static _Container_base_aux* CopyContainerBase(_Container_base_aux* self)
@@ -651,10 +650,10 @@ internal partial class Module1
 
 	internal unsafe static uint GetTtlRemaining(TTLTimer* self)
 	{
-		uint num = Module1.GetElapsedTicks((Time*)self);
+		uint elapsed = Module1.GetElapsedTicks((Time*)self);
 		// Returns 0 once the deadline has passed instead of letting the unsigned subtraction wrap
 		// to a huge value.
-		return ((uint)(*(int*)((uint)self + 12U)) >= num) ? ((uint)(*(int*)((uint)self + 12U) - (int)num)) : 0U;
+		return ((uint)(*(int*)((uint)self + 12U)) >= elapsed) ? ((uint)(*(int*)((uint)self + 12U) - (int)elapsed)) : 0U;
 	}
 
 	internal unsafe static TTLTimerSec* InitTtlTimerSec(TTLTimerSec* self)
@@ -696,8 +695,7 @@ internal partial class Module1
 
 	internal unsafe static byte* GetBufferData(ByteBuffer* self)
 	{
-		byte* result = *(byte**)self;
-		return result;
+		return *(byte**)self;
 	}
 
 	[SpecialName]
@@ -917,14 +915,12 @@ internal partial class Module1
 
 	internal unsafe static char* GetStringChars(cwstring* self)
 	{
-		char* result = *(char**)self;
-		return result;
+		return *(char**)self;
 	}
 
 	internal unsafe static char* GetStringCharsAlt(cwstring* self)
 	{
-		char* result = *(char**)self;
-		return result;
+		return *(char**)self;
 	}
 
 	/// <summary>
@@ -934,29 +930,29 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void ExpandEnvironmentString(cwstring* self)
 	{
-		uint num = Module1.GetStringLength(self);
-		uint num2 = num + 128U;
-		uint num3 = num2 + 2U;
-		// Bytes for num2 chars plus 2 spare chars, two bytes each; for a 10-char string, num2 is
+		uint length = Module1.GetStringLength(self);
+		uint capacity = length + 128U;
+		uint bufferChars = capacity + 2U;
+		// Bytes for capacity chars plus 2 spare chars, two bytes each; for a 10-char string, capacity is
 		// 138 and the request is (138 + 2) * 2 = 280 bytes. Counts that would overflow when
 		// doubled are clamped to uint.MaxValue instead of wrapping.
-		uint num4 = (num3 <= 2147483647U) ? (num3 * 2U) : uint.MaxValue;
-		char* ptr = (char*)Module1.AllocateMemory(num4);
-		uint num6 = ExpandEnvironmentStringsW(Module1.GetStringCharsAlt(self), ptr, num2);
+		uint bufferBytes = (bufferChars <= 2147483647U) ? (bufferChars * 2U) : uint.MaxValue;
+		char* ptr = (char*)Module1.AllocateMemory(bufferBytes);
+		uint expandedLength = ExpandEnvironmentStringsW(Module1.GetStringCharsAlt(self), ptr, capacity);
 		// A return value larger than the buffer size is the required length, not a result, so
 		// nothing has been written yet and the call must be repeated.
-		if (num6 > num2)
+		if (expandedLength > capacity)
 		{
 			Module1.FreeMemory((void*)ptr);
-			num2 = num6;
-			uint num7 = num2 + 2U;
-			uint num8 = (num7 <= 2147483647U) ? (num7 * 2U) : uint.MaxValue;
-			ptr = (char*)Module1.AllocateMemory(num8);
-			num6 = ExpandEnvironmentStringsW(Module1.GetStringCharsAlt(self), ptr, num2);
+			capacity = expandedLength;
+			uint retryChars = capacity + 2U;
+			uint retryBytes = (retryChars <= 2147483647U) ? (retryChars * 2U) : uint.MaxValue;
+			ptr = (char*)Module1.AllocateMemory(retryBytes);
+			expandedLength = ExpandEnvironmentStringsW(Module1.GetStringCharsAlt(self), ptr, capacity);
 		}
 		// Zero from the second call means the expansion failed; the string is then left as it was
 		// rather than replaced.
-		if (num6 != 0U)
+		if (expandedLength != 0U)
 		{
 			// Must run before the free on the next line, since SetWideString reads from ptr.
 			Module1.SetWideString(self, ptr);
@@ -1130,7 +1126,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static void* DestroyHd(LogMessageVector* self, uint __flags)
+	internal unsafe static void* DestroyLogMessageVector(LogMessageVector* self, uint __flags)
 	{
 		Module1.ReleaseLogMessageVector(self);
 		if ((__flags & 1U) != 0U)
