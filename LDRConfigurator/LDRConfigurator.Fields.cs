@@ -74,7 +74,7 @@ namespace Solbetec.LDRConfigurator
     }
 }
 
-// Namespaces LDRConfigurator.2.cs imports; nothing of theirs is used.
+// Namespaces LDRConfigurator.EventHandlers.cs imports; nothing of theirs is used.
 namespace Solbetec.Info { }
 namespace Solbetec.Logging { }
 namespace Solbetec.LDR2012 { }
