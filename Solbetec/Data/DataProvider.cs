@@ -166,24 +166,24 @@ namespace Solbetec.Data
 				{
 					//// this is an *attribute* of our current node!
 
-					int linePointerEqual = -1;
+					int equalsIndex = -1;
 					// Only the first '=' splits, so values may contain '='. "a=b=c" gives name "a"
 					// and value "b=c".
 					for (int i = 0; i < curLineBuilder.Length; i++) {
 						if (curLineBuilder[i] == '=') {
-							linePointerEqual = i;
+							equalsIndex = i;
 							break;
 						}
 					}
 
-					if (linePointerEqual == -1) {
+					if (equalsIndex == -1) {
 						throw new Exception("Invalid line in file. " + fileName + ":" + (linePointer + 1) + " \n" + curLineBuilder);
 					}
 
-					string attributeName = curLineBuilder.ToString().Substring(0, linePointerEqual);
-					linePointerEqual++;
+					string attributeName = curLineBuilder.ToString().Substring(0, equalsIndex);
+					equalsIndex++;
 
-					string attributeValueString = curLineBuilder.ToString().Substring(linePointerEqual, curLineBuilder.Length - linePointerEqual);
+					string attributeValueString = curLineBuilder.ToString().Substring(equalsIndex, curLineBuilder.Length - equalsIndex);
 
 					////////////// if this line defines an attribute we already possess, create a MultiConfigDataAttribute //////////////////
 					DataAttribute da = dnRoot.getEntryByName(attributeName);
@@ -525,7 +525,7 @@ namespace Solbetec.Data
 				// updateModified pass moves it to the real name once that name is free.
 				if (testRegKey != null) {
 					Random rand = new Random();
-					string tempRandomNodeName = dn._rDN;
+					string realNodeName = dn._rDN;
 					string randNodeName = "___" + rand.Next() + "___";
 					dn._rDN = randNodeName;
 
@@ -540,7 +540,7 @@ namespace Solbetec.Data
 
 					// plummet with the real name...
 					dn._old_rDN = randNodeName;
-					dn._rDN = tempRandomNodeName;
+					dn._rDN = realNodeName;
 					dn.state = DataNode.State._MODIFIED;
 				} else {
 					// move existing values to the new place:
@@ -633,7 +633,6 @@ namespace Solbetec.Data
 			if (dn.entries != null) {
 				foreach (DataAttribute da in dn.entries) {
 					if (da.state == DataAttribute.State._NEW) {
-						string keyname = dn.getFdn().Substring("HKLM".Length + 1);
 						RegistryKey curKey = rk.OpenSubKey(dn.getFdn().Substring("HKLM".Length + 1), true);
 						curKey.SetValue(da.name, da.value);
 						da.state = DataAttribute.State._UNMODIFIED;
@@ -682,7 +681,7 @@ namespace Solbetec.Data
 				if (testRegKey != null)
 				{
 					Random rand = new Random();
-					string tempRandomNodeName = dn._rDN;
+					string realNodeName = dn._rDN;
 					string randNodeName = "___" + rand.Next() + "___";
 					dn._rDN = randNodeName;
 
@@ -697,7 +696,7 @@ namespace Solbetec.Data
 
 					// plummet with the real name...
 					dn._old_rDN = randNodeName;
-					dn._rDN = tempRandomNodeName;
+					dn._rDN = realNodeName;
 					dn.state = DataNode.State._MODIFIED;
 				}
 				else
