@@ -108,8 +108,8 @@ namespace Solbetec.Data
 					string v = boundControl.Text;
 					if (v.StartsWith("0x"))
 					{
-						uint v2;
-						if (!CDataHelpers.tryHexToUint32(v, out v2))
+						uint number;
+						if (!CDataHelpers.tryHexToUint32(v, out number))
 						{
 							isOk = false;
 							errorText = "\"" + boundDataAttribute.name + "\" expects an Integer as value.";
@@ -117,13 +117,13 @@ namespace Solbetec.Data
 						}
 						else
 						{
-							boundControl.Text = v2.ToString();
+							boundControl.Text = number.ToString();
 						}
 					}
 					else
 					{
-						int v2;
-						if (!CDataHelpers.tryIntFromText(v, out v2))
+						int number;
+						if (!CDataHelpers.tryIntFromText(v, out number))
 						{
 							isOk = false;
 							errorText = "\"" + boundDataAttribute.name + "\" expects an Integer as value.";
@@ -131,7 +131,7 @@ namespace Solbetec.Data
 						}
 						else
 						{
-							boundControl.Text = v2.ToString();
+							boundControl.Text = number.ToString();
 						}
 					}
 				}

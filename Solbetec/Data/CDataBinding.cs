@@ -120,15 +120,15 @@ namespace Solbetec.Data {
                         // Text that cannot be parsed is left as it is.
                         if ( boundObject.boundDataAttribute.value is Int32 ) {
                             string newValue = "";
-                            TextBox boundControl2 = (TextBox) boundControl;
+                            TextBox boundTextBox = (TextBox) boundControl;
                             try {
-                                string v = boundControl2.Text.ToLower();
+                                string v = boundTextBox.Text.ToLower();
                                 if ( v.StartsWith( "0x" ) ) {
                                     newValue = ( CDataHelpers.UintFromHex( v ) ).ToString();
                                 } else {
-                                    newValue = String.Format( "0x{0:X4}", CDataHelpers.intFromText( boundControl2.Text ) );
+                                    newValue = String.Format( "0x{0:X4}", CDataHelpers.intFromText( boundTextBox.Text ) );
                                 }
-                                boundControl2.Text = newValue;
+                                boundTextBox.Text = newValue;
                             } catch {
                             }
                         }
@@ -935,13 +935,13 @@ namespace Solbetec.Data {
                             da = b.boundDataAttribute;
                             if ( da.value.GetType() == typeof( string[] ) ) {
                                 dataChanged = false;
-                                string[] streamsInDgv = elb.Items;
-                                if ( valueChangeRequired || !objectValuesEquals( da.value, streamsInDgv ) ) {
+                                string[] listItems = elb.Items;
+                                if ( valueChangeRequired || !objectValuesEquals( da.value, listItems ) ) {
                                     dataChanged = true;
                                     // The previous array is kept in oldValue so a later comparison
                                     // or rollback can see what was replaced.
                                     da.oldValue = da.value;
-                                    da.value = streamsInDgv;
+                                    da.value = listItems;
                                     if ( da.state != DataAttribute.State._NEW ) {
                                         da.state = DataAttribute.State._MODIFIED;
                                     }
@@ -1019,12 +1019,12 @@ namespace Solbetec.Data {
                                         continue;
                                     }
                                     found = true;
-                                    string ownerValue = "";
+                                    string cellValue = "";
                                     if ( row.Cells[1].Value != null ) {
-                                        ownerValue = row.Cells[1].Value.ToString();
+                                        cellValue = row.Cells[1].Value.ToString();
                                     }
-                                    if ( d.value.ToString() != ownerValue ) {
-                                        d.value = ownerValue;
+                                    if ( d.value.ToString() != cellValue ) {
+                                        d.value = cellValue;
                                         dataChanged = true;
                                     }
                                     // A _TEMP entry whose row reappears becomes _NEW again, and
@@ -1075,7 +1075,7 @@ namespace Solbetec.Data {
                             break;
                         case BindingType.bindingType_dn_NodeNameToText:
                             tb = (TextBox) b.boundControl;
-                            dn = (DataNode) b.boundDataNode;
+                            dn = b.boundDataNode;
                             // The node is renamed only when its relative name differs from the
                             // text. orgVal keeps the old name for DataSubmittedEvent2.
                             if ( dn.getRdn() != tb.Text ) {

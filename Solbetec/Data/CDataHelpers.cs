@@ -31,7 +31,7 @@ namespace Solbetec.Data
             {
                 for (i = 0; i < dnRootProfile.entries.Count; i++)
                 {
-                    da = (DataAttribute)dnRootProfile.entries[i];
+                    da = dnRootProfile.entries[i];
                     if (da.name == daDefault.name)
                     {
                         // Only the first attribute with the matching name is considered. A
@@ -71,11 +71,11 @@ namespace Solbetec.Data
                 if (withWildcards && dnChildDefaultPair.Key.EndsWith("*"))
                 {
                     key = dnChildDefaultPair.Key.Substring(0, dnChildDefaultPair.Key.Length - 1);
-                    foreach (KeyValuePair<String, DataNode> t2Pair in dnRootProfile.childs)
+                    foreach (KeyValuePair<String, DataNode> profileChildPair in dnRootProfile.childs)
                     {
-                        if (t2Pair.Key.StartsWith(key))
+                        if (profileChildPair.Key.StartsWith(key))
                         {
-                            ConfigFilterOutDefaultValues2(t2Pair.Value, dnChildDefaultPair.Value, withWildcards);
+                            ConfigFilterOutDefaultValues2(profileChildPair.Value, dnChildDefaultPair.Value, withWildcards);
                         }
                     }
                 }
@@ -83,7 +83,7 @@ namespace Solbetec.Data
                 {
                     if (dnRootProfile.childs.ContainsKey(dnChildDefaultPair.Key))
                     {
-                        dn = (DataNode)dnRootProfile.childs[dnChildDefaultPair.Key];
+                        dn = dnRootProfile.childs[dnChildDefaultPair.Key];
                         // Children are filtered first, so their final states are known before this
                         // node is judged.
                         ConfigFilterOutDefaultValues2(dn, dnChildDefault, withWildcards);
@@ -91,7 +91,7 @@ namespace Solbetec.Data
 
                         // A node is dropped or marked default only when every entry and child is
                         // _DELETE or _DEFAULT. An empty node passes this check too.
-                        if ((dn.state == DataNode.State._UNMODIFIED) || ((DataNode)dn).state == DataNode.State._NEW)
+                        if ((dn.state == DataNode.State._UNMODIFIED) || dn.state == DataNode.State._NEW)
                         {
                             allEntriesAreDefault = true;
                             foreach (DataAttribute daEntry in dn.entries)
@@ -142,7 +142,7 @@ namespace Solbetec.Data
 
                 for (i = 0; i < dnRootProfile.entries.Count; i++)
                 {
-                    da = (DataAttribute)dnRootProfile.entries[i];
+                    da = dnRootProfile.entries[i];
                     if (da.name == daDefault.name)
                     {
                         if ((configFlags & ConfigFlags.OnlyEffectiveForPrimaryProfile) == 0)
@@ -172,11 +172,11 @@ namespace Solbetec.Data
                 if (withWildcards && dnChildDefaultPair.Key.EndsWith("*"))
                 {
                     key = dnChildDefaultPair.Key.Substring(0, dnChildDefaultPair.Key.Length - 1);
-                    foreach (KeyValuePair<String, DataNode> t2Pair in dnRootProfile.childs)
+                    foreach (KeyValuePair<String, DataNode> profileChildPair in dnRootProfile.childs)
                     {
-                        if (t2Pair.Key.StartsWith(key))
+                        if (profileChildPair.Key.StartsWith(key))
                         {
-                            ConfigFilterOutPrimaryProfileValues(t2Pair.Value, dnChildDefaultPair.Value, withWildcards);
+                            ConfigFilterOutPrimaryProfileValues(profileChildPair.Value, dnChildDefaultPair.Value, withWildcards);
                         }
                     }
                 }
@@ -184,14 +184,14 @@ namespace Solbetec.Data
                 {
                     if (dnRootProfile.childs.ContainsKey(dnChildDefaultPair.Key))
                     {
-                        dn = (DataNode)dnRootProfile.childs[dnChildDefaultPair.Key];
+                        dn = dnRootProfile.childs[dnChildDefaultPair.Key];
                         ConfigFilterOutPrimaryProfileValues(dn, dnChildDefault, withWildcards);
 
                         
                         
                         // Only an unsaved node whose entries and children are all _DEFAULT is
                         // marked _DEFAULT. This pass itself never sets _DEFAULT.
-                        if (((DataNode)dn).state == DataNode.State._NEW)
+                        if (dn.state == DataNode.State._NEW)
                         {
                             allEntriesAreDefault = true;
                             foreach (DataAttribute daEntry in dn.entries)
@@ -233,7 +233,7 @@ namespace Solbetec.Data
             {
                 for (i = 0; i < dnRootProfile.entries.Count; i++)
                 {
-                    da = (DataAttribute)dnRootProfile.entries[i];
+                    da = dnRootProfile.entries[i];
                     if (da.name == daDefault.name)
                     {
                         if (da.state == DataAttribute.State._NEW)
@@ -263,11 +263,11 @@ namespace Solbetec.Data
                 if (withWildcards && dnChildDefaultPair.Key.EndsWith("*"))
                 {
                     key = dnChildDefaultPair.Key.Substring(0, dnChildDefaultPair.Key.Length - 1);
-                    foreach (KeyValuePair<String, DataNode> t2Pair in dnRootProfile.childs)
+                    foreach (KeyValuePair<String, DataNode> profileChildPair in dnRootProfile.childs)
                     {
-                        if (t2Pair.Key.StartsWith(key))
+                        if (profileChildPair.Key.StartsWith(key))
                         {
-                            ConfigFilterOutDefaultValues(t2Pair.Value, dnChildDefaultPair.Value, withWildcards);
+                            ConfigFilterOutDefaultValues(profileChildPair.Value, dnChildDefaultPair.Value, withWildcards);
                         }
                     }
                 }
@@ -275,14 +275,14 @@ namespace Solbetec.Data
                 {
                     if (dnRootProfile.childs.ContainsKey(dnChildDefaultPair.Key))
                     {
-                        dn = (DataNode)dnRootProfile.childs[dnChildDefaultPair.Key];
+                        dn = dnRootProfile.childs[dnChildDefaultPair.Key];
                         ConfigFilterOutDefaultValues(dn, dnChildDefault, withWildcards);
 
                         
                         
                         // Only unsaved (_NEW) nodes can collapse to _DEFAULT. A stored node is
                         // kept even when its entries all match.
-                        if (((DataNode)dn).state == DataNode.State._NEW)
+                        if (dn.state == DataNode.State._NEW)
                         {
                             allEntriesAreDefault = true;
                             foreach (DataAttribute daEntry in dn.entries)
@@ -427,11 +427,11 @@ namespace Solbetec.Data
                 if (withWildcards && dnChildDefaultPair.Key.EndsWith("*"))
                 {
                     key = dnChildDefaultPair.Key.Substring(0, dnChildDefaultPair.Key.Length - 1);
-                    foreach (KeyValuePair<String, DataNode> t2Pair in dnRootProfile.childs)
+                    foreach (KeyValuePair<String, DataNode> profileChildPair in dnRootProfile.childs)
                     {
-                        if (t2Pair.Key.StartsWith(key))
+                        if (profileChildPair.Key.StartsWith(key))
                         {
-                            ConfigAssignDefaultValues(t2Pair.Value, dnChildDefaultPair.Value, withWildcards);
+                            ConfigAssignDefaultValues(profileChildPair.Value, dnChildDefaultPair.Value, withWildcards);
                         }
                     }
                 }
@@ -439,19 +439,19 @@ namespace Solbetec.Data
                 {
                     if (dnRootProfile.childs.ContainsKey(dnChildDefaultPair.Key))
                     {
-                        dn = (DataNode)dnRootProfile.childs[dnChildDefaultPair.Key];
+                        dn = dnRootProfile.childs[dnChildDefaultPair.Key];
                         containsKey = true;
                     }
                     else
                     {
                         // Check if there is childs which differ only in its case
-                        foreach (KeyValuePair<String, DataNode> t2Pair in dnRootProfile.childs)
+                        foreach (KeyValuePair<String, DataNode> profileChildPair in dnRootProfile.childs)
                         {
-                            if (String.Compare(dnChildDefaultPair.Key, t2Pair.Key, true) == 0)
+                            if (String.Compare(dnChildDefaultPair.Key, profileChildPair.Key, true) == 0)
                             {
                                 containsKey = true;
                                 entryIsCaseInsensitivelySame = false;
-                                pair = t2Pair;
+                                pair = profileChildPair;
                                 break;
                             }
                         }
@@ -576,15 +576,15 @@ namespace Solbetec.Data
         {
             if ((b >= '0') && (b <= '9'))
             {
-                return (int)(b - '0');
+                return b - '0';
             }
             else if ((b >= 'a') && (b <= 'f'))
             {
-                return (int)(b + 10 - 'a');
+                return b + 10 - 'a';
             }
             else if ((b >= 'A') && (b <= 'F'))
             {
-                return (int)(b + 10 - 'A');
+                return b + 10 - 'A';
             }
             else
             {
@@ -598,11 +598,10 @@ namespace Solbetec.Data
         /// </summary>
         public static bool tryIntFromHexOrIntText(String text, out int num)
         {
-            String sText = text;
             uint uintVal;
-            if (sText.StartsWith("0x"))
+            if (text.StartsWith("0x"))
             {
-                if (!tryHexToUint32(sText, out uintVal))
+                if (!tryHexToUint32(text, out uintVal))
                 {
                     num = 0;
                     return false;
@@ -613,12 +612,12 @@ namespace Solbetec.Data
             else
             {
                 int ret;
-                if (!tryIntFromText(sText, out ret))
+                if (!tryIntFromText(text, out ret))
                 {
                     num = 0;
                     return false;
                 }
-                num = (int)ret;
+                num = ret;
                 return true;
             }
         }

@@ -253,12 +253,12 @@ namespace Solbetec.Data
             }
             // TrimEnd strips any trailing commas and spaces. That includes ones that belong to the
             // last element itself, not just the appended separator.
-            String tmp2 = sb.ToString().TrimEnd(", ".ToCharArray()); 
+            String valuesText = sb.ToString().TrimEnd(", ".ToCharArray()); 
             log.send(Log.LogLevel.VERBOSE, "'{0}\\{1}' = {2}'{3}'", new Object[] {
                 this.getFdn(),
                 attributeName,
                 isDefault ? "DEFAULT:" : "",
-                tmp2 });
+                valuesText });
         }
       
         public void mapData(String attributeName, ref UInt32 target)
