@@ -256,15 +256,15 @@ namespace Solbetec.LDRConfigurator
             ServiceControllerStatus status = Services.getServiceStatus(host, ServiceName);
             lbServiceStatus.Text = status.ToString().ToUpper();
 
-            ServiceStartMode sri = Services.getServiceStartMode(host, ServiceName);
+            ServiceStartMode startMode = Services.getServiceStartMode(host, ServiceName);
             // Setting the selection can raise cbServiceStartMode_SelectedIndexChanged, which
             // writes the mode just read back to the service.
-            cbServiceStartMode.SelectedItem = sri;
+            cbServiceStartMode.SelectedItem = startMode;
 
 
             // Start needs Stopped and a mode other than Disabled. Stop needs Running. Pending
             // states disable both buttons.
-            btnStartService.Enabled = ((status == ServiceControllerStatus.Stopped) && (sri != ServiceStartMode.Disabled));
+            btnStartService.Enabled = ((status == ServiceControllerStatus.Stopped) && (startMode != ServiceStartMode.Disabled));
             btnStopService.Enabled = (status == ServiceControllerStatus.Running);
         }
 
@@ -463,10 +463,10 @@ namespace Solbetec.LDRConfigurator
 
             if (lbProxies.SelectedItem != null)
             {
-                string temp = (string)lbProxies.SelectedItem;
-                if (dnProxies.childs.ContainsKey(temp))
+                string selectedName = (string)lbProxies.SelectedItem;
+                if (dnProxies.childs.ContainsKey(selectedName))
                 {
-                    dnProxies.childs[temp].delete();
+                    dnProxies.childs[selectedName].delete();
                 }
 
                 updateProxiesListView();
@@ -507,10 +507,10 @@ namespace Solbetec.LDRConfigurator
 
             if (lbLDAPServers.SelectedItem != null)
             {
-                string temp = (string)lbLDAPServers.SelectedItem;
-                if (dnServers.childs.ContainsKey(temp))
+                string selectedName = (string)lbLDAPServers.SelectedItem;
+                if (dnServers.childs.ContainsKey(selectedName))
                 {
-                    dnServers.childs[temp].delete();
+                    dnServers.childs[selectedName].delete();
                 }
 
                 updateLDAPServersListView();
@@ -563,17 +563,17 @@ namespace Solbetec.LDRConfigurator
 
             if (lbSchedulerEntries.SelectedItem != null)
             {
-                string temp = (string)lbSchedulerEntries.SelectedItem;
+                string selectedName = (string)lbSchedulerEntries.SelectedItem;
                 // A name present in both collections deletes the pair. A name present in only one
                 // throws. A name in neither deletes nothing, but the list is still refreshed.
-                if (dnScheduler.childs.ContainsKey(temp) && dnQueries.childs.ContainsKey(temp))
+                if (dnScheduler.childs.ContainsKey(selectedName) && dnQueries.childs.ContainsKey(selectedName))
                 {
-                    dnScheduler.childs[temp].delete();
-                    dnQueries.childs[temp].delete();
+                    dnScheduler.childs[selectedName].delete();
+                    dnQueries.childs[selectedName].delete();
                 }
-                else if (dnScheduler.childs.ContainsKey(temp) != dnQueries.childs.ContainsKey(temp))
+                else if (dnScheduler.childs.ContainsKey(selectedName) != dnQueries.childs.ContainsKey(selectedName))
                 {
-                    throw new Exception(temp + " doesn't exist in both dnScheduler and dnQueries");
+                    throw new Exception(selectedName + " doesn't exist in both dnScheduler and dnQueries");
                 }
 
                 updateSchedulerListView();
@@ -620,7 +620,7 @@ namespace Solbetec.LDRConfigurator
         /// </summary>
         private void btLogMaxLogfileSizeToKB_Click(object sender, System.EventArgs e)
         {
-            string temp = tbLogMaxLogfileSize.Text;
+            string previousText = tbLogMaxLogfileSize.Text;
             try
             {
                 tbLogMaxLogfileSize.Text = checked(Convert.ToInt32(tbLogMaxLogfileSize.Text) * 1024).ToString();
@@ -628,12 +628,12 @@ namespace Solbetec.LDRConfigurator
                 if (tbLogMaxLogfileSize.Text == "0")
                 {
                     this.setStatusError("Number too high.");
-                    tbLogMaxLogfileSize.Text = temp;
+                    tbLogMaxLogfileSize.Text = previousText;
                 }
             }
             catch
             {
-                tbLogMaxLogfileSize.Text = temp;
+                tbLogMaxLogfileSize.Text = previousText;
             }
 
         }
@@ -644,7 +644,7 @@ namespace Solbetec.LDRConfigurator
         /// </summary>
         private void btLogMaxLogfileSizeToMB_Click(object sender, System.EventArgs e)
         {
-            string temp = tbLogMaxLogfileSize.Text;
+            string previousText = tbLogMaxLogfileSize.Text;
 
             try
             {
@@ -654,12 +654,12 @@ namespace Solbetec.LDRConfigurator
                 if (tbLogMaxLogfileSize.Text == "0")
                 {
                     this.setStatusError("Number too high.");
-                    tbLogMaxLogfileSize.Text = temp;
+                    tbLogMaxLogfileSize.Text = previousText;
                 }
             }
             catch
             {
-                tbLogMaxLogfileSize.Text = temp;
+                tbLogMaxLogfileSize.Text = previousText;
             }
 
 

@@ -91,8 +91,8 @@ namespace Solbetec.LDRConfigurator
 
         private string getConfiguratorDirectory()
         {
-            Assembly a = Assembly.GetExecutingAssembly();
-            return Path.GetDirectoryName(a.Location);
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            return Path.GetDirectoryName(assembly.Location);
         }
 
         private string getConnectedDirectory()
@@ -124,14 +124,14 @@ namespace Solbetec.LDRConfigurator
                     {
                         if (entry.Source == ServiceName)
                         {
-                            object[] o = new object[6];
-                            o[0] = entry.EntryType.ToString();
-                            o[1] = entry.TimeGenerated.ToShortDateString();
-                            o[2] = entry.TimeGenerated.ToLongTimeString();
-                            o[3] = entry.Source;
-                            o[4] = entry.EventID.ToString();
-                            o[5] = entry.Message;
-                            dgvEventLog.Rows.Insert(0, o);
+                            object[] row = new object[6];
+                            row[0] = entry.EntryType.ToString();
+                            row[1] = entry.TimeGenerated.ToShortDateString();
+                            row[2] = entry.TimeGenerated.ToLongTimeString();
+                            row[3] = entry.Source;
+                            row[4] = entry.EventID.ToString();
+                            row[5] = entry.Message;
+                            dgvEventLog.Rows.Insert(0, row);
                         }
                     }
                 }
