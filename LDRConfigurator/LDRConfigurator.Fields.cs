@@ -65,10 +65,10 @@ namespace Solbetec.LDRConfigurator
 
         private void control_EnterFocus(object sender, EventArgs e)
         {
-            string str;
-            if (helpTexts.TryGetValue(((Control)sender).Name, out str))
+            string helpText;
+            if (helpTexts.TryGetValue(((Control)sender).Name, out helpText))
             {
-                tbHelp.Text = str;
+                tbHelp.Text = helpText;
             }
         }
     }
