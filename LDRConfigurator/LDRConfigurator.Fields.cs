@@ -65,16 +65,16 @@ namespace Solbetec.LDRConfigurator
 
         private void control_EnterFocus(object sender, EventArgs e)
         {
-            string str;
-            if (helpTexts.TryGetValue(((Control)sender).Name, out str))
+            string helpText;
+            if (helpTexts.TryGetValue(((Control)sender).Name, out helpText))
             {
-                tbHelp.Text = str;
+                tbHelp.Text = helpText;
             }
         }
     }
 }
 
-// Namespaces LDRConfigurator.2.cs imports; nothing of theirs is used.
+// Namespaces LDRConfigurator.EventHandlers.cs imports; nothing of theirs is used.
 namespace Solbetec.Info { }
 namespace Solbetec.Logging { }
 namespace Solbetec.LDR2012 { }
