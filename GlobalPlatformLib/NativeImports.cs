@@ -1,7 +1,7 @@
 // Declarations of the native library that is not here. This assembly was the managed half of a
 // mixed-mode C++ build (32-bit): Module1 and the std.* and Dranolin.cwstring structs call a native
 // library linked into the same image, the C++ run time's start-up helpers, and the Windows, C
-// run-time and OpenSSL functions it used. That library is in no part and is not rebuilt. This file
+// run-time and OpenSSL functions it used. That library is not rebuilt. This file
 // holds only what the code needs to compile: its types as opaque structs with the members the
 // code touches, and its functions and globals as extern declarations. They hold no code; no job
 // calls them, and a call would fail with DllNotFoundException or EntryPointNotFoundException.
